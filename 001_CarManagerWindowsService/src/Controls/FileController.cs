@@ -1,0 +1,63 @@
+using SYLERO.CarManager.ServiceHost.Common.Helpers;
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+using System.Web.Http;
+
+namespace CarManagerWindowsService.Controls
+{
+    public class FileController : ApiController
+    {
+        [HttpPost]
+        public async Task<Dictionary<string, string>> UpFile(int id = 0)
+        {
+            if (!Request.Content.IsMimeMultipartContent())
+            {
+                throw new HttpResponseException(HttpStatusCode.UnsupportedMediaType);
+            }
+
+            Dictionary<string, string> dic = new Dictionary<string, string>();
+            string root = CommonHelper.Instance.GetCurrentDirectory() + "App_Data";
+            if (!System.IO.Directory.Exists(root))
+            {
+                Directory.CreateDirectory(root);
+            }
+            
+            var provider = new MultipartFormDataStreamProvider(root);
+
+            try
+            {
+                // Read the form data and return an async task.
+                await Request.Content.ReadAsMultipartAsync(provider);
+
+                // Rename each uploaded file to its original file name.
+                foreach (var file in provider.FileData)
+                {
+                    Trace.WriteLine(file.Headers.ContentDisposition.FileName);
+                    Trace.WriteLine("Server file path: " + file.LocalFileName);
+                    DirectoryInfo dir = new DirectoryInfo(root);
+                    var files = dir.GetFiles();
+                    foreach (FileInfo f in files)
+                    {
+                        if (file.LocalFileName.Replace(root + "\\", "").ToString() == f.Name)
+                        {
+                            f.MoveTo(root + "\\" + Path.GetFileName(file.Headers.ContentDisposition.FileName.Trim('"')));
+                        }
+                    }
+                    
+                }
+                return dic;    
+            }
+            catch (System.Exception e)
+            {
+                throw;
+            }
+                
+        }
+    }
+}
