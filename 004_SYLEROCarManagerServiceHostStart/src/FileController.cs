@@ -25,7 +25,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             //1.检测是否是mime类型
             if (!Request.Content.IsMimeMultipartContent())
             {
-                throw new HttpResponseException(HttpStatusCode.UnsupportedMediaType);
+                throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.UnsupportedMediaType));
             }
             Dictionary<string, string> dic = new Dictionary<string, string>();
             //2.创建文件存放路径          
@@ -39,15 +39,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 await Request.Content.ReadAsMultipartAsync(provider);
-                foreach (var item in provider.FileData)
+                foreach (var item in provider.BodyPartFileNames)
                 {
-                    Trace.WriteLine(item.Headers.ContentDisposition.FileName);
-                    Trace.WriteLine("Server file path: " + item.LocalFileName);
-                    string fileName = Path.GetFileName((item.Headers.ContentDisposition.FileName ?? "").Trim('"'));
+                    Trace.WriteLine(item.Key);
+                    Trace.WriteLine("Server file path: " + item.Value);
+                    string fileName = Path.GetFileName((item.Key ?? "").Trim('"'));
                     DirectoryInfo di = new DirectoryInfo(root);
                     foreach (var fi in di.GetFiles())
                     {
-                        if (item.LocalFileName.Replace(root + "\\", "").ToString() == fi.Name)
+                        if (item.Value.Replace(root + "\\", "").ToString() == fi.Name)
                         {
                             fi.MoveTo(root + "\\" + fileName);
                         }

@@ -18,7 +18,7 @@ namespace CarManagerWindowsService.Controls
         {
             if (!Request.Content.IsMimeMultipartContent())
             {
-                throw new HttpResponseException(HttpStatusCode.UnsupportedMediaType);
+                throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.UnsupportedMediaType));
             }
 
             Dictionary<string, string> dic = new Dictionary<string, string>();
@@ -36,17 +36,17 @@ namespace CarManagerWindowsService.Controls
                 await Request.Content.ReadAsMultipartAsync(provider);
 
                 // Rename each uploaded file to its original file name.
-                foreach (var file in provider.FileData)
+                foreach (var file in provider.BodyPartFileNames)
                 {
-                    Trace.WriteLine(file.Headers.ContentDisposition.FileName);
-                    Trace.WriteLine("Server file path: " + file.LocalFileName);
+                    Trace.WriteLine(file.Key);
+                    Trace.WriteLine("Server file path: " + file.Value);
                     DirectoryInfo dir = new DirectoryInfo(root);
                     var files = dir.GetFiles();
                     foreach (FileInfo f in files)
                     {
-                        if (file.LocalFileName.Replace(root + "\\", "").ToString() == f.Name)
+                        if (file.Value.Replace(root + "\\", "").ToString() == f.Name)
                         {
-                            f.MoveTo(root + "\\" + Path.GetFileName(file.Headers.ContentDisposition.FileName.Trim('"')));
+                            f.MoveTo(root + "\\" + Path.GetFileName(file.Key.Trim('"')));
                         }
                     }
                     

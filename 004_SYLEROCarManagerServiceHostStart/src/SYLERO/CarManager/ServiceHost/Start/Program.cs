@@ -16,7 +16,6 @@ using SYLERO.CarManager.ServiceHost.Common.Helpers;
 using SYLERO.CarManager.ServiceHost.IService;
 using SYLERO.CarManager.ServiceHost.Service;
 using Newtonsoft.Json;
-using DevExpress.XtraEditors;
 using SYLERO.CarManager.ServiceHost.Entity;
 using IFactoryService = SYLERO.CarManager.ServiceHost.IService.IFactoryService;
 

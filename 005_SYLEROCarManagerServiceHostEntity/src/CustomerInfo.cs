@@ -1,0 +1,12 @@
+namespace SYLERO.CarManager.ServiceHost.Entity
+{
+    /// <summary>
+    /// 客户
+    /// </summary>
+    public class CustomerInfo
+    {
+        public int Id { get; set; }
+        public string No { get; set; }
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SYLERO.CarManager.ServiceHost.Entity
+{
+    public class DeliverInfo
+    {
+        public int Id { get; set; }
+    }
+}

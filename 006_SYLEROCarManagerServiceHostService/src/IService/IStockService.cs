@@ -1,0 +1,6 @@
+namespace SYLERO.CarManager.ServiceHost.IService
+{
+    public interface IStockService
+    {
+    }
+}

@@ -1,0 +1,53 @@
+-- SYLEROCarManager: one table per entity, columns named as the entity's properties.
+
+-- Staff, customers, factories, projects (start-up caches)
+CREATE TABLE StaffInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    Name NVARCHAR(50)
+);
+
+CREATE TABLE CustomerInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    Name NVARCHAR(100)
+);
+
+CREATE TABLE FactoryInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    FactoryNo NVARCHAR(50),
+    FactoryName NVARCHAR(100)
+);
+
+CREATE TABLE ProjectManagement (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProjectNo NVARCHAR(50),
+    ProjectName NVARCHAR(100),
+    PersonInChargeId NVARCHAR(50),
+    Concludingdate DATETIME
+);
+
+-- Devices and stock
+CREATE TABLE DeviceType (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    TypeName NVARCHAR(50)
+);
+
+CREATE TABLE StockInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DeviceId INT,
+    Num INT
+);
+
+CREATE TABLE DeviceStock (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InStorageId INT,
+    DeviceId INT,
+    InMaterialInfoId INT,
+    IsOutStock BIT,
+    ProjectId INT,
+    IsScrap BIT,
+    Price DECIMAL(18,2),
+    DeviceCode NVARCHAR(100),
+    FactoryId INT
+);
