@@ -51,3 +51,31 @@ CREATE TABLE DeviceStock (
     DeviceCode NVARCHAR(100),
     FactoryId INT
 );
+
+-- Users and system settings
+CREATE TABLE UserInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    UserName NVARCHAR(50),
+    PassWord NVARCHAR(100),
+    StaffId INT,
+    ProductRight NVARCHAR(MAX),
+    RepairRight NVARCHAR(MAX),
+    Extend INT,
+    ExtendEx NVARCHAR(100)
+);
+
+CREATE TABLE FTPHostInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Host NVARCHAR(100),
+    Port INT,
+    UserName NVARCHAR(50),
+    PassWord NVARCHAR(100)
+);
+
+CREATE TABLE VersionInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Type INT,
+    Version NVARCHAR(50),
+    FTPPath NVARCHAR(500),
+    UpTime DATETIME
+);

@@ -9,6 +9,7 @@ namespace SYLERO.CarManager.ServiceHost.Entity
         public string UserName { get; set; }
         public string PassWord { get; set; }
         public int StaffId { get; set; }
+        public string StaffName { get; set; }
         public string ProductRight { get; set; }
         public string RepairRight { get; set; }
         public int? Extend { get; set; }

@@ -44,7 +44,7 @@ namespace CarManagerWindowsService.Controls
             {
                 UserInfo user = JsonConvert.DeserializeObject<UserInfo>(param.Data.ToString());
 
-                byte[] btEx = user.ExtendEx;
+                string btEx = user.ExtendEx;
 
                 if (!CheckeLoginToken(param.Token))
                     return CustomResult.Fail((int)COMMON_RESULT.TOKEN_CHECKED_FAIL, "token验证失败");

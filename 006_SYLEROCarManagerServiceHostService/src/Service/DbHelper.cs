@@ -1,4 +1,7 @@
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
+using Dapper;
 using System.Data.SqlClient;
 using SYLERO.CarManager.ServiceHost.Common.Helpers;
 
@@ -30,6 +33,32 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 }.ConnectionString;
             }
             return new SqlConnection(connectionString);
+        }
+
+        /// <summary>
+        /// One page of rows (pageIndex counts from 1) and, in totalCount, the number of all rows
+        /// that match. from, where and orderBy are SQL text; their values go in param.
+        /// </summary>
+        public static List<T> Page<T>(string select, string from, string where, string orderBy, object param, int pageIndex, int pageSize, out int totalCount)
+        {
+            var parameters = new DynamicParameters(param);
+            parameters.Add("PageStart", (pageIndex - 1) * pageSize + 1);
+            parameters.Add("PageEnd", pageIndex * pageSize);
+            using (var conn = GetConnection())
+            {
+                totalCount = conn.ExecuteScalar<int>(string.Format("SELECT COUNT(*) FROM {0} WHERE {1}", from, where), parameters);
+                return conn.Query<T>(string.Format(
+                    "SELECT * FROM (SELECT ROW_NUMBER() OVER (ORDER BY {3}) AS RowNum, {0} FROM {1} WHERE {2}) AS t WHERE RowNum BETWEEN @PageStart AND @PageEnd ORDER BY RowNum",
+                    select, from, where, orderBy), parameters).ToList();
+            }
+        }
+
+        /// <summary>
+        /// The LIKE pattern of a key word: rows that contain it, or every row for an empty one.
+        /// </summary>
+        public static string Like(string keyWord)
+        {
+            return "%" + (keyWord ?? "") + "%";
         }
     }
 }

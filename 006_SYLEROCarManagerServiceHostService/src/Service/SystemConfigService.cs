@@ -1,0 +1,32 @@
+using System.Linq;
+using Dapper;
+using SYLERO.CarManager.ServiceHost.Entity;
+using SYLERO.CarManager.ServiceHost.IService;
+
+namespace SYLERO.CarManager.ServiceHost.Service
+{
+    public class SystemConfigService : ISystemConfigService
+    {
+        /// <summary>
+        /// The FTP server that clients put files on.
+        /// </summary>
+        public FTPHostInfo GetFTPHostInfo()
+        {
+            using (var conn = DbHelper.GetConnection())
+            {
+                return conn.Query<FTPHostInfo>("SELECT * FROM FTPHostInfo ORDER BY Id DESC").FirstOrDefault();
+            }
+        }
+
+        /// <summary>
+        /// The newest client version of a kind of client.
+        /// </summary>
+        public VersionInfo GetVersionInfo(int type)
+        {
+            using (var conn = DbHelper.GetConnection())
+            {
+                return conn.Query<VersionInfo>("SELECT * FROM VersionInfo WHERE Type = @Type ORDER BY Id DESC", new { Type = type }).FirstOrDefault();
+            }
+        }
+    }
+}
