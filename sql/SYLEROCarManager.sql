@@ -79,3 +79,24 @@ CREATE TABLE VersionInfo (
     FTPPath NVARCHAR(500),
     UpTime DATETIME
 );
+
+-- Contracts and memorandums
+
+
+-- Devices, stock, statistics and void orders
+
+
+-- Documents, software, platforms and systems
+
+
+-- Production, production knots, project teams and manufacture
+
+
+-- Plans, plan tasks, plan teams and purchase plans
+
+
+-- Platform configuration, repair orders, dispatch and returned devices
+
+
+-- Yearly inspection, checks, deliveries, certificates and unqualified records
+

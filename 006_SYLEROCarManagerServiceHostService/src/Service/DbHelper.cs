@@ -36,6 +36,73 @@ namespace SYLERO.CarManager.ServiceHost.Service
         }
 
         /// <summary>
+        /// The rows of a query, mapped to T.
+        /// </summary>
+        public static List<T> Query<T>(string sql, object param = null)
+        {
+            using (var conn = GetConnection())
+            {
+                return conn.Query<T>(sql, param).ToList();
+            }
+        }
+
+        /// <summary>
+        /// The first row of a query, or null.
+        /// </summary>
+        public static T QueryFirst<T>(string sql, object param = null)
+        {
+            return Query<T>(sql, param).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// The first column of the first row of a query, such as a COUNT(*).
+        /// </summary>
+        public static T Scalar<T>(string sql, object param = null)
+        {
+            using (var conn = GetConnection())
+            {
+                return conn.ExecuteScalar<T>(sql, param);
+            }
+        }
+
+        /// <summary>
+        /// Runs a statement (once per element where param is a list) and returns the rows it
+        /// changed.
+        /// </summary>
+        public static int Execute(string sql, object param = null)
+        {
+            using (var conn = GetConnection())
+            {
+                return conn.Execute(sql, param);
+            }
+        }
+
+        /// <summary>
+        /// Runs an INSERT and returns the new row's id.
+        /// </summary>
+        public static int Insert(string sql, object param)
+        {
+            return Scalar<int>(sql + "; SELECT CAST(SCOPE_IDENTITY() AS INT)", param);
+        }
+
+        /// <summary>
+        /// Runs work in one transaction, committed when work returns and rolled back when it throws.
+        /// </summary>
+        public static T InTransaction<T>(System.Func<IDbConnection, IDbTransaction, T> work)
+        {
+            using (var conn = GetConnection())
+            {
+                conn.Open();
+                using (var transaction = conn.BeginTransaction())
+                {
+                    T result = work(conn, transaction);
+                    transaction.Commit();
+                    return result;
+                }
+            }
+        }
+
+        /// <summary>
         /// One page of rows (pageIndex counts from 1) and, in totalCount, the number of all rows
         /// that match. from, where and orderBy are SQL text; their values go in param.
         /// </summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dapper;
 using SYLERO.CarManager.ServiceHost.Entity;
 using SYLERO.CarManager.ServiceHost.IService;
 
@@ -9,10 +8,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
     {
         public IEnumerable<StaffInfo> GetAllStaffInfos()
         {
-            using (var conn = DbHelper.GetConnection())
-            {
-                return conn.Query<StaffInfo>("SELECT * FROM StaffInfo");
-            }
+            return DbHelper.Query<StaffInfo>("SELECT * FROM StaffInfo");
         }
     }
 }

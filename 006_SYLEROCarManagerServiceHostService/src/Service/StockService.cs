@@ -1,4 +1,3 @@
-using Dapper;
 using SYLERO.CarManager.ServiceHost.IService;
 
 namespace SYLERO.CarManager.ServiceHost.Service
@@ -12,11 +11,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
         /// </summary>
         public void CheckedStock()
         {
-            using (var conn = DbHelper.GetConnection())
-            {
-                conn.Execute("INSERT INTO StockInfo (DeviceId, Num) SELECT DISTINCT DeviceId, 0 FROM DeviceStock WHERE DeviceId NOT IN (SELECT DeviceId FROM StockInfo)");
-                conn.Execute("UPDATE StockInfo SET Num = (SELECT COUNT(*) FROM DeviceStock WHERE DeviceStock.DeviceId = StockInfo.DeviceId AND DeviceStock.IsOutStock = 0 AND DeviceStock.IsScrap = 0)");
-            }
+            DbHelper.Execute("INSERT INTO StockInfo (DeviceId, Num) SELECT DISTINCT DeviceId, 0 FROM DeviceStock WHERE DeviceId NOT IN (SELECT DeviceId FROM StockInfo)");
+            DbHelper.Execute("UPDATE StockInfo SET Num = (SELECT COUNT(*) FROM DeviceStock WHERE DeviceStock.DeviceId = StockInfo.DeviceId AND DeviceStock.IsOutStock = 0 AND DeviceStock.IsScrap = 0)");
         }
     }
 }

@@ -1,5 +1,3 @@
-using System.Linq;
-using Dapper;
 using SYLERO.CarManager.ServiceHost.Entity;
 using SYLERO.CarManager.ServiceHost.IService;
 
@@ -12,10 +10,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         /// </summary>
         public FTPHostInfo GetFTPHostInfo()
         {
-            using (var conn = DbHelper.GetConnection())
-            {
-                return conn.Query<FTPHostInfo>("SELECT * FROM FTPHostInfo ORDER BY Id DESC").FirstOrDefault();
-            }
+            return DbHelper.QueryFirst<FTPHostInfo>("SELECT * FROM FTPHostInfo ORDER BY Id DESC");
         }
 
         /// <summary>
@@ -23,10 +18,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         /// </summary>
         public VersionInfo GetVersionInfo(int type)
         {
-            using (var conn = DbHelper.GetConnection())
-            {
-                return conn.Query<VersionInfo>("SELECT * FROM VersionInfo WHERE Type = @Type ORDER BY Id DESC", new { Type = type }).FirstOrDefault();
-            }
+            return DbHelper.QueryFirst<VersionInfo>("SELECT * FROM VersionInfo WHERE Type = @Type ORDER BY Id DESC", new { Type = type });
         }
     }
 }
