@@ -4,26 +4,42 @@
 CREATE TABLE StaffInfo (
     Id INT IDENTITY(1,1) PRIMARY KEY,
     No NVARCHAR(50),
-    Name NVARCHAR(50)
+    Name NVARCHAR(50),
+    Sex NVARCHAR(10),
+    Phone NVARCHAR(50),
+    Department NVARCHAR(100),
+    Position NVARCHAR(100),
+    Remark NVARCHAR(500)
 );
 
 CREATE TABLE CustomerInfo (
     Id INT IDENTITY(1,1) PRIMARY KEY,
     No NVARCHAR(50),
-    Name NVARCHAR(100)
+    Name NVARCHAR(100),
+    Contact NVARCHAR(50),
+    Phone NVARCHAR(50),
+    Address NVARCHAR(200),
+    Remark NVARCHAR(500)
 );
 
 CREATE TABLE FactoryInfo (
     Id INT IDENTITY(1,1) PRIMARY KEY,
     FactoryNo NVARCHAR(50),
-    FactoryName NVARCHAR(100)
+    FactoryName NVARCHAR(100),
+    Contact NVARCHAR(50),
+    Phone NVARCHAR(50),
+    Address NVARCHAR(200),
+    Remark NVARCHAR(500)
 );
 
 CREATE TABLE ProjectManagement (
     Id INT IDENTITY(1,1) PRIMARY KEY,
     ProjectNo NVARCHAR(50),
     ProjectName NVARCHAR(100),
+    CustomerId INT,
     PersonInChargeId NVARCHAR(50),
+    StartDate DATETIME,
+    Remark NVARCHAR(500),
     Concludingdate DATETIME
 );
 
@@ -81,6 +97,25 @@ CREATE TABLE VersionInfo (
 );
 
 -- Contracts and memorandums
+CREATE TABLE ContractInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    Name NVARCHAR(100),
+    ProjectId INT,
+    CustomerId INT,
+    Amount DECIMAL(18,2),
+    SigningDate DATETIME,
+    Remark NVARCHAR(500),
+    Concludingdate DATETIME
+);
+
+CREATE TABLE MemorandumInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProductionId INT,
+    PublisherId INT,
+    Content NVARCHAR(MAX),
+    PublishTime DATETIME
+);
 
 
 -- Devices, stock, statistics and void orders

@@ -8,5 +8,9 @@ namespace SYLERO.CarManager.ServiceHost.Entity
         public int Id { get; set; }
         public string No { get; set; }
         public string Name { get; set; }
+        public string Contact { get; set; }
+        public string Phone { get; set; }
+        public string Address { get; set; }
+        public string Remark { get; set; }
     }
 }

@@ -8,5 +8,10 @@ namespace SYLERO.CarManager.ServiceHost.Entity
         public int Id { get; set; }
         public string No { get; set; }
         public string Name { get; set; }
+        public string Sex { get; set; }
+        public string Phone { get; set; }
+        public string Department { get; set; }
+        public string Position { get; set; }
+        public string Remark { get; set; }
     }
 }

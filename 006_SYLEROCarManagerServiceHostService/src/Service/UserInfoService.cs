@@ -12,7 +12,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public UserInfo Login(string userName, string passWord)
         {
-            return DbHelper.QueryFirst<UserInfo>("SELECT * FROM UserInfo WHERE UserName = @UserName AND PassWord = @PassWord",
+            return DbHelper.QueryFirst<UserInfo>("SELECT " + Select + " FROM " + From + " WHERE u.UserName = @UserName AND u.PassWord = @PassWord",
                 new { UserName = userName, PassWord = passWord });
         }
 
