@@ -22,10 +22,15 @@ namespace SYLERO.CarManager.ServiceHost.Common.Helpers
             get { return instance; }
         }
 
+        /// <summary>
+        /// Listens on every address of the port, as the Web API's self-host does, so that a client
+        /// on this machine reaches it at 127.0.0.1 as well as at ip.
+        /// </summary>
         public void StartSocket(string ip, int port)
         {
-            listener = new TcpListener(IPAddress.Parse(ip), port);
+            listener = new TcpListener(IPAddress.Any, port);
             listener.Start();
+            LogHelper.WriteLog(LogLevelEnum.Info, string.Format("socket {0}:{1}", ip, port));
             new Thread(() =>
             {
                 while (true)

@@ -47,7 +47,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     DirectoryInfo di = new DirectoryInfo(root);
                     foreach (var fi in di.GetFiles())
                     {
-                        if (item.Value.Replace(root + "\\", "").ToString() == fi.Name)
+                        if (item.Value.Replace(root + Path.DirectorySeparatorChar, "").ToString() == fi.Name)
                         {
                             fi.MoveTo(root + "\\" + fileName);
                         }

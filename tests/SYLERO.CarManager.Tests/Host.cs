@@ -27,7 +27,11 @@ namespace SYLERO.CarManager.Tests
         public readonly string Dir = Path.Combine(Path.GetTempPath(), "carmanager-" + Guid.NewGuid().ToString("N"));
         public readonly int SqlPort = FreePort();
         public readonly int Port = FreePort();
-        public readonly string Ip;
+        /// <summary>
+        /// The Web API and the socket listen on every address of their ports: the tests reach
+        /// them on this machine's loopback.
+        /// </summary>
+        public readonly string Ip = "127.0.0.1";
         public readonly HttpClient Http = new HttpClient { Timeout = TimeSpan.FromSeconds(60) };
         private Process sql;
         private Process start;
@@ -45,7 +49,6 @@ namespace SYLERO.CarManager.Tests
             Directory.CreateDirectory(Dir);
             foreach (var file in Directory.GetFiles(Bin))
                 File.Copy(file, Path.Combine(Dir, Path.GetFileName(file)));
-            Ip = Dns.GetHostEntry(Dns.GetHostName()).AddressList.Last(a => a.AddressFamily == AddressFamily.InterNetwork).ToString();
             StartSql();
             seed?.Invoke(this);
             string config = Path.Combine(Dir, "SYLERO.CarManager.ServiceHost.Start.exe.config");

@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.ServiceProcess;
 using CarManagerWindowsService;
 using Xunit;
 
@@ -24,17 +23,40 @@ namespace SYLERO.CarManager.Tests
             Directory.Delete(dir, true);
         }
 
+        /// <summary>
+        /// Runs Service1 in a domain whose base folder is the test output with its closing
+        /// separator, as a service process has it (the test runner's own domain has none).
+        /// </summary>
+        public class ServiceRunner : MarshalByRefObject
+        {
+            private readonly Service1 service = new Service1();
+
+            public int Start()
+            {
+                typeof(Service1).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { new string[0] });
+                return ((Process)typeof(Service1).GetField("_curenntProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service)).Id;
+            }
+
+            public void Stop()
+            {
+                typeof(Service1).GetMethod("OnStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, null);
+            }
+        }
+
         [Fact]
         public void OnStartStartsTheHostFromItsFolderAndOnStopEndsIt()
         {
-            var service = new Service1();
-            typeof(Service1).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { new string[0] });
-            var host = (Process)typeof(Service1).GetField("_curenntProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
-            Assert.False(host.HasExited);
-            Assert.Contains(AppDomain.CurrentDomain.BaseDirectory + "SYLERO.CarManager.ServiceHost.Start.exe", File.ReadAllText("/proc/" + host.Id + "/cmdline").Replace('\0', ' '));
+            string dir = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            var domain = AppDomain.CreateDomain("service", null, new AppDomainSetup { ApplicationBase = dir });
+            var runner = (ServiceRunner)domain.CreateInstanceFromAndUnwrap(typeof(ServiceRunner).Assembly.Location, typeof(ServiceRunner).FullName);
 
-            typeof(Service1).GetMethod("OnStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, null);
+            var host = Process.GetProcessById(runner.Start());
+            Assert.False(host.HasExited);
+            Assert.Contains(dir + "SYLERO.CarManager.ServiceHost.Start.exe", File.ReadAllText("/proc/" + host.Id + "/cmdline").Replace('\0', ' '));
+
+            runner.Stop();
             Assert.True(host.WaitForExit(10000));
+            AppDomain.Unload(domain);
         }
     }
 }

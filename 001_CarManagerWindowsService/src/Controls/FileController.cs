@@ -44,7 +44,7 @@ namespace CarManagerWindowsService.Controls
                     var files = dir.GetFiles();
                     foreach (FileInfo f in files)
                     {
-                        if (file.Value.Replace(root + "\\", "").ToString() == f.Name)
+                        if (file.Value.Replace(root + Path.DirectorySeparatorChar, "").ToString() == f.Name)
                         {
                             f.MoveTo(root + "\\" + Path.GetFileName(file.Key.Trim('"')));
                         }
