@@ -93,6 +93,324 @@ CREATE TABLE VersionInfo (
 
 
 -- Plans, plan tasks, plan teams and purchase plans
+CREATE TABLE PlanInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProjectId INT,
+    ProjectName NVARCHAR(100),
+    No NVARCHAR(50),
+    Name NVARCHAR(100),
+    PlatformCarConfigId INT,
+    CarNo NVARCHAR(50),
+    AplicationId INT,
+    AplicationName NVARCHAR(50),
+    ApplicationDate DATETIME,
+    PlanStartTime DATETIME,
+    PlanEndTime DATETIME,
+    EndTime DATETIME,
+    ApproveId INT,
+    ApproveName NVARCHAR(50),
+    ApproveDate DATETIME,
+    Type INT,
+    EstimateWorkload INT,
+    Status INT,
+    IsHistory BIT,
+    HistoryPlanId INT,
+    RebackReason NVARCHAR(500),
+    ApplyKnotRemark NVARCHAR(500),
+    KnotRebackReason NVARCHAR(500),
+    CreatDate DATETIME,
+    KnotTime DATETIME,
+    Extend INT,
+    ExtendEx NVARCHAR(500)
+);
+
+CREATE TABLE PlanSystemInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlanId INT,
+    No NVARCHAR(50),
+    SystemId INT,
+    SystemNo NVARCHAR(50),
+    SystemName NVARCHAR(100),
+    ProductionSystemId INT,
+    PlatformCarConfigId INT,
+    TypeId INT,
+    TypeName NVARCHAR(50),
+    FactoryId INT,
+    FactoryName NVARCHAR(100),
+    InstallPersonId INT,
+    InstallPersonName NVARCHAR(50),
+    InstallDate DATETIME,
+    Number INT,
+    Extend INT
+);
+
+CREATE TABLE PlanSystemInerTypeInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformSystemInfoId INT,
+    Name NVARCHAR(100),
+    TypeName NVARCHAR(50),
+    Type INT,
+    Extend INT,
+    ExtendEx NVARCHAR(500)
+);
+
+CREATE TABLE PlanSystemDeviceInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InnerTypeId INT,
+    PlatformSystemId INT,
+    ProductionDeviceId INT,
+    No NVARCHAR(50),
+    DeviceId INT,
+    DeviceNo NVARCHAR(50),
+    DeviceModel NVARCHAR(100),
+    DeviceName NVARCHAR(100),
+    Brand NVARCHAR(100),
+    Unit NVARCHAR(20),
+    Num INT,
+    StaffId INT,
+    StaffName NVARCHAR(50)
+);
+
+CREATE TABLE PlanSystemDocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InerTypeId INT,
+    DocmmentId INT,
+    ProductionDocmentId INT,
+    Name NVARCHAR(200),
+    TypeId INT,
+    TypeName NVARCHAR(50),
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Remark NVARCHAR(500)
+);
+
+CREATE TABLE PlanSystemSoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InerTypeId INT,
+    SoftWareId INT,
+    ProductionSoftWareId INT,
+    Name NVARCHAR(200),
+    Version NVARCHAR(50),
+    TypeId INT,
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Describe NVARCHAR(500)
+);
+
+CREATE TABLE PlanGroupInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlanId INT,
+    PlatformCarConfigId INT,
+    Type INT,
+    Name NVARCHAR(100),
+    Extend INT,
+    ExtendEx NVARCHAR(500)
+);
+
+CREATE TABLE PlanEquipmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    DeviceId INT,
+    Name NVARCHAR(100),
+    No NVARCHAR(50),
+    Model NVARCHAR(100),
+    SerialNumber NVARCHAR(100),
+    ServiceTime DATETIME,
+    MainParameter NVARCHAR(500),
+    Postion NVARCHAR(100),
+    Extend INT,
+    ExtendEx NVARCHAR(500)
+);
+
+CREATE TABLE PlanParameterInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGroupId INT,
+    ProductionSystemNo NVARCHAR(50),
+    ProductionSystemName NVARCHAR(100),
+    EquipmentName NVARCHAR(100),
+    EquipmentNo NVARCHAR(50),
+    ItemName NVARCHAR(100),
+    ItemValue NVARCHAR(500),
+    DefineStaffId INT,
+    SetDate DATETIME,
+    Remark NVARCHAR(500),
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    FileSize FLOAT
+);
+
+CREATE TABLE PlanDocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    DocmentId INT,
+    Name NVARCHAR(200),
+    TypeId INT,
+    TypeName NVARCHAR(50),
+    StaffId INT,
+    StaffName NVARCHAR(50),
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Remark NVARCHAR(500),
+    UpTime DATETIME
+);
+
+CREATE TABLE PlanSoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    SoftWareId INT,
+    Name NVARCHAR(200),
+    Version NVARCHAR(50),
+    TypeId INT,
+    TypeName NVARCHAR(50),
+    StaffId INT,
+    StaffName NVARCHAR(50),
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Describe NVARCHAR(500)
+);
+
+CREATE TABLE PlanYearlySpectionItemInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    GroupId INT,
+    ItemName NVARCHAR(100),
+    Content NVARCHAR(MAX),
+    Remark NVARCHAR(500)
+);
+
+CREATE TABLE PlanTaskInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlanId INT,
+    Name NVARCHAR(100),
+    Describe NVARCHAR(MAX),
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    FileSize FLOAT,
+    AssignPersonId INT,
+    AssignPersonName NVARCHAR(50),
+    AssignDate DATETIME,
+    ChargerId INT,
+    ChargerName NVARCHAR(50),
+    PlanStartDate DATETIME,
+    PlanEndDate DATETIME,
+    StartData DATETIME,
+    EndDate DATETIME,
+    Status INT,
+    RejectReason NVARCHAR(500),
+    IsDelete BIT,
+    IsChangeTask BIT,
+    HistoryId INT,
+    Address NVARCHAR(200),
+    Extend INT,
+    ExtendEx NVARCHAR(500)
+);
+
+CREATE TABLE PlanTaskFileInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlanTaskId INT,
+    UpPersonId INT,
+    UpPersonName NVARCHAR(50),
+    FileName NVARCHAR(200),
+    FileSize FLOAT,
+    Type INT,
+    FilePath NVARCHAR(500),
+    IsDelete INT,
+    HistoryId INT
+);
+
+CREATE TABLE PlanChangeEquipMentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlanTaskId INT,
+    GroupId INT,
+    OldeName NVARCHAR(100),
+    NewName NVARCHAR(100),
+    OldeNo NVARCHAR(50),
+    NewNo NVARCHAR(50),
+    OldModel NVARCHAR(100),
+    NewModel NVARCHAR(100),
+    ObjId INT,
+    NewObjId INT,
+    OldBrand NVARCHAR(100),
+    NewBrand NVARCHAR(100),
+    FK_Id INT,
+    PlatSystemId INT,
+    InerTypeId INT,
+    Operation INT,
+    Type INT,
+    OldSerialNumber NVARCHAR(100),
+    NewSerialNumber NVARCHAR(100),
+    MainParameter NVARCHAR(500),
+    StaffId INT
+);
+
+CREATE TABLE PlanTeamInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlanId INT,
+    Name NVARCHAR(100),
+    CreatTime DATETIME,
+    Extend INT,
+    ExtendEx NVARCHAR(500)
+);
+
+CREATE TABLE PlanTeamMenber (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlanTeamId INT,
+    StaffId INT,
+    StaffName NVARCHAR(50),
+    IsCharger BIT,
+    Extend INT,
+    ExtendEx NVARCHAR(500)
+);
+
+CREATE TABLE PurchasePlanInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    Name NVARCHAR(100),
+    Department NVARCHAR(100),
+    ApplicationId INT,
+    ApplicationName NVARCHAR(50),
+    CreatDate DATETIME,
+    ApplicationDate DATETIME,
+    ApproveId INT,
+    ApproveName NVARCHAR(50),
+    ApproveDate DATETIME,
+    Status INT,
+    RebackeResion NVARCHAR(500),
+    PurchaseType NVARCHAR(50)
+);
+
+CREATE TABLE PurchasePlanDeviceInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PurchasePlanId INT,
+    DeviceTypeId INT,
+    DeviceType NVARCHAR(50),
+    DeviceNo NVARCHAR(50),
+    DeviceName NVARCHAR(100),
+    Brand NVARCHAR(100),
+    FactoryId INT,
+    FactoryName NVARCHAR(100),
+    Model NVARCHAR(100),
+    TechnicalConditions NVARCHAR(MAX),
+    Unit NVARCHAR(20),
+    Price DECIMAL(18,2),
+    Num INT,
+    TotalPrice DECIMAL(18,2),
+    ArrivalAddress NVARCHAR(200),
+    DateOfArrival DATETIME,
+    ProjectId INT,
+    ProjecetName NVARCHAR(100),
+    ProjectNo NVARCHAR(50),
+    ApplictionId INT,
+    ApplictionName NVARCHAR(50),
+    ReMark NVARCHAR(500),
+    PotentialSuppliersId INT,
+    PotentialSuppliers NVARCHAR(100),
+    PotentialSuppliersContact NVARCHAR(50),
+    PotentialSuppliersPhone NVARCHAR(50),
+    Status INT,
+    ContractNo NVARCHAR(50),
+    OrderNo NVARCHAR(50),
+    RealArrivalDate DATETIME
+);
 
 
 -- Platform configuration, repair orders, dispatch and returned devices

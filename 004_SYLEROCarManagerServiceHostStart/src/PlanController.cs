@@ -461,15 +461,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         switch (_inerType.Type)
                         {
                             //3.2.1如果是文档
-                            case InrgroupType.Document:
+                            case InrgroupType.Docment:
                                 _inerType.PlatformSystemDocmentInfos = _planService.GetPlatformSystemDocmentInfosByInerTypeId(_inerType.Id).ToList();
                                 break;
                             //3.2.2如果是设备
-                            case InrgroupType.Device:
+                            case InrgroupType.Hardware:
                                 _inerType.PlatformSystemDeviceInfos = _planService.GetPlatformSystemDeviceInfosByInerTypeId(_inerType.Id).ToList();
                                 break;
                             //3.2.3如果是软件
-                            case InrgroupType.SoftWare:
+                            case InrgroupType.Software:
                                 _inerType.PlatformSystemSoftWareInfos = _planService.GetPlatformSystemSoftWareInfosByInerTypeId(_inerType.Id).ToList();
                                 break;
                         }
@@ -492,11 +492,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     switch (group.Type)
                     {
                         //5.1设备装配
-                        case PlatGroupType.Equipment:
+                        case PlatGroupType.Device:
                             group.PlatformEquipmentInfos = _planService.GetPlatformEquipmentInfosByGroupId(group.Id).ToList();
                             break;
                         //5.2文书装配
-                        case PlatGroupType.Document:
+                        case PlatGroupType.Docment:
                             group.DocmentInfos = _planService.GetPlatformDocmentInfosByGroupId(group.Id).ToList();
                             break;
                         //5.3参数装配
@@ -508,24 +508,24 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                             group.SoftWareInfos = _planService.GetPlatformSoftWareInfosByGroupId(group.Id).ToList();
                             break;
                         //5.5维修任务
-                        case PlatGroupType.RepairTask:
+                        case PlatGroupType.ChangeEquipMent:
                             group.RepairEquipmentInfos = _planService.GetRepairEquipmentInfosByGrouId(group.Id).ToList();
 
                             break;
                         //5.6维护任务
-                        case PlatGroupType.MaintainTask:
+                        case PlatGroupType.Task:
                             group.PlanTaskInfos = _planService.GetPlanTaskInfosByGroupId(group.Id).ToList();
                             group.PlanTaskInfos.ForEach(t =>
                             {
                                 switch (plan.Type)
                                 {
-                                    case PlanType.Install:
+                                    case PlanType.InstallPlan:
                                         t.TaskType = "安装任务";
                                         break;
-                                    case PlanType.Maintain:
+                                    case PlanType.Repair:
                                         t.TaskType = "维护任务";
                                         break;
-                                    case PlanType.YearlySpection:
+                                    case PlanType.YearInspection:
                                         t.TaskType = "年检任务";
                                         break;
                                     default:
@@ -534,7 +534,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                             });
                             break;
                         //5.7年检任务
-                        case PlatGroupType.ConfigYearlyInfo:
+                        case PlatGroupType.YearlyItem:
                             group.YearlySpectionItemInfos = _planService.GetYearlySpectionItemInfosByGroupId(group.Id).ToList();
                             break;
                     }
