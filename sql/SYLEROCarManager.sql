@@ -87,6 +87,95 @@ CREATE TABLE VersionInfo (
 
 
 -- Documents, software, platforms and systems
+CREATE TABLE DocmentType (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    TypeName NVARCHAR(100)
+);
+
+CREATE TABLE DocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Name NVARCHAR(200),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FileIcon NVARCHAR(200),
+    FTPPath NVARCHAR(500),
+    Remark NVARCHAR(MAX),
+    UpTime DATETIME,
+    IsDelete INT,
+    Extend INT,
+    IsHistory BIT,
+    HistoryDocmentInfoId INT
+);
+
+CREATE TABLE SoftWareType (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    TypeName NVARCHAR(100)
+);
+
+CREATE TABLE SoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Name NVARCHAR(200),
+    Version NVARCHAR(50),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FileIcon NVARCHAR(200),
+    FTPPath NVARCHAR(500),
+    Describe NVARCHAR(MAX),
+    Maintenancer NVARCHAR(50),
+    Phone NVARCHAR(50),
+    MobilePhone NVARCHAR(50),
+    IsDelete INT,
+    Extend INT,
+    IsHistory BIT,
+    OperaString NVARCHAR(MAX),
+    HistorySoftWareInfoId INT
+);
+
+CREATE TABLE PlatformCarType (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    TypeName NVARCHAR(100)
+);
+
+CREATE TABLE PlatformCarInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    TypeId INT,
+    Name NVARCHAR(100),
+    Abbreviation NVARCHAR(50),
+    Model NVARCHAR(100),
+    FactoryId INT,
+    PlatformCarContacts NVARCHAR(50),
+    PlatContactPhone NVARCHAR(50),
+    PlatContactMobilePhone NVARCHAR(50),
+    PlatModel NVARCHAR(100),
+    PlatPurchaseDate DATETIME,
+    RepairDay DATETIME
+);
+
+CREATE TABLE SystemType (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    TypeName NVARCHAR(100)
+);
+
+CREATE TABLE SystemInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    Name NVARCHAR(100),
+    Model NVARCHAR(100),
+    TypeId INT,
+    FactoryId INT,
+    DefinePersonId INT,
+    AplicateDate DATETIME,
+    ApproverId INT,
+    ApproveDate DATETIME,
+    RebackeReson NVARCHAR(MAX),
+    ReviseRemark NVARCHAR(MAX),
+    IsEnable BIT,
+    Status INT,
+    SystemId INT
+);
 
 
 -- Production, production knots, project teams and manufacture

@@ -1,3 +1,4 @@
+using Enums = SYLERO.CarManager.ServiceHost.Common.Enums;
 using SYLERO.CarManager.ServiceHost.IService;
 using SYLERO.CarManager.ServiceHost.Model;
 using SYLERO.CarManager.ServiceHost.Service;

@@ -20,5 +20,9 @@ namespace SYLERO.CarManager.ServiceHost.Entity
         public DateTime UpTime { get; set; }
         public int? IsDelete { get; set; }
         public int? Extend { get; set; }
+        /// <summary>
+        /// 历史版本所属文档的Id（当前版本为0）
+        /// </summary>
+        public int HistoryDocmentInfoId { get; set; }
     }
 }

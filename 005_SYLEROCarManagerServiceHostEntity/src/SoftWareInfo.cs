@@ -21,5 +21,9 @@ namespace SYLERO.CarManager.ServiceHost.Entity
         public string MobilePhone { get; set; }
         public int? IsDelete { get; set; }
         public int? Extend { get; set; }
+        /// <summary>
+        /// 历史版本所属软件的Id（当前版本为0）
+        /// </summary>
+        public int HistorySoftWareInfoId { get; set; }
     }
 }
