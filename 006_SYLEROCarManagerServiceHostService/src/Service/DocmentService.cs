@@ -67,23 +67,22 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public int AddDocmentType(DocmentType info)
         {
-            return DbHelper.Insert("INSERT INTO DocmentType (TypeName) VALUES (@TypeName)", info);
+            return TypeTable<DocmentType>.Add(info);
         }
 
         public bool ModifyDocmentType(DocmentType info)
         {
-            return DbHelper.Execute("UPDATE DocmentType SET TypeName = @TypeName WHERE Id = @Id", info) > 0;
+            return TypeTable<DocmentType>.Modify(info);
         }
 
         public bool DeleteDocmentTypes(List<DocmentType> infos)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-                conn.Execute("DELETE FROM DocmentType WHERE Id = @Id", infos, transaction) == infos.Count);
+            return TypeTable<DocmentType>.Delete(infos);
         }
 
         public IEnumerable<DocmentType> GetAllDocmentTypes()
         {
-            return DbHelper.Query<DocmentType>("SELECT * FROM DocmentType ORDER BY Id");
+            return TypeTable<DocmentType>.GetAll();
         }
     }
 }
