@@ -334,6 +334,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         /// </summary>
         /// <param name="param"></param>
         /// <returns></returns>
+        [HttpPost]
         public CustomResult DeleteTaskFiles(QueryParam param)
         {
             try

@@ -42,12 +42,12 @@ namespace SYLERO.CarManager.Tests
             Assert.Equal(0, (int)c.Post("PlanTask/SavePlanChangeEquipMent", new { PlanTaskId = first, OldeName = "旧", NewName = "新", Operation = 2 })["Code"]);
             var task = c.Get("PlanTask/GetPlanTaskInfoById?id=" + first)["Data"];
             Assert.Equal(1, (int)task["Status"]);
-            Assert.NotNull((string)task["StartData"]);
+            Assert.Equal(System.DateTime.Today, ((System.DateTime)task["StartData"]).Date);
             Assert.Equal(new[] { "a.doc", "b.doc" }, task["PlanTaskFileInfos"].Select(f => (string)f["FileName"]));
             var change = (JObject)task["RepairEquipmentInfos"].Single();
             change["NewName"] = "更新";
             Assert.Equal(0, (int)c.Post("PlanTask/SavePlanChangeEquipMent", change)["Code"]);
-            Assert.Equal(0, (int)c.Post("PlanTask/DeleteTaskFiles", new[] { task["PlanTaskFileInfos"][0] })["Code"]);
+            Assert.Equal(0, (int)c.Post("PlanTask/DeleteTaskFiles", new JArray(task["PlanTaskFileInfos"][0]))["Code"]);
             var details = c.Get("PlanTask/GetPlanTasksByPlanInfoID?pageIndex=1&pageSize=10&planInfoId=" + plan)["Data"];
             Assert.Equal("b.doc", (string)details[0]["PlanTaskFileInfos"].Single()["FileName"]);
             Assert.Equal("更新", (string)details[0]["RepairEquipmentInfos"].Single()["NewName"]);

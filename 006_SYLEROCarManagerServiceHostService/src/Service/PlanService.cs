@@ -66,15 +66,15 @@ namespace SYLERO.CarManager.ServiceHost.Service
             Fill(old);
             old.IsHistory = true;
             old.HistoryPlanId = old.Id;
+            var kept = plan.PlanGroupInfos.Where(g => g.Id > 0).Select(g => g.Id).ToList();
+            var gone = old.PlanGroupInfos.Where(g => !kept.Contains(g.Id)).Select(g => new { g.Id, PlanId = plan.Id }).ToList();
             return DbHelper.InTransaction((conn, tx) =>
             {
                 InsertPlan(conn, tx, old);
                 if (conn.Execute("UPDATE PlanInfo SET " + PlanDb.Set(ModifyCols) + " WHERE Id = @Id", PlanDb.Params(plan), tx) == 0)
                     return false;
                 conn.Execute(DeleteSystems + "; " + DeleteGroupItems, new { PlanId = plan.Id }, tx);
-                var kept = plan.PlanGroupInfos.Where(g => g.Id > 0).Select(g => g.Id).ToList();
-                foreach (var gone in old.PlanGroupInfos.Where(g => !kept.Contains(g.Id)))
-                    conn.Execute("DELETE FROM PlanGroupInfo WHERE Id = @Id AND PlanId = @PlanId", new { gone.Id, PlanId = plan.Id }, tx);
+                conn.Execute("DELETE FROM PlanGroupInfo WHERE Id = @Id AND PlanId = @PlanId", gone, tx);
                 SaveTree(conn, tx, plan.Id, plan, true);
                 return true;
             });
@@ -323,17 +323,18 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         /// <summary>
         /// Inserts the plan's systems and the items of its groups; the groups themselves are
-        /// inserted, or where keepGroups and a group has an id, updated in place.
+        /// inserted, or where keepGroups and a group has an id, updated in place. The new ids are
+        /// set on the systems, inner types and groups.
         /// </summary>
         private static void SaveTree(IDbConnection conn, IDbTransaction tx, int planId, ResPlanInfo plan, bool keepGroups)
         {
             foreach (var system in plan.PlatformSystemInfos ?? new List<PlatformSystemInfo>())
             {
-                int systemId = PlanDb.Insert(conn, tx, "PlanSystemInfo", SystemCols, system, new { PlanId = planId });
+                int systemId = system.Id = PlanDb.Insert(conn, tx, "PlanSystemInfo", SystemCols, system, new { PlanId = planId });
                 foreach (var inerType in system.PlatformSystemInerTypeInfos ?? new List<PlatformSystemInerTypeInfo>())
                 {
                     inerType.PlatformSystemInfoId = systemId;
-                    int id = PlanDb.Insert(conn, tx, "PlanSystemInerTypeInfo", InerTypeCols, inerType);
+                    int id = inerType.Id = PlanDb.Insert(conn, tx, "PlanSystemInerTypeInfo", InerTypeCols, inerType);
                     PlanDb.InsertAll(conn, tx, "PlanSystemDeviceInfo", SystemDeviceCols, inerType.PlatformSystemDeviceInfos, d => { d.InnerTypeId = id; d.PlatformSystemId = systemId; });
                     PlanDb.InsertAll(conn, tx, "PlanSystemDocmentInfo", SystemDocmentCols, inerType.PlatformSystemDocmentInfos, d => d.InerTypeId = id);
                     PlanDb.InsertAll(conn, tx, "PlanSystemSoftWareInfo", SystemSoftWareCols, inerType.PlatformSystemSoftWareInfos, s => s.InerTypeId = id);
@@ -344,7 +345,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 group.PlanId = planId;
                 int id = group.Id;
                 if (!keepGroups || id <= 0 || conn.Execute("UPDATE PlanGroupInfo SET " + PlanDb.Set(GroupCols) + " WHERE Id = @Id AND PlanId = @PlanId", PlanDb.Params(group), tx) == 0)
-                    id = PlanDb.Insert(conn, tx, "PlanGroupInfo", GroupCols, group);
+                    id = group.Id = PlanDb.Insert(conn, tx, "PlanGroupInfo", GroupCols, group);
                 PlanDb.InsertAll(conn, tx, "PlanEquipmentInfo", EquipmentCols, group.PlatformEquipmentInfos, e => e.PlatformConfigGorupId = id);
                 PlanDb.InsertAll(conn, tx, "PlanParameterInfo", ParameterCols, group.PlatformParameterInfos, p => p.PlatformConfigGroupId = id);
                 PlanDb.InsertAll(conn, tx, "PlanDocmentInfo", DocmentCols, group.DocmentInfos, d => d.PlatformConfigGorupId = id);

@@ -63,7 +63,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool ModifyPurchasePlanDeviceInfo(PurchasePlanDeviceInfo info)
         {
-            return DbHelper.Execute("UPDATE PurchasePlanDeviceInfo SET " + PlanDb.Set(DeviceCols.Replace("PurchasePlanId, ", "")) + " WHERE Id = @Id", PlanDb.Params(info)) > 0;
+            return DbHelper.Execute("UPDATE PurchasePlanDeviceInfo SET " + PlanDb.Set(DeviceCols.Replace("PurchasePlanId, ", "").Replace(" Status,", "")) + " WHERE Id = @Id", PlanDb.Params(info)) > 0;
         }
 
         public PurchasePlanInfo GetPurchasePlanInfosbyPlanId(int id)
