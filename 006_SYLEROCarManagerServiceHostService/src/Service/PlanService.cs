@@ -66,7 +66,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             Fill(old);
             old.IsHistory = true;
             old.HistoryPlanId = old.Id;
-            var kept = plan.PlanGroupInfos.Where(g => g.Id > 0).Select(g => g.Id).ToList();
+            var kept = (plan.PlanGroupInfos ?? new List<PlanGroupInfo>()).Where(g => g.Id > 0).Select(g => g.Id).ToList();
             var gone = old.PlanGroupInfos.Where(g => !kept.Contains(g.Id)).Select(g => new { g.Id, PlanId = plan.Id }).ToList();
             return DbHelper.InTransaction((conn, tx) =>
             {
