@@ -44,7 +44,7 @@ namespace SYLERO.CarManager.Tests
         /// Starts the stand-in, lets seed write rows before the host loads them, then starts the
         /// host and waits until it has opened its Web API.
         /// </summary>
-        public Host(Action<Host> seed)
+        protected Host(Action<Host> seed)
         {
             Directory.CreateDirectory(Dir);
             foreach (var file in Directory.GetFiles(Bin))
