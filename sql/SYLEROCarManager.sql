@@ -100,3 +100,129 @@ CREATE TABLE VersionInfo (
 
 -- Yearly inspection, checks, deliveries, certificates and unqualified records
 
+CREATE TABLE YearlySpectionOfTemplateInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    Name NVARCHAR(100),
+    SystemId INT,
+    ProductionSystemNo NVARCHAR(50),
+    ProductionSystemName NVARCHAR(100),
+    ProductionSystemModel NVARCHAR(100),
+    ProductionSystemTypeId INT,
+    ProductionSystemTypeName NVARCHAR(100),
+    DefineId INT,
+    DefineName NVARCHAR(100),
+    FactoryId INT,
+    FactoryName NVARCHAR(100),
+    Status INT,
+    ApplicationId INT,
+    ApplicationName NVARCHAR(50),
+    AppliactionDate DATETIME,
+    ApproveId INT,
+    ApproveName NVARCHAR(50),
+    ApproveDate DATETIME,
+    HistoryId INT,
+    RebackReasson NVARCHAR(500)
+);
+
+CREATE TABLE YearlyInspectionGroupInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    TemplateId INT,
+    Name NVARCHAR(100),
+    HistoryId INT
+);
+
+CREATE TABLE YearlySpectionItemInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    GroupId INT,
+    ItemName NVARCHAR(100),
+    Content NVARCHAR(MAX),
+    Remark NVARCHAR(500),
+    HistoryId INT
+);
+
+CREATE TABLE CertificateInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    ProductionId INT,
+    SystemId INT,
+    StaffId INT,
+    IssueDate DATETIME,
+    Content NVARCHAR(MAX),
+    Remark NVARCHAR(500)
+);
+
+CREATE TABLE CheckInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    CertificateId INT,
+    ProductionId INT,
+    SystemId INT,
+    StaffId INT,
+    ChargerId INT,
+    CheckDate DATETIME,
+    Result NVARCHAR(MAX),
+    Remark NVARCHAR(500),
+    IsSure BIT,
+    SureDate DATETIME
+);
+
+CREATE TABLE CheckFileInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    CheckId INT,
+    FileName NVARCHAR(200),
+    FTPPath NVARCHAR(500),
+    FileSize INT,
+    UpTime DATETIME
+);
+
+CREATE TABLE DeliverInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    ProductionId INT,
+    SystemId INT,
+    CertificateId INT,
+    CustomerId INT,
+    StaffId INT,
+    DeliverDate DATETIME,
+    Address NVARCHAR(200),
+    Remark NVARCHAR(500),
+    IsSure BIT,
+    SureDate DATETIME
+);
+
+CREATE TABLE DeliverFileInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DeliverId INT,
+    Type INT,
+    FileName NVARCHAR(200),
+    FTPPath NVARCHAR(500),
+    FileSize INT,
+    UpTime DATETIME
+);
+
+CREATE TABLE UnqualifiedInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DeviceId INT,
+    DeviceName NVARCHAR(100),
+    DeviceModel NVARCHAR(100),
+    DeviceNo NVARCHAR(100),
+    FactoryId INT,
+    FactoryName NVARCHAR(100),
+    Source INT,
+    QualityInspectorId INT,
+    QualityInspectorName NVARCHAR(50),
+    Status INT,
+    QulityContent NVARCHAR(MAX),
+    DelContent NVARCHAR(MAX),
+    PurechaseId INT,
+    PurechaseName NVARCHAR(50),
+    InStorerageId INT,
+    MaterialId INT,
+    PlatformId INT,
+    PlatformNo NVARCHAR(50),
+    PlatformName NVARCHAR(100),
+    CreateDateTime DATETIME,
+    QualityDateTime DATETIME,
+    DealDateTime DATETIME,
+    Num INT
+);
