@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
-using Dapper;
 using SYLERO.CarManager.ServiceHost.Entity;
 using SYLERO.CarManager.ServiceHost.IService;
 using SYLERO.CarManager.ServiceHost.Model;
@@ -12,38 +10,24 @@ namespace SYLERO.CarManager.ServiceHost.Service
     {
         private const string Select = "c.*, s.Name AS StaffName, h.Name AS ChargerName";
         private const string From = "CheckInfo c LEFT JOIN StaffInfo s ON s.Id = c.StaffId LEFT JOIN StaffInfo h ON h.Id = c.ChargerId";
-        private const string Columns = "CertificateId = @CertificateId, ProductionId = @ProductionId, SystemId = @SystemId, StaffId = @StaffId, ChargerId = @ChargerId, CheckDate = @CheckDate, Result = @Result, Remark = @Remark";
         private const string InsertFile = "INSERT INTO CheckFileInfo (CheckId, FileName, FTPPath, FileSize, UpTime) VALUES (@CheckId, @FileName, @FTPPath, @FileSize, GETDATE())";
+        private const string DeleteFiles = "DELETE FROM CheckFileInfo WHERE CheckId = @Id";
 
         public bool AddCheckInfo(ResCheckInfo check)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                check.Id = conn.ExecuteScalar<int>("INSERT INTO CheckInfo (CertificateId, ProductionId, SystemId, StaffId, ChargerId, CheckDate, Result, Remark, IsSure) VALUES (@CertificateId, @ProductionId, @SystemId, @StaffId, @ChargerId, @CheckDate, @Result, @Remark, 0); SELECT CAST(SCOPE_IDENTITY() AS INT)", check, transaction);
-                AddFiles(conn, transaction, check);
-                return check.Id > 0;
-            });
+            return RecordFiles.Add("INSERT INTO CheckInfo (CertificateId, ProductionId, SystemId, StaffId, ChargerId, CheckDate, Result, Remark, IsSure) VALUES (@CertificateId, @ProductionId, @SystemId, @StaffId, @ChargerId, @CheckDate, @Result, @Remark, 0)",
+                check, InsertFile, id => FilesOf(check, id));
         }
 
         public bool ModifyCheckInfo(ResCheckInfo check)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                if (conn.Execute("UPDATE CheckInfo SET " + Columns + " WHERE Id = @Id", check, transaction) == 0)
-                    return false;
-                conn.Execute("DELETE FROM CheckFileInfo WHERE CheckId = @Id", check, transaction);
-                AddFiles(conn, transaction, check);
-                return true;
-            });
+            return RecordFiles.Modify("UPDATE CheckInfo SET CertificateId = @CertificateId, ProductionId = @ProductionId, SystemId = @SystemId, StaffId = @StaffId, ChargerId = @ChargerId, CheckDate = @CheckDate, Result = @Result, Remark = @Remark WHERE Id = @Id",
+                check, DeleteFiles, InsertFile, FilesOf(check, check.Id));
         }
 
         public bool DeleteCheckInfo(List<ResCheckInfo> checkInfos)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                conn.Execute("DELETE FROM CheckFileInfo WHERE CheckId = @Id", checkInfos, transaction);
-                return conn.Execute("DELETE FROM CheckInfo WHERE Id = @Id", checkInfos, transaction) == checkInfos.Count;
-            });
+            return RecordFiles.Delete(DeleteFiles, "DELETE FROM CheckInfo WHERE Id = @Id", checkInfos);
         }
 
         public bool SureChecked(int certificateId)
@@ -62,10 +46,10 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 new { SystemId = systemId }, pageIndex, pageSize, out totalCount));
         }
 
-        private static void AddFiles(IDbConnection conn, IDbTransaction transaction, ResCheckInfo check)
+        private static List<CheckFileInfo> FilesOf(ResCheckInfo check, int id)
         {
-            check.CheckFileInfos.ForEach(f => f.CheckId = check.Id);
-            conn.Execute(InsertFile, check.CheckFileInfos, transaction);
+            check.CheckFileInfos.ForEach(f => f.CheckId = id);
+            return check.CheckFileInfos;
         }
 
         private static List<ResCheckInfo> WithFiles(List<ResCheckInfo> checks)

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Data;
 using System.Linq;
 using Dapper;
 using SYLERO.CarManager.ServiceHost.Entity;
@@ -12,38 +11,23 @@ namespace SYLERO.CarManager.ServiceHost.Service
     {
         private const int DeliverFile = 0;
         private const int ReceivedFile = 1;
-        private const string Columns = "No = @No, ProductionId = @ProductionId, SystemId = @SystemId, CertificateId = @CertificateId, CustomerId = @CustomerId, StaffId = @StaffId, DeliverDate = @DeliverDate, Address = @Address, Remark = @Remark";
         private const string InsertFile = "INSERT INTO DeliverFileInfo (DeliverId, Type, FileName, FTPPath, FileSize, UpTime) VALUES (@DeliverId, @Type, @FileName, @FTPPath, @FileSize, GETDATE())";
 
         public bool AddDeliverInfo(ResDeliverInfo info)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                info.Id = conn.ExecuteScalar<int>("INSERT INTO DeliverInfo (No, ProductionId, SystemId, CertificateId, CustomerId, StaffId, DeliverDate, Address, Remark, IsSure) VALUES (@No, @ProductionId, @SystemId, @CertificateId, @CustomerId, @StaffId, @DeliverDate, @Address, @Remark, 0); SELECT CAST(SCOPE_IDENTITY() AS INT)", info, transaction);
-                AddFiles(conn, transaction, info);
-                return info.Id > 0;
-            });
+            return RecordFiles.Add("INSERT INTO DeliverInfo (No, ProductionId, SystemId, CertificateId, CustomerId, StaffId, DeliverDate, Address, Remark, IsSure) VALUES (@No, @ProductionId, @SystemId, @CertificateId, @CustomerId, @StaffId, @DeliverDate, @Address, @Remark, 0)",
+                info, InsertFile, id => FilesOf(info, id));
         }
 
         public bool ModifyDeliverInfo(ResDeliverInfo info)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                if (conn.Execute("UPDATE DeliverInfo SET " + Columns + " WHERE Id = @Id", info, transaction) == 0)
-                    return false;
-                conn.Execute("DELETE FROM DeliverFileInfo WHERE DeliverId = @Id AND Type = 0", info, transaction);
-                AddFiles(conn, transaction, info);
-                return true;
-            });
+            return RecordFiles.Modify("UPDATE DeliverInfo SET No = @No, ProductionId = @ProductionId, SystemId = @SystemId, CertificateId = @CertificateId, CustomerId = @CustomerId, StaffId = @StaffId, DeliverDate = @DeliverDate, Address = @Address, Remark = @Remark WHERE Id = @Id",
+                info, "DELETE FROM DeliverFileInfo WHERE DeliverId = @Id AND Type = 0", InsertFile, FilesOf(info, info.Id));
         }
 
         public bool DeleteDeliverInfos(List<ResDeliverInfo> infos)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                conn.Execute("DELETE FROM DeliverFileInfo WHERE DeliverId = @Id", infos, transaction);
-                return conn.Execute("DELETE FROM DeliverInfo WHERE Id = @Id", infos, transaction) == infos.Count;
-            });
+            return RecordFiles.Delete("DELETE FROM DeliverFileInfo WHERE DeliverId = @Id", "DELETE FROM DeliverInfo WHERE Id = @Id", infos);
         }
 
         public bool SureDeliverInfo(int id)
@@ -74,10 +58,13 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 new { SystemId = systemId }, pageIndex, pageSize, out total));
         }
 
-        private static void AddFiles(IDbConnection conn, IDbTransaction transaction, ResDeliverInfo info)
+        /// <summary>
+        /// The files sent with the record, as files of the delivery id.
+        /// </summary>
+        private static List<DeliverFileInfo> FilesOf(ResDeliverInfo info, int id)
         {
-            info.DeliverFileInfoes.ForEach(f => { f.DeliverId = info.Id; f.Type = DeliverFile; });
-            conn.Execute(InsertFile, info.DeliverFileInfoes, transaction);
+            info.DeliverFileInfoes.ForEach(f => { f.DeliverId = id; f.Type = DeliverFile; });
+            return info.DeliverFileInfoes;
         }
 
         private static List<ResDeliverInfo> WithFiles(List<ResDeliverInfo> infos)
