@@ -19,6 +19,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
             + " AND (@DefineId = 0 OR DefineId = @DefineId) AND (@Status = 0 OR Status = @Status) AND (@LoginStaffId = 0 OR ApplicationId = @LoginStaffId OR ApproveId = @LoginStaffId)";
         private const string Current = "HistoryId = 0";
         private const string History = "HistoryId > 0 AND (@TemplateId = 0 OR HistoryId = @TemplateId)";
+        private static readonly string DataParams = string.Join(", ", Data.Split(',').Select(c => "@" + c.Trim()));
+        private static readonly string SetData = string.Join(", ", Data.Split(',').Select(c => c.Trim() + " = @" + c.Trim()));
         private const string GroupsOfTemplate = "TemplateId = @Id OR TemplateId IN (SELECT Id FROM " + Table + " WHERE HistoryId = @Id)";
 
         public YearlySpectionOfTemplateInfo GetYearlySpectionOfTemplateInfoById(int id)
@@ -63,7 +65,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             return DbHelper.InTransaction((conn, transaction) =>
             {
                 info.Id = conn.ExecuteScalar<int>("INSERT INTO " + Table + " (" + Data + ", Status, ApplicationId, ApplicationName, AppliactionDate, HistoryId) VALUES ("
-                    + Params(Data) + ", @Status, @ApplicationId, @ApplicationName, GETDATE(), 0); SELECT CAST(SCOPE_IDENTITY() AS INT)", info, transaction);
+                    + DataParams + ", @Status, @ApplicationId, @ApplicationName, GETDATE(), 0); SELECT CAST(SCOPE_IDENTITY() AS INT)", info, transaction);
                 AddGroups(conn, transaction, info);
                 return info.Id;
             });
@@ -80,7 +82,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 var moved = new { Id = info.Id, HistoryId = historyId };
                 conn.Execute("UPDATE YearlyInspectionGroupInfo SET TemplateId = @HistoryId, HistoryId = @HistoryId WHERE TemplateId = @Id", moved, transaction);
                 conn.Execute("UPDATE YearlySpectionItemInfo SET HistoryId = @HistoryId WHERE GroupId IN (SELECT Id FROM YearlyInspectionGroupInfo WHERE TemplateId = @HistoryId)", moved, transaction);
-                conn.Execute("UPDATE " + Table + " SET " + string.Join(", ", Data.Split(',').Select(c => c.Trim() + " = @" + c.Trim())) + " WHERE Id = @Id", info, transaction);
+                conn.Execute("UPDATE " + Table + " SET " + SetData + " WHERE Id = @Id", info, transaction);
                 AddGroups(conn, transaction, info);
                 return info.Id;
             });
@@ -110,11 +112,6 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public bool IsHaveYearlySpectionOfTemplateOfProductionSystemId(int systemId)
         {
             return DbHelper.Scalar<int>("SELECT COUNT(*) FROM " + Table + " WHERE SystemId = @SystemId AND HistoryId = 0", new { SystemId = systemId }) > 0;
-        }
-
-        private static string Params(string columns)
-        {
-            return string.Join(", ", columns.Split(',').Select(c => "@" + c.Trim()));
         }
 
         private static object InfoParam(YearlySpectionOfTemplateInfo info)
