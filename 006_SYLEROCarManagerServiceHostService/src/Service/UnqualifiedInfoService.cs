@@ -26,7 +26,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public IEnumerable<UnqualifiedInfo> GetUnqualifiedInfoByPages(int pageIndex, int pageSize, string key, out int totalCount)
         {
             return DbHelper.Page<UnqualifiedInfo>("*", "UnqualifiedInfo",
-                "DeviceName LIKE @Key OR DeviceModel LIKE @Key OR DeviceNo LIKE @Key OR FactoryName LIKE @Key OR PlatformNo LIKE @Key OR PlatformName LIKE @Key",
+                "@Key = '%%' OR DeviceName LIKE @Key OR DeviceModel LIKE @Key OR DeviceNo LIKE @Key OR FactoryName LIKE @Key OR PlatformNo LIKE @Key OR PlatformName LIKE @Key",
                 "Id", new { Key = DbHelper.Like(key) }, pageIndex, pageSize, out totalCount);
         }
 
