@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dapper;
 using SYLERO.CarManager.ServiceHost.Entity;
 using SYLERO.CarManager.ServiceHost.IService;
 using SYLERO.CarManager.ServiceHost.Model;
@@ -24,17 +23,12 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool ModifyDocmentInfo(DocmentInfo info)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                conn.Execute("INSERT INTO DocmentInfo (" + Fields + ", IsDelete, IsHistory, HistoryDocmentInfoId) SELECT " + Fields + ", IsDelete, 1, Id FROM DocmentInfo WHERE Id = @Id AND IsHistory = 0 AND IsDelete = 0", info, transaction);
-                return conn.Execute("UPDATE DocmentInfo SET Name = @Name, TypeId = @TypeId, StaffId = @StaffId, FileSize = @FileSize, FileIcon = @FileIcon, FTPPath = @FTPPath, Remark = @Remark, UpTime = GETDATE(), Extend = @Extend WHERE Id = @Id AND IsHistory = 0 AND IsDelete = 0", info, transaction) > 0;
-            });
+            return HistoryRows.Modify("DocmentInfo", Fields, "HistoryDocmentInfoId", "Name = @Name, TypeId = @TypeId, StaffId = @StaffId, FileSize = @FileSize, FileIcon = @FileIcon, FTPPath = @FTPPath, Remark = @Remark, UpTime = GETDATE(), Extend = @Extend", info);
         }
 
         public bool DeleteDocmentInfos(List<DocmentInfo> infos)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-                conn.Execute("UPDATE DocmentInfo SET IsDelete = 1 WHERE Id = @Id AND IsHistory = 0 AND IsDelete = 0", infos, transaction) == infos.Count);
+            return HistoryRows.Delete("DocmentInfo", infos);
         }
 
         public IEnumerable<ResDocmentInfo> GetDocmentInfosByPage(int pageIndex, int pageSize, string keyWord, out int totalCount)

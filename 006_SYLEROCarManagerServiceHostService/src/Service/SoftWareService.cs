@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dapper;
 using SYLERO.CarManager.ServiceHost.IService;
 using SYLERO.CarManager.ServiceHost.Model;
 
@@ -48,17 +47,13 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool ModifySoftWareInfo(ResSoftWareInfo entity)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                conn.Execute("INSERT INTO SoftWareInfo (" + Fields + ", IsDelete, IsHistory, HistorySoftWareInfoId) SELECT " + Fields + ", IsDelete, 1, Id FROM SoftWareInfo WHERE Id = @Id AND IsHistory = 0 AND IsDelete = 0", entity, transaction);
-                return conn.Execute("UPDATE SoftWareInfo SET Name = @Name, Version = @Version, TypeId = @TypeId, StaffId = @StaffId, FileSize = @FileSize, FileIcon = @FileIcon, FTPPath = @FTPPath, Describe = @Describe, Maintenancer = @Maintenancer, Phone = @Phone, MobilePhone = @MobilePhone, Extend = @Extend, OperaString = @OperaString WHERE Id = @Id AND IsHistory = 0 AND IsDelete = 0", entity, transaction) > 0;
-            });
+            return HistoryRows.Modify("SoftWareInfo", Fields, "HistorySoftWareInfoId", "Name = @Name, Version = @Version, TypeId = @TypeId, StaffId = @StaffId, FileSize = @FileSize, FileIcon = @FileIcon, FTPPath = @FTPPath,"
+                + " Describe = @Describe, Maintenancer = @Maintenancer, Phone = @Phone, MobilePhone = @MobilePhone, Extend = @Extend, OperaString = @OperaString", entity);
         }
 
         public bool DeleteSoftWareInfo(List<ResSoftWareInfo> entities)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-                conn.Execute("UPDATE SoftWareInfo SET IsDelete = 1 WHERE Id = @Id AND IsHistory = 0 AND IsDelete = 0", entities, transaction) == entities.Count);
+            return HistoryRows.Delete("SoftWareInfo", entities);
         }
 
         public IEnumerable<ResSoftWareInfo> GetHistorySoftWareInfosBysoftId(int pageIndex, int pageSize, int id, out int recordCount)
