@@ -46,7 +46,7 @@ namespace SYLERO.CarManager.Tests
             // A type is kept while platform cars of it exist.
             var deleteType = new { Token = token, Data = new[] { new { Id = typeId } } };
             Area6.Fails(100000003, host.Post("PlatformType/DeletePlatformType", deleteType), "请先删除子节点");
-            Area6.Ok(host.Post("Platform/DeletePlatform", new { Token = token, Data = byType }));
+            Area6.Ok(host.Post("Platform/DeletePlatform", new { Token = token, Data = byType.Select(c => new { Id = (int)c["Id"] }).ToArray() }));
             Area6.Fails(100000003, host.Get("Platform/GetPlatformById?id=" + id + "&token=" + token), "没有找到Id为" + id);
             Area6.Ok(host.Post("PlatformType/DeletePlatformType", deleteType));
             Area6.Fails(100000003, host.Get("PlatformType/GetPlatformTypeById?id=" + typeId + "&token=" + token));

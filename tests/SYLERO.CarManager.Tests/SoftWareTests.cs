@@ -49,7 +49,7 @@ namespace SYLERO.CarManager.Tests
             // A type is kept while software of it exists.
             var deleteType = new { Token = token, Data = new[] { new { Id = typeId } } };
             Area6.Fails(100000003, host.Post("SoftWareType/DeleteSoftWareType", deleteType), "删除软件类型失败");
-            Area6.Ok(host.Post("SoftWare/DeleteSoftWare", new { Token = token, Data = Area6.Ok(host.Get("SoftWareType/GetSoftWareInfosByTypeId?typeId=" + typeId + "&token=" + token)) }));
+            Area6.Ok(host.Post("SoftWare/DeleteSoftWare", new { Token = token, Data = Area6.Ok(host.Get("SoftWareType/GetSoftWareInfosByTypeId?typeId=" + typeId + "&token=" + token)).Select(s => new { Id = (int)s["Id"] }).ToArray() }));
             Area6.Fails(100000003, host.Get("SoftWare/GetSoftWareById?id=" + id + "&token=" + token), "没有找到Id为" + id);
             Area6.Ok(host.Post("SoftWareType/DeleteSoftWareType", deleteType));
             Area6.Fails(100000003, host.Get("SoftWareType/GetSoftWareTypeById?id=" + typeId + "&token=" + token));
