@@ -96,6 +96,316 @@ CREATE TABLE VersionInfo (
 
 
 -- Platform configuration, repair orders, dispatch and returned devices
+CREATE TABLE PlatformCarConfigInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformCarInfoId INT,
+    CarNo NVARCHAR(50),
+    LastYearlyInspectionDate DATETIME,
+    DateOfProduction DATETIME,
+    Bogie NVARCHAR(100),
+    TectonicSpeed FLOAT,
+    MaximumSpeed FLOAT,
+    Status INT,
+    AplicationId INT,
+    AplictionDate DATETIME,
+    ApproveId INT,
+    ApproveDate DATETIME,
+    CustomerInfoId INT,
+    RebackReason NVARCHAR(500),
+    IsHistory BIT,
+    HistoryPlatformCarConfigInfoId INT
+);
+
+CREATE TABLE PlatformSystemInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformCarConfigId INT,
+    ProductionSystemId INT,
+    No NVARCHAR(50),
+    SystemId INT,
+    SystemNo NVARCHAR(50),
+    SystemName NVARCHAR(100),
+    TypeId INT,
+    TypeName NVARCHAR(100),
+    FactoryId INT,
+    InstallPersonId INT,
+    InstallDate DATETIME,
+    Number INT,
+    Extend INT,
+    IsHistory BIT,
+    HistoryPlatformSystemInfoId INT
+);
+
+CREATE TABLE PlatformSystemInerTypeInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformSystemInfoId INT,
+    Name NVARCHAR(100),
+    TypeName NVARCHAR(100),
+    Type INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformSystemInerTypeInfoId INT
+);
+
+CREATE TABLE PlatformSystemDeviceInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InnerTypeId INT,
+    PlatformSystemId INT,
+    ProductionDeviceId INT,
+    No NVARCHAR(50),
+    DeviceId INT,
+    DeviceNo NVARCHAR(100),
+    DeviceModel NVARCHAR(100),
+    DeviceName NVARCHAR(100),
+    Brand NVARCHAR(100),
+    Unit NVARCHAR(20),
+    Num INT,
+    Status INT,
+    StaffId INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformSystemDeviceInfoId INT
+);
+
+CREATE TABLE PlatformSystemDocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InerTypeId INT,
+    DocmmentId INT,
+    ProductionDocmentId INT,
+    Name NVARCHAR(200),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Remark NVARCHAR(500),
+    UpTime DATETIME,
+    IsHistory BIT,
+    HistoryPlatformSystemDocmentInfoId INT
+);
+
+CREATE TABLE PlatformSystemSoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InerTypeId INT,
+    SoftWareId INT,
+    ProductionSoftWareId INT,
+    Name NVARCHAR(200),
+    Version NVARCHAR(50),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Describe NVARCHAR(500),
+    IsHistory BIT,
+    HistoryPlatformSystemSoftWareInfoId INT
+);
+
+CREATE TABLE PlatformConfigGroupInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformCarConfigId INT,
+    Type INT,
+    Name NVARCHAR(100),
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformConfigGroupInfoId INT
+);
+
+CREATE TABLE PlatformDocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    DocmentId INT,
+    Name NVARCHAR(200),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FileIcon NVARCHAR(MAX),
+    FTPPath NVARCHAR(500),
+    Remark NVARCHAR(500),
+    UpTime DATETIME,
+    IsHistory BIT,
+    HistoryPlatformDocmentInfoId INT
+);
+
+CREATE TABLE PlatformSoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    SoftWareId INT,
+    Name NVARCHAR(200),
+    Version NVARCHAR(50),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FileIcon NVARCHAR(MAX),
+    FTPPath NVARCHAR(500),
+    Describe NVARCHAR(500),
+    Maintenancer NVARCHAR(50),
+    Phone NVARCHAR(50),
+    MobilePhone NVARCHAR(50),
+    IsHistory BIT,
+    HistoryPlatformSoftWareInfoId INT
+);
+
+CREATE TABLE PlatformParameterInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGroupId INT,
+    ProductionSystemNo NVARCHAR(50),
+    ProductionSystemName NVARCHAR(100),
+    EquipmentName NVARCHAR(100),
+    EquipmentNo NVARCHAR(100),
+    ItemName NVARCHAR(100),
+    ItemValue NVARCHAR(500),
+    DefineStaffId INT,
+    SetDate DATETIME,
+    Remark NVARCHAR(500),
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    FileSize FLOAT,
+    IsHistory BIT,
+    HistoryPlatformParameterInfoId INT
+);
+
+CREATE TABLE PlatformEquipmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    DeviceId INT,
+    Name NVARCHAR(100),
+    No NVARCHAR(100),
+    Model NVARCHAR(100),
+    SerialNumber NVARCHAR(100),
+    ServiceTime DATETIME,
+    MainParameter NVARCHAR(500),
+    Postion NVARCHAR(100),
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformEquipmentInfoId INT
+);
+
+CREATE TABLE RepairOrderInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DispatchInfoId INT,
+    No NVARCHAR(50),
+    Name NVARCHAR(200),
+    PlatformSystemId INT,
+    CustomerInfoId INT,
+    PlatCarConfigId INT,
+    Contacts NVARCHAR(50),
+    ContactWayOne NVARCHAR(50),
+    ContactWayTwo NVARCHAR(50),
+    Status INT,
+    Description NVARCHAR(MAX),
+    Remake NVARCHAR(500),
+    SubmitStaffId INT,
+    SubmitDate DATETIME,
+    AssignorId INT,
+    AssignorDate DATETIME,
+    DealStaffId INT,
+    PlanDealStartDate DATETIME,
+    PlanDealEndDate DATETIME,
+    ActualStartDate DATETIME,
+    ActualEndDate DATETIME,
+    DealRemrk NVARCHAR(MAX)
+);
+
+CREATE TABLE RepairOrderFileInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderId INT,
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    FileSize FLOAT,
+    Type INT
+);
+
+CREATE TABLE RepairOrderDealRecodeInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderId INT,
+    DealPersonId INT,
+    DealDate DATETIME,
+    Status INT,
+    Remake NVARCHAR(500),
+    Reason NVARCHAR(500),
+    Extend INT,
+    ExtendEx NVARCHAR(MAX)
+);
+
+CREATE TABLE RepairEquipmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderId INT,
+    PlanTaskId INT,
+    OldeName NVARCHAR(100),
+    NewName NVARCHAR(100),
+    OldeNo NVARCHAR(100),
+    NewNo NVARCHAR(100),
+    OldModel NVARCHAR(100),
+    NewModel NVARCHAR(100),
+    ObjId INT,
+    NewObjId INT,
+    OldBrand NVARCHAR(100),
+    NewBrand NVARCHAR(100),
+    FK_Id INT,
+    PlatSystemId INT,
+    InerTypeId INT,
+    GroupId INT,
+    Operation INT,
+    Type INT,
+    OldSerialNumber NVARCHAR(100),
+    NewSerialNumber NVARCHAR(100),
+    MainParameter NVARCHAR(500),
+    StaffId INT
+);
+
+CREATE TABLE RepairPlatformCarInfoConfigInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderOrTaskId INT,
+    Type INT,
+    PlatformCarInfoConfigId INT,
+    HistoryPlatformCarConfigId INT,
+    Status INT,
+    RepairStaffId INT,
+    RepairDate DATETIME,
+    RepairApproveStaffId INT,
+    RepairApproveDate DATETIME
+);
+
+CREATE TABLE DispatchImage (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DispatchInfoId INT,
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    UpPersonId INT,
+    UpTime DATETIME
+);
+
+CREATE TABLE DispatchOpinionInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DispatchInfoId INT,
+    InitiatorId INT,
+    ReplyId INT,
+    ParentId INT,
+    OpinionContent NVARCHAR(MAX),
+    SubmitTime DATETIME
+);
+
+CREATE TABLE RebackDeviceInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Type INT,
+    F_KId INT,
+    PlatformConfigId INT,
+    DeviceId INT,
+    DeviceName NVARCHAR(100),
+    DeviceModel NVARCHAR(100),
+    DeviceNo NVARCHAR(100),
+    XulieNo NVARCHAR(100),
+    Describe NVARCHAR(500),
+    Unit NVARCHAR(20),
+    Num INT,
+    ManufacturerId INT,
+    ManufacturerName NVARCHAR(100),
+    FactoryInfoId INT,
+    FactoryInfoName NVARCHAR(100),
+    IsBackToPurchase BIT
+);
 
 
 -- Yearly inspection, checks, deliveries, certificates and unqualified records

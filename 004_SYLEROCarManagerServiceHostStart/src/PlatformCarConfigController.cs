@@ -492,10 +492,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                             case InrgroupType.Docment:
                                 type.PlatformSystemDocmentInfos = _platformConfigService.GetPlatformSystemDocments(type.Id).ToList();
                                 break;
-                            case InrgroupType.Device:
+                            case InrgroupType.Hardware:
                                 type.PlatformSystemDeviceInfos = _platformConfigService.GetPlatformSystemDevices(type.Id).ToList();
                                 break;
-                            case InrgroupType.SoftWare:
+                            case InrgroupType.Software:
                                 type.PlatformSystemSoftWareInfos = _platformConfigService.GetPlatformSystemSoftWareInfos(type.Id).ToList();
                                 break;
                         }
@@ -571,10 +571,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                             case InrgroupType.Docment:
                                 type.PlatformSystemDocmentInfos = _platformConfigService.GetPlatformSystemDocments(type.Id).ToList();
                                 break;
-                            case InrgroupType.Device:
+                            case InrgroupType.Hardware:
                                 type.PlatformSystemDeviceInfos = _platformConfigService.GetPlatformSystemDevices(type.Id).ToList();
                                 break;
-                            case InrgroupType.SoftWare:
+                            case InrgroupType.Software:
                                 type.PlatformSystemSoftWareInfos = _platformConfigService.GetPlatformSystemSoftWareInfos(type.Id).ToList();
                                 break;
                         }
