@@ -1,0 +1,4 @@
+namespace SYLERO.CarManager.ServiceHost.IService
+{
+    public interface IPlatformConfigService { }
+}
