@@ -59,7 +59,10 @@ namespace SYLERO.CarManager.ServiceHost.Model.Enum
         /// <summary>
         /// 已经退项
         /// </summary>
-        Knot = 0xB
+        Knot = 0xB,
+        商务,
+        审批,
+        制造
 
     }
 }
