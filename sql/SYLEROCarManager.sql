@@ -179,6 +179,211 @@ CREATE TABLE SystemInfo (
 
 
 -- Production, production knots, project teams and manufacture
+CREATE TABLE Production (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    Name NVARCHAR(100),
+    ProjectId INT,
+    CustomerId INT,
+    ChargerId INT,
+    CreateTime DATETIME,
+    ApplicatId INT,
+    ApprovalPersonId INT,
+    ApplicatDate DATETIME,
+    ApprovalDate DATETIME,
+    Status INT,
+    CurentStatus INT,
+    RebackReason NVARCHAR(500),
+    ModifyContent NVARCHAR(MAX),
+    LastProductDate DATETIME,
+    DelayLastProdutDate DATETIME,
+    LastCheckDate DATETIME,
+    DelayLastCheckDate DATETIME,
+    PlanManufactureDate DATETIME,
+    ProductionKnotTime DATETIME,
+    RealManuFactureDate DATETIME,
+    IsHistory BIT,
+    RealKnotTime DATETIME,
+    ProductionId INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX)
+);
+
+CREATE TABLE ProductionPlatformInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProductionId INT,
+    PlatformCarInfId INT,
+    Name NVARCHAR(100),
+    Abbreviation NVARCHAR(50),
+    FactoryId INT,
+    FactoryName NVARCHAR(100),
+    Model NVARCHAR(100),
+    No NVARCHAR(50),
+    Contacts NVARCHAR(50),
+    Phone NVARCHAR(50),
+    PurchaseDate DATETIME,
+    RepairDay DATETIME,
+    MobilePhone NVARCHAR(50)
+);
+
+CREATE TABLE ProductionSystemInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    RecodId INT,
+    SystemId INT,
+    SystemNo NVARCHAR(50),
+    SystemName NVARCHAR(100),
+    ProductionId INT,
+    ProductChargerId INT,
+    AssembleChargerId INT,
+    TypeId INT,
+    TypeName NVARCHAR(100),
+    FactoryId INT,
+    DefinePersonId INT,
+    ProductStatus INT,
+    Extend INT,
+    Number INT
+);
+
+CREATE TABLE ProductionSystemRecode (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProductionSystemId INT,
+    No NVARCHAR(50),
+    IsScrap INT,
+    ProductionSystemRecodeId INT,
+    IsUsed BIT
+);
+
+CREATE TABLE ProductionSystemInerTypeInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    TypeName NVARCHAR(100),
+    ProductionId INT,
+    ProductionSystemId INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsMixed BIT,
+    Type INT
+);
+
+CREATE TABLE ProductionDeviceInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    ProductSystemId INT,
+    DeviceId INT,
+    DeviceNo NVARCHAR(50),
+    DeviceModel NVARCHAR(100),
+    DeviceName NVARCHAR(100),
+    Brand NVARCHAR(100),
+    Unit NVARCHAR(20),
+    Num INT,
+    Status INT,
+    StaffId INT,
+    InnerTypeId INT,
+    StartTime DATETIME,
+    EndTime DATETIME,
+    IsOutStore BIT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX)
+);
+
+CREATE TABLE ProductionSoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    SoftWareNo NVARCHAR(50),
+    SoftWareId INT,
+    InerTypeId INT,
+    Extend INT
+);
+
+CREATE TABLE ProductionDocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    No NVARCHAR(50),
+    ProductionId INT,
+    DocmentId INT,
+    InerTypeId INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX)
+);
+
+CREATE TABLE ProductionKnotInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProductionId INT,
+    AplicationId INT,
+    AplicationDate DATETIME,
+    ApproveId INT,
+    ApproveDate DATETIME,
+    Status INT,
+    Remark NVARCHAR(500),
+    RebackReason NVARCHAR(500)
+);
+
+CREATE TABLE ProjectTeamInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProjectId INT,
+    ProductionId INT,
+    SystemId INT,
+    Type INT,
+    GroupName NVARCHAR(100),
+    CreatTime DATETIME,
+    Status INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    StartDate DATETIME,
+    EndDate DATETIME
+);
+
+CREATE TABLE ProjectMenber (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProjectTeamId INT,
+    StaffId INT,
+    IsCharger BIT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX)
+);
+
+CREATE TABLE ProductionTask (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Name NVARCHAR(100),
+    ProductionId INT,
+    ProductionSystemId INT,
+    InerTypeId INT,
+    ChargerId INT,
+    PlanStartTime DATETIME,
+    PlanEndTime DATETIME,
+    StartTime DATETIME,
+    EndTime DATETIME,
+    ProductStatus INT,
+    Remark NVARCHAR(500)
+);
+
+CREATE TABLE ProductionTaskImage (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    ProductionTaskId INT,
+    Name NVARCHAR(200),
+    FTPPath NVARCHAR(500),
+    UpPersonId INT,
+    UpTime DATETIME
+);
+
+CREATE TABLE DispatchInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Title NVARCHAR(200),
+    productionTaskId INT,
+    ProductionId INT,
+    ProductionSystemId INT,
+    ProjectId INT,
+    PlatformconfigId INT,
+    StaffId INT,
+    Difficult NVARCHAR(MAX),
+    Grade INT,
+    Status INT,
+    RepairProblemStatus INT,
+    SolverId INT,
+    SolveOpinion NVARCHAR(MAX),
+    SubmintDate DATETIME,
+    SolveDate DATETIME,
+    Type INT,
+    IsShield BIT
+);
 
 
 -- Plans, plan tasks, plan teams and purchase plans
@@ -503,6 +708,316 @@ CREATE TABLE PurchasePlanDeviceInfo (
 
 
 -- Platform configuration, repair orders, dispatch and returned devices
+CREATE TABLE PlatformCarConfigInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformCarInfoId INT,
+    CarNo NVARCHAR(50),
+    LastYearlyInspectionDate DATETIME,
+    DateOfProduction DATETIME,
+    Bogie NVARCHAR(100),
+    TectonicSpeed FLOAT,
+    MaximumSpeed FLOAT,
+    Status INT,
+    AplicationId INT,
+    AplictionDate DATETIME,
+    ApproveId INT,
+    ApproveDate DATETIME,
+    CustomerInfoId INT,
+    RebackReason NVARCHAR(500),
+    IsHistory BIT,
+    HistoryPlatformCarConfigInfoId INT
+);
+
+CREATE TABLE PlatformSystemInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformCarConfigId INT,
+    ProductionSystemId INT,
+    No NVARCHAR(50),
+    SystemId INT,
+    SystemNo NVARCHAR(50),
+    SystemName NVARCHAR(100),
+    TypeId INT,
+    TypeName NVARCHAR(100),
+    FactoryId INT,
+    InstallPersonId INT,
+    InstallDate DATETIME,
+    Number INT,
+    Extend INT,
+    IsHistory BIT,
+    HistoryPlatformSystemInfoId INT
+);
+
+CREATE TABLE PlatformSystemInerTypeInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformSystemInfoId INT,
+    Name NVARCHAR(100),
+    TypeName NVARCHAR(100),
+    Type INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformSystemInerTypeInfoId INT
+);
+
+CREATE TABLE PlatformSystemDeviceInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InnerTypeId INT,
+    PlatformSystemId INT,
+    ProductionDeviceId INT,
+    No NVARCHAR(50),
+    DeviceId INT,
+    DeviceNo NVARCHAR(100),
+    DeviceModel NVARCHAR(100),
+    DeviceName NVARCHAR(100),
+    Brand NVARCHAR(100),
+    Unit NVARCHAR(20),
+    Num INT,
+    Status INT,
+    StaffId INT,
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformSystemDeviceInfoId INT
+);
+
+CREATE TABLE PlatformSystemDocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InerTypeId INT,
+    DocmmentId INT,
+    ProductionDocmentId INT,
+    Name NVARCHAR(200),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Remark NVARCHAR(500),
+    UpTime DATETIME,
+    IsHistory BIT,
+    HistoryPlatformSystemDocmentInfoId INT
+);
+
+CREATE TABLE PlatformSystemSoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    InerTypeId INT,
+    SoftWareId INT,
+    ProductionSoftWareId INT,
+    Name NVARCHAR(200),
+    Version NVARCHAR(50),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FTPPath NVARCHAR(500),
+    Describe NVARCHAR(500),
+    IsHistory BIT,
+    HistoryPlatformSystemSoftWareInfoId INT
+);
+
+CREATE TABLE PlatformConfigGroupInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformCarConfigId INT,
+    Type INT,
+    Name NVARCHAR(100),
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformConfigGroupInfoId INT
+);
+
+CREATE TABLE PlatformDocmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    DocmentId INT,
+    Name NVARCHAR(200),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FileIcon NVARCHAR(MAX),
+    FTPPath NVARCHAR(500),
+    Remark NVARCHAR(500),
+    UpTime DATETIME,
+    IsHistory BIT,
+    HistoryPlatformDocmentInfoId INT
+);
+
+CREATE TABLE PlatformSoftWareInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    SoftWareId INT,
+    Name NVARCHAR(200),
+    Version NVARCHAR(50),
+    TypeId INT,
+    StaffId INT,
+    FileSize INT,
+    FileIcon NVARCHAR(MAX),
+    FTPPath NVARCHAR(500),
+    Describe NVARCHAR(500),
+    Maintenancer NVARCHAR(50),
+    Phone NVARCHAR(50),
+    MobilePhone NVARCHAR(50),
+    IsHistory BIT,
+    HistoryPlatformSoftWareInfoId INT
+);
+
+CREATE TABLE PlatformParameterInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGroupId INT,
+    ProductionSystemNo NVARCHAR(50),
+    ProductionSystemName NVARCHAR(100),
+    EquipmentName NVARCHAR(100),
+    EquipmentNo NVARCHAR(100),
+    ItemName NVARCHAR(100),
+    ItemValue NVARCHAR(500),
+    DefineStaffId INT,
+    SetDate DATETIME,
+    Remark NVARCHAR(500),
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    FileSize FLOAT,
+    IsHistory BIT,
+    HistoryPlatformParameterInfoId INT
+);
+
+CREATE TABLE PlatformEquipmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    PlatformConfigGorupId INT,
+    DeviceId INT,
+    Name NVARCHAR(100),
+    No NVARCHAR(100),
+    Model NVARCHAR(100),
+    SerialNumber NVARCHAR(100),
+    ServiceTime DATETIME,
+    MainParameter NVARCHAR(500),
+    Postion NVARCHAR(100),
+    Extend INT,
+    ExtendEx NVARCHAR(MAX),
+    IsHistory BIT,
+    HistoryPlatformEquipmentInfoId INT
+);
+
+CREATE TABLE RepairOrderInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DispatchInfoId INT,
+    No NVARCHAR(50),
+    Name NVARCHAR(200),
+    PlatformSystemId INT,
+    CustomerInfoId INT,
+    PlatCarConfigId INT,
+    Contacts NVARCHAR(50),
+    ContactWayOne NVARCHAR(50),
+    ContactWayTwo NVARCHAR(50),
+    Status INT,
+    Description NVARCHAR(MAX),
+    Remake NVARCHAR(500),
+    SubmitStaffId INT,
+    SubmitDate DATETIME,
+    AssignorId INT,
+    AssignorDate DATETIME,
+    DealStaffId INT,
+    PlanDealStartDate DATETIME,
+    PlanDealEndDate DATETIME,
+    ActualStartDate DATETIME,
+    ActualEndDate DATETIME,
+    DealRemrk NVARCHAR(MAX)
+);
+
+CREATE TABLE RepairOrderFileInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderId INT,
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    FileSize FLOAT,
+    Type INT
+);
+
+CREATE TABLE RepairOrderDealRecodeInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderId INT,
+    DealPersonId INT,
+    DealDate DATETIME,
+    Status INT,
+    Remake NVARCHAR(500),
+    Reason NVARCHAR(500),
+    Extend INT,
+    ExtendEx NVARCHAR(MAX)
+);
+
+CREATE TABLE RepairEquipmentInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderId INT,
+    PlanTaskId INT,
+    OldeName NVARCHAR(100),
+    NewName NVARCHAR(100),
+    OldeNo NVARCHAR(100),
+    NewNo NVARCHAR(100),
+    OldModel NVARCHAR(100),
+    NewModel NVARCHAR(100),
+    ObjId INT,
+    NewObjId INT,
+    OldBrand NVARCHAR(100),
+    NewBrand NVARCHAR(100),
+    FK_Id INT,
+    PlatSystemId INT,
+    InerTypeId INT,
+    GroupId INT,
+    Operation INT,
+    Type INT,
+    OldSerialNumber NVARCHAR(100),
+    NewSerialNumber NVARCHAR(100),
+    MainParameter NVARCHAR(500),
+    StaffId INT
+);
+
+CREATE TABLE RepairPlatformCarInfoConfigInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    RepairOrderOrTaskId INT,
+    Type INT,
+    PlatformCarInfoConfigId INT,
+    HistoryPlatformCarConfigId INT,
+    Status INT,
+    RepairStaffId INT,
+    RepairDate DATETIME,
+    RepairApproveStaffId INT,
+    RepairApproveDate DATETIME
+);
+
+CREATE TABLE DispatchImage (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DispatchInfoId INT,
+    FileName NVARCHAR(200),
+    FilePath NVARCHAR(500),
+    UpPersonId INT,
+    UpTime DATETIME
+);
+
+CREATE TABLE DispatchOpinionInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    DispatchInfoId INT,
+    InitiatorId INT,
+    ReplyId INT,
+    ParentId INT,
+    OpinionContent NVARCHAR(MAX),
+    SubmitTime DATETIME
+);
+
+CREATE TABLE RebackDeviceInfo (
+    Id INT IDENTITY(1,1) PRIMARY KEY,
+    Type INT,
+    F_KId INT,
+    PlatformConfigId INT,
+    DeviceId INT,
+    DeviceName NVARCHAR(100),
+    DeviceModel NVARCHAR(100),
+    DeviceNo NVARCHAR(100),
+    XulieNo NVARCHAR(100),
+    Describe NVARCHAR(500),
+    Unit NVARCHAR(20),
+    Num INT,
+    ManufacturerId INT,
+    ManufacturerName NVARCHAR(100),
+    FactoryInfoId INT,
+    FactoryInfoName NVARCHAR(100),
+    IsBackToPurchase BIT
+);
 
 
 -- Yearly inspection, checks, deliveries, certificates and unqualified records
