@@ -125,6 +125,7 @@ namespace SYLERO.CarManager.Tests
                 RedirectStandardError = true
             };
             psi.EnvironmentVariables["MONO_IOMAP"] = "all";
+            psi.EnvironmentVariables["MONO_THREADS_PER_CPU"] = "50";
             var process = Process.Start(psi);
             process.ErrorDataReceived += (s, e) => { };
             process.BeginErrorReadLine();
