@@ -91,10 +91,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 switch (model.Status)
                 {
-                    case Model.Enum.VoidOrderStatus.Agree:
+                    case Model.Enum.VoidOrderStatus.Agreed:
                         CommonHelper.Instance.WritLogs(string.Format("{0}审批通过了单号为{1}的{2}的作废申请", model.ApprovalPersonName, model.No, model.Type == 0 ? "入库单" : "出库单"));
                         break;
-                    case Model.Enum.VoidOrderStatus.Disagree:
+                    case Model.Enum.VoidOrderStatus.Rejust:
                         CommonHelper.Instance.WritLogs(string.Format("{0}拒绝了单号为{1}的{2}的作废申请", model.ApprovalPersonName, model.No, model.Type == 0 ? "入库单" : "出库单"));
                         break;
                 }

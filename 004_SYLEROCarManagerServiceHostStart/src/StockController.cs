@@ -270,7 +270,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 int totalCount = 0;
-                IEnumerable<InStorageInfo> inStorageInfos = this.stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.InStorDate, applicatNo, out totalCount);
+                IEnumerable<InStorageInfo> inStorageInfos = this.stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.InOrOutDate, applicatNo, out totalCount);
                 if (inStorageInfos == null)
                 {
                     return CustomResult.Fail(100000003);
@@ -385,7 +385,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                         CommonHelper.Instance.WritLogs(string.Format("{0}撤回了一个入库单号为{1}的入库申请", s == null ? "" : s.Name, inStorage.No));
                         break;
-                    case (int)StatueType.Applying:
+                    case (int)StatueType.Submit:
 
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == inStorage.ApplicatUserNo);
 
@@ -393,12 +393,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
 
                         break;
-                    case (int)StatueType.StoreCheck:
+                    case (int)StatueType.Sure:
 
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == inStorage.StockPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}确认了一个入库单号为{1}的入库申请", s == null ? "" : s.Name, inStorage.No));
                         break;
-                    case (int)StatueType.BackToC:
+                    case (int)StatueType.Rebacke:
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == inStorage.StockPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}打回了一个入库单号为{1}的入库申请", s == null ? "" : s.Name, inStorage.No));
                         break;
@@ -859,21 +859,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         CommonHelper.Instance.WritLogs(string.Format("{0}撤回了一个出库单号为{1}的出库申请", s == null ? "" : s.Name, outStorage.No));
 
                         break;
-                    case (int)StatueType.Applying:
+                    case (int)StatueType.Submit:
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApplicatUserNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}提交了一个出库单号为{1}的出库申请", s == null ? "" : s.Name, outStorage.No));
                         break;
-                    case (int)StatueType.StoreExamined:
+                    case (int)StatueType.Agree:
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApprovalPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}审批通过了出库单号为{1}的出库单", s == null ? "" : s.Name, outStorage.No));
                         break;
-                    case (int)StatueType.StoreCheck:
+                    case (int)StatueType.Sure:
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.StockPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}审核出库了一个出库单号为{1}的出库单", s == null ? "" : s.Name, outStorage.No));
                         break;
-                    case (int)StatueType.BackToC:
+                    case (int)StatueType.Rebacke:
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.StockPersonNo);
-                        if (stockService.GetOutStorageByNo(outStorage.No).Statue == (int)StatueType.Applying)
+                        if (stockService.GetOutStorageByNo(outStorage.No).Statue == (int)StatueType.Submit)
                         {
                             s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApprovalPersonNo);
                         }
@@ -905,7 +905,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
-                IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Applying, out totalCount);
+                IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
                 if (outs == null)
                 {
                     return CustomResult.Fail(100000003);
@@ -935,7 +935,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
-                IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Applying, out totalCount);
+                IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
                 if (outs == null)
                 {
                     return CustomResult.Fail(100000003);

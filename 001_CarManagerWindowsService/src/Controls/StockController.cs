@@ -170,7 +170,7 @@ namespace CarManagerWindowsService.Controls
                 }
                 // totalCount is filled by the service as the match count across all pages.
                 int totalCount = 0;
-                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.Creat, applicatNo, out totalCount);
+                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
@@ -200,7 +200,7 @@ namespace CarManagerWindowsService.Controls
                     return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
-                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.Application, applicatNo, out totalCount);
+                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.ApplicationDate, applicatNo, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
@@ -227,7 +227,7 @@ namespace CarManagerWindowsService.Controls
                     return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
-                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.Order, applicatNo, out totalCount);
+                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.OrderDate, applicatNo, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
@@ -254,7 +254,7 @@ namespace CarManagerWindowsService.Controls
                     return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
-                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.InStor, applicatNo, out totalCount);
+                var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.InOrOutDate, applicatNo, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
@@ -563,7 +563,7 @@ namespace CarManagerWindowsService.Controls
                 int totalCount = 0;
                 // This uses the same paging contract as the in-order date queries, filtered on the
                 // creation date.
-                var result = stockService.GetOutStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.Creat, applicatNo, out totalCount);
+                var result = stockService.GetOutStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
@@ -680,7 +680,7 @@ namespace CarManagerWindowsService.Controls
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 // The status filter is fixed to StatueType.Readday. The caller chooses only the
                 // paging and the fields in Data.
-                var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Readday, out totalCount);
+                var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
@@ -710,7 +710,7 @@ namespace CarManagerWindowsService.Controls
                 // This passes the same fixed StatueType.Readday filter as
                 // QueryAllOutStarageByStatus, so both actions return the same result set for the
                 // same parameters. They differ only in the log text.
-                var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Readday, out totalCount);
+                var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);

@@ -33,5 +33,9 @@ namespace SYLERO.CarManager.ServiceHost.Model.Enum
         /// 拒绝作废
         /// </summary>
         RefuseToVoid = -3,
+        /// <summary>
+        /// 已撤回
+        /// </summary>
+        Abandonment = 10,
     }
 }
