@@ -20,6 +20,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         private const string StockColumns = "InStorageId, DeviceId, InMaterialInfoId, IsOutStock, ProjectId, IsScrap, Price, DeviceCode, FactoryId";
         private const string PositionColumns = "DeviceStockId, DeviceId, DeviceName, DeviceCode, Position, Num, Extend, ExtendEx";
         private const string FileColumns = "InStorageId, FileName, FTPPath, UpTime";
+        private const string NewId = "; SELECT CAST(SCOPE_IDENTITY() AS INT)";
         private const string NotDeleted = "COALESCE(IsDelete, 0) = 0";
         private const string InStock = "IsOutStock = 0 AND IsScrap = 0";
         private const string AddMissingStock = "INSERT INTO StockInfo (DeviceId, Num) SELECT DISTINCT DeviceId, 0 FROM DeviceStock WHERE DeviceId NOT IN (SELECT DeviceId FROM StockInfo)";
@@ -69,12 +70,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public int AddInStorageInfo(InStorageInfo inStorage)
         {
             inStorage.QualityDate = Day(inStorage.QualityDate);
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                inStorage.Id = InsertRow(conn, transaction, InsertSql("InStorageInfo", InColumns + ", CreatDate, Statue, IsInput", "IsToTovoid, IsDelete"), inStorage);
-                SaveMaterials(conn, transaction, inStorage);
-                return inStorage.Id;
-            });
+            return WriteWithLines(InsertSql("InStorageInfo", InColumns + ", CreatDate, Statue, IsInput", "IsToTovoid, IsDelete") + NewId, inStorage,
+                (conn, transaction, id) => { inStorage.Id = id; SaveMaterials(conn, transaction, inStorage); });
         }
 
         /// <summary>
@@ -84,13 +81,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public bool ModyfyInStorage(InStorageInfo inStorage)
         {
             inStorage.QualityDate = Day(inStorage.QualityDate);
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                if (conn.Execute("UPDATE InStorageInfo SET " + Assignments(InColumns) + " WHERE Id = @Id", inStorage, transaction) == 0)
-                    return false;
-                SaveMaterials(conn, transaction, inStorage);
-                return true;
-            });
+            return WriteWithLines("UPDATE InStorageInfo SET " + Assignments(InColumns) + " WHERE Id = @Id", inStorage,
+                (conn, transaction, count) => SaveMaterials(conn, transaction, inStorage)) > 0;
         }
 
         public bool DeleteInStorage(List<InStorageInfo> inStorages)
@@ -139,7 +131,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 foreach (var material in materials)
                 {
                     var stock = new DeviceStock { InStorageId = inStorage.Id, DeviceId = material.DeviceId, InMaterialInfoId = material.Id, Price = material.Price, DeviceCode = "", FactoryId = material.FactoryId };
-                    conn.Execute(InsertSql("DeviceStock", StockColumns), Enumerable.Repeat(stock, material.QualifiedNum ?? material.Num).ToList(), transaction);
+                    conn.Execute(InsertSql("DeviceStock", StockColumns), Enumerable.Repeat(stock, Math.Max(0, material.QualifiedNum ?? material.Num)).ToList(), transaction);
                 }
                 conn.Execute("UPDATE Material SET IsCreatRecord = 1 WHERE InStorageId = @Id", inStorage, transaction);
             });
@@ -155,24 +147,15 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public int AddOutStorageInfo(OutStorageInfo outStorage)
         {
             OutDays(outStorage);
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                outStorage.Id = InsertRow(conn, transaction, InsertSql("OutStorageInfo", OutColumns + ", CreatDate, Statue, IsInput", "IsToTovoid, IsDelete"), outStorage);
-                SaveOutMaterials(conn, transaction, outStorage);
-                return outStorage.Id;
-            });
+            return WriteWithLines(InsertSql("OutStorageInfo", OutColumns + ", CreatDate, Statue, IsInput", "IsToTovoid, IsDelete") + NewId, outStorage,
+                (conn, transaction, id) => { outStorage.Id = id; SaveOutMaterials(conn, transaction, outStorage); });
         }
 
         public bool ModyfyOutStorage(OutStorageInfo outStorage)
         {
             OutDays(outStorage);
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                if (conn.Execute("UPDATE OutStorageInfo SET " + Assignments(OutColumns) + " WHERE Id = @Id", outStorage, transaction) == 0)
-                    return false;
-                SaveOutMaterials(conn, transaction, outStorage);
-                return true;
-            });
+            return WriteWithLines("UPDATE OutStorageInfo SET " + Assignments(OutColumns) + " WHERE Id = @Id", outStorage,
+                (conn, transaction, count) => SaveOutMaterials(conn, transaction, outStorage)) > 0;
         }
 
         public bool DeleteOutStorage(List<OutStorageInfo> outStorages)
@@ -235,22 +218,12 @@ namespace SYLERO.CarManager.ServiceHost.Service
         #region 物料补充信息
         public int AddDeviceStockExtend(ResDeviceStockExtend item)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                int id = InsertRow(conn, transaction, InsertSql("DeviceStock", StockColumns), item);
-                Recount(conn, transaction);
-                return id;
-            });
+            return WriteWithLines(InsertSql("DeviceStock", StockColumns) + NewId, item, (conn, transaction, id) => Recount(conn, transaction));
         }
 
         public int ModifyDeviceStockExtend(ResDeviceStockExtend item)
         {
-            return DbHelper.InTransaction((conn, transaction) =>
-            {
-                int count = conn.Execute("UPDATE DeviceStock SET " + Assignments(StockColumns) + " WHERE Id = @Id", item, transaction);
-                Recount(conn, transaction);
-                return count;
-            });
+            return WriteWithLines("UPDATE DeviceStock SET " + Assignments(StockColumns) + " WHERE Id = @Id", item, (conn, transaction, count) => Recount(conn, transaction));
         }
 
         public IEnumerable<ResDeviceStockExtend> GetResDeviceStockExtendByInMaterialInfoId(int inMaterialInfoId)
@@ -343,9 +316,19 @@ namespace SYLERO.CarManager.ServiceHost.Service
             return string.Format("INSERT INTO {0} ({1}) VALUES ({2})", table, columns, values);
         }
 
-        private static int InsertRow(IDbConnection conn, IDbTransaction transaction, string sql, object row)
+        /// <summary>
+        /// Runs sql (an UPDATE, or an INSERT ending in NewId) on row and, when it wrote it, runs
+        /// then in the same transaction; returns the rows changed or the new id.
+        /// </summary>
+        private static int WriteWithLines(string sql, object row, Action<IDbConnection, IDbTransaction, int> then)
         {
-            return conn.ExecuteScalar<int>(sql + "; SELECT CAST(SCOPE_IDENTITY() AS INT)", row, transaction);
+            return DbHelper.InTransaction((conn, transaction) =>
+            {
+                int result = sql.EndsWith(NewId) ? conn.ExecuteScalar<int>(sql, row, transaction) : conn.Execute(sql, row, transaction);
+                if (result > 0)
+                    then(conn, transaction, result);
+                return result;
+            });
         }
 
         private static string Assignments(string columns)
@@ -509,7 +492,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 if (stored.Contains(material.Id))
                     conn.Execute("UPDATE Material SET " + Assignments(MaterialColumns) + " WHERE Id = @Id", material, transaction);
                 else
-                    material.Id = InsertRow(conn, transaction, InsertSql("Material", MaterialColumns, "IsCreatRecord"), material);
+                    material.Id = conn.ExecuteScalar<int>(InsertSql("Material", MaterialColumns, "IsCreatRecord") + NewId, material, transaction);
                 conn.Execute("DELETE FROM PositionOfInMaterialInfo WHERE InMaterialInfoId = @Id", material, transaction);
                 foreach (var position in material.入库明细 ?? new List<PositionOfInMaterialInfo>())
                 {
