@@ -66,7 +66,7 @@ namespace SYLERO.CarManager.Tests
         public static JObject Change(Host host, string token, string action, JToken order, int statue)
         {
             order["Statue"] = statue;
-            return host.Post("Stock/" + action, new { Token = token, Data = order });
+            return host.Post("Stock/" + action, new { Token = token, Data = (object)order });
         }
 
         public static int AddDevice(Host host, string token, string no, int typeId = 0)

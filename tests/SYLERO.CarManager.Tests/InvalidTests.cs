@@ -64,7 +64,7 @@ namespace SYLERO.CarManager.Tests
             Assert.Equal("needed", (string)Get("GetInvalidOperationModeById?id=" + other["Id"])["RebackeReson"]);
             Assert.Contains("Ann拒绝了单号为" + outNo + "的出库单的作废申请", host.Log());
 
-            DeviceArea.Ok(Post("DelteInvalid", new[] { new { Id = request["Id"] }, new { Id = other["Id"] } }));
+            DeviceArea.Ok(Post("DelteInvalid", new[] { new { Id = (int)request["Id"] }, new { Id = (int)other["Id"] } }));
             DeviceArea.Fails(host.Get("Invalid/GetInvalidOperationModeById?id=" + request["Id"] + "&token=" + token));
         }
 

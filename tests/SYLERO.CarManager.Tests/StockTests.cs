@@ -126,8 +126,8 @@ namespace SYLERO.CarManager.Tests
             Assert.Equal("操作失败", (string)refused["Message"]);
             Assert.Equal(1, StockOf(device));
 
-            Assert.True((bool)DeviceArea.Ok(Post("ChangeoutIsInput", new { Id = shortOrder["Id"], IsInput = true }))["Data"]);
-            DeviceArea.Ok(Post("DeleteOutStorageOrder", new[] { new { Id = shortOrder["Id"] } }));
+            Assert.True((bool)DeviceArea.Ok(Post("ChangeoutIsInput", new { Id = (int)shortOrder["Id"], IsInput = true }))["Data"]);
+            DeviceArea.Ok(Post("DeleteOutStorageOrder", new[] { new { Id = (int)shortOrder["Id"] } }));
             DeviceArea.Fails(Get("GetOutStorageOrderById?id=" + shortOrder["Id"]), "没有找到Id为");
             DeviceArea.Fails(DeviceArea.Change(host, token, "ChangeOutStorageStaue", shortOrder, 1), "该出库单已经被他人删除");
         }
@@ -153,7 +153,7 @@ namespace SYLERO.CarManager.Tests
             DeviceArea.Ok(Post("DeletePostionOfStockInfo", position));
             Assert.Empty(DeviceArea.Ok(Get("GetPositionOfDeviceStoreInfosByDeviceId?deviceId=" + device))["Data"]);
 
-            int file = (int)DeviceArea.Ok(Post("AddInStorageFile", new { InStorageId = order["Id"], FileName = "a.pdf", FTPPath = "/in/a.pdf" }))["Data"];
+            int file = (int)DeviceArea.Ok(Post("AddInStorageFile", new { InStorageId = (int)order["Id"], FileName = "a.pdf", FTPPath = "/in/a.pdf" }))["Data"];
             Assert.Equal("a.pdf", (string)DeviceArea.Ok(Get("GetInStorageFilesByInstorageId?instorageId=" + order["Id"]))["Data"].Single()["FileName"]);
             Assert.Equal(file, (int)DeviceArea.Ok(Get("GetInStorageOrderById?id=" + order["Id"]))["Data"]["InStorageFileInfos"].Single()["Id"]);
             DeviceArea.Ok(Post("DeleteInStorageFile", new { Id = file }));

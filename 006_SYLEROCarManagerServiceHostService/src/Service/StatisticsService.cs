@@ -16,7 +16,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         private const string OutFrom = "OutMaterialInfo m JOIN OutStorageInfo o ON o.Id = m.OutStorageId LEFT JOIN ResDeviceInfo d ON d.Id = m.DeviceId LEFT JOIN DeviceType t ON t.Id = d.TypeId LEFT JOIN CustomerInfo c ON c.No = o.CustomerNo";
         private const string OutDone = "o.Statue = @Sure AND COALESCE(o.IsDelete, 0) = 0 AND COALESCE(o.IsToTovoid, 0) = 0";
         private const string DeviceSum = "MIN(m.Id) AS Id, m.DeviceId, MIN(d.Name) AS DeviceName, MIN(d.No) AS DeviceCode, MIN(t.TypeName) AS DeviceType, MIN(d.Model) AS Model, SUM(m.Num) AS Num";
-        private const string OutHistory = "m.DeviceId, o.OutPersonName AS PersonName, o.ApprovalPersonName, o.DateTime AS OperTime, o.ApplicatDate AS AplicateTime, o.No AS StoragerNo, m.Num, o.ProjectName, o.ContractNo AS OrderNo, c.Id AS CustomerId, o.CustomerName";
+        private const string OutHistory = "m.DeviceId, o.OutPersonName AS PersonName, o.ApprovalPersonName, o.DateTime AS OperTime, o.ApplicatDate AS AplicateTime, o.No AS StoragerNo, m.Num, o.ProjectName, o.ContractNo AS OrderNo, c.Id AS CustomerId, COALESCE(c.Name, o.CustomerName) AS CustomerName";
         private const int Sure = (int)StatueType.Sure;
 
         public IEnumerable<OutDeviceStatistic> GetDeviceStatisticByTime(int pageIndex, int pageSize, DateTime startTime, DateTime endTime, string keyword, out int totalCount)
@@ -58,14 +58,14 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public IEnumerable<OutDeviceStatistic> GetOutDeviceStatisticByOrderNo(int pageIndex, int pageSize, string contractNo, int customerId, out int totalCount)
         {
-            return PageGroups<OutDeviceStatistic>(DeviceSum + ", o.ContractNo AS OrderNo, c.Id AS CustomerId, MIN(o.CustomerName) AS CustomerName",
+            return PageGroups<OutDeviceStatistic>(DeviceSum + ", o.ContractNo AS OrderNo, c.Id AS CustomerId, MIN(COALESCE(c.Name, o.CustomerName)) AS CustomerName",
                 "COALESCE(o.ContractNo, '') LIKE @Key AND (@CustomerId = 0 OR c.Id = @CustomerId)", "o.ContractNo, c.Id, m.DeviceId",
                 new { Sure, Key = DbHelper.Like(contractNo), CustomerId = customerId }, pageIndex, pageSize, out totalCount);
         }
 
         public IEnumerable<OutDeviceStatistic> GetOutDeviceStatisticsGoupByType(int deviceId, string projectNo)
         {
-            return DbHelper.Query<OutDeviceStatistic>("SELECT " + DeviceSum + ", o.ProjectNo, MIN(o.ProjectName) AS ProjectName, o.ContractNo AS OrderNo, c.Id AS CustomerId, MIN(o.CustomerName) AS CustomerName FROM " + OutFrom +
+            return DbHelper.Query<OutDeviceStatistic>("SELECT " + DeviceSum + ", o.ProjectNo, MIN(o.ProjectName) AS ProjectName, o.ContractNo AS OrderNo, c.Id AS CustomerId, MIN(COALESCE(c.Name, o.CustomerName)) AS CustomerName FROM " + OutFrom +
                 " WHERE " + OutDone + " AND m.DeviceId = @DeviceId AND o.ProjectNo = @ProjectNo GROUP BY m.DeviceId, o.ProjectNo, o.ContractNo, c.Id ORDER BY o.ContractNo",
                 new { Sure, DeviceId = deviceId, ProjectNo = projectNo });
         }
