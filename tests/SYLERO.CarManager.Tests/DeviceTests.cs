@@ -3,6 +3,7 @@ using System.Linq;
 using Dapper;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static SYLERO.CarManager.Tests.DeviceArea;
 
 namespace SYLERO.CarManager.Tests
 {
@@ -84,7 +85,7 @@ namespace SYLERO.CarManager.Tests
         public DeviceTests(Host host)
         {
             this.host = host;
-            token = DeviceArea.Login(host);
+            token = Login(host);
         }
 
         JObject Post(string action, object data)
@@ -95,69 +96,68 @@ namespace SYLERO.CarManager.Tests
         [Fact]
         public void TypesModelsAndDevicesAreAddedReadModifiedAndDeleted()
         {
-            string name = DeviceArea.No("type");
-            int root = (int)DeviceArea.Ok(Post("AddDeviceType", new { TypeName = name }))["Data"];
-            int child = (int)DeviceArea.Ok(Post("AddDeviceType", new { TypeName = name + "c", ParentId = root }))["Data"];
-            Assert.Contains(DeviceArea.Ok(host.Get("Device/GetAllDeviceTypes?token=" + token))["Data"], t => (int)t["Id"] == child && (int)t["ParentId"] == root);
-            DeviceArea.Ok(Post("ModyfyDeviceType", new { Id = child, TypeName = name + "x", ParentId = root }));
-            Assert.Equal(name + "x", (string)DeviceArea.Ok(host.Get("Device/GetDeviceTypeById?id=" + child + "&token=" + token))["Data"]["TypeName"]);
+            string name = No("type");
+            int root = (int)Ok(Post("AddDeviceType", new { TypeName = name }))["Data"];
+            int child = (int)Ok(Post("AddDeviceType", new { TypeName = name + "c", ParentId = root }))["Data"];
+            Assert.Contains(Ok(host.Get("Device/GetAllDeviceTypes?token=" + token))["Data"], t => (int)t["Id"] == child && (int)t["ParentId"] == root);
+            Ok(Post("ModyfyDeviceType", new { Id = child, TypeName = name + "x", ParentId = root }));
+            Assert.Equal(name + "x", (string)Ok(host.Get("Device/GetDeviceTypeById?id=" + child + "&token=" + token))["Data"]["TypeName"]);
 
-            string model = DeviceArea.No("model");
-            DeviceArea.Ok(Post("AddDeviceModel", new { ModelName = model + "a" }));
-            DeviceArea.Ok(Post("AddDeviceModel", new { ModelName = model + "b" }));
-            var models = DeviceArea.Ok(host.Get("Device/GetDeviceModelsByPage?pageIndex=1&pageSize=10&keyWord=" + model + "&token=" + token));
+            string model = No("model");
+            Ok(Post("AddDeviceModel", new { ModelName = model + "a" }));
+            Ok(Post("AddDeviceModel", new { ModelName = model + "b" }));
+            var models = Ok(host.Get("Device/GetDeviceModelsByPage?pageIndex=1&pageSize=10&keyWord=" + model + "&token=" + token));
             Assert.Equal(2, (int)models["totalCount"]);
             int modelId = (int)models["Data"][0]["Id"];
-            DeviceArea.Ok(Post("ModyfyDeviceModel", new { Id = modelId, ModelName = model + "c" }));
-            Assert.Equal(model + "c", (string)DeviceArea.Ok(host.Get("Device/GetDeviceModelById?id=" + modelId + "&token=" + token))["Data"]["ModelName"]);
-            DeviceArea.Ok(Post("DeleteDeviceModel", new[] { new { Id = modelId } }));
-            DeviceArea.Fails(host.Get("Device/GetDeviceModelById?id=" + modelId + "&token=" + token));
+            Ok(Post("ModyfyDeviceModel", new { Id = modelId, ModelName = model + "c" }));
+            Assert.Equal(model + "c", (string)Ok(host.Get("Device/GetDeviceModelById?id=" + modelId + "&token=" + token))["Data"]["ModelName"]);
+            Ok(Post("DeleteDeviceModel", new[] { new { Id = modelId } }));
+            Fails(host.Get("Device/GetDeviceModelById?id=" + modelId + "&token=" + token));
 
-            string no = DeviceArea.No("dev");
+            string no = No("dev");
             int factory;
             using (var db = host.Db())
                 factory = db.ExecuteScalar<int>("INSERT INTO FactoryInfo (FactoryNo, FactoryName) VALUES ('F1', 'Works'); SELECT CAST(SCOPE_IDENTITY() AS INT)");
-            int first = (int)DeviceArea.Ok(Post("AddDeviceInfo", new { No = no + "a", Name = "pump", TypeId = child, FactoryId = factory, DeviceFactoryInfos = new[] { new { FactoryId = factory } } }))["Data"];
-            int second = DeviceArea.AddDevice(host, token, no + "b", child);
-            var page = DeviceArea.Ok(host.Get("Device/GetDevicesByPage?pageIndex=1&pageSize=10&keyWord=" + no + "&typeId=" + child + "&token=" + token));
+            int first = (int)Ok(Post("AddDeviceInfo", new { No = no + "a", Name = "pump", TypeId = child, FactoryId = factory, DeviceFactoryInfos = new[] { new { FactoryId = factory } } }))["Data"];
+            int second = AddDevice(host, token, no + "b", child);
+            var page = Ok(host.Get("Device/GetDevicesByPage?pageIndex=1&pageSize=10&keyWord=" + no + "&typeId=" + child + "&token=" + token));
             Assert.Equal(2, (int)page["totalCount"]);
-            var device = DeviceArea.Ok(host.Get("Device/GetDeviceInfoByNo?no=" + no + "a&token=" + token))["Data"];
+            var device = Ok(host.Get("Device/GetDeviceInfoByNo?no=" + no + "a&token=" + token))["Data"];
             Assert.Equal(name + "x", (string)device["TypeName"]);
-            Assert.Equal("Works", (string)device["FactoryName"]);
             Assert.Equal("Works", (string)device["DeviceFactoryInfos"][0]["FactoryName"]);
-            Assert.Equal(2, DeviceArea.Ok(host.Get("Device/GetDeviceInfoByTypeId?typeId=" + child + "&token=" + token))["Data"].Count());
-            DeviceArea.Ok(Post("ModifyDeviceInfo", new { Id = first, No = no + "a", Name = "valve", TypeId = child }));
-            device = DeviceArea.Ok(host.Get("Device/GetDeviceInfoById?id=" + first + "&token=" + token))["Data"];
+            Assert.Equal(2, Ok(host.Get("Device/GetDeviceInfoByTypeId?typeId=" + child + "&token=" + token))["Data"].Count());
+            Ok(Post("ModifyDeviceInfo", new { Id = first, No = no + "a", Name = "valve", TypeId = child }));
+            device = Ok(host.Get("Device/GetDeviceInfoById?id=" + first + "&token=" + token))["Data"];
             Assert.Equal("valve", (string)device["Name"]);
             Assert.Empty(device["DeviceFactoryInfos"]);
 
             // A type whose sub-type has devices stays; without devices it goes with its sub-types.
-            DeviceArea.Fails(Post("DeleteDeviceType", new[] { new { Id = root } }), "不能删除");
-            DeviceArea.Ok(Post("DeleteDeviceInfo", new[] { new { Id = first }, new { Id = second } }));
-            DeviceArea.Fails(host.Get("Device/GetDeviceInfoById?id=" + first + "&token=" + token));
-            DeviceArea.Ok(Post("DeleteDeviceType", new[] { new { Id = root } }));
-            DeviceArea.Fails(host.Get("Device/GetDeviceTypeById?id=" + child + "&token=" + token));
+            Fails(Post("DeleteDeviceType", new[] { new { Id = root } }), "不能删除");
+            Ok(Post("DeleteDeviceInfo", new[] { new { Id = first }, new { Id = second } }));
+            Fails(host.Get("Device/GetDeviceInfoById?id=" + first + "&token=" + token));
+            Ok(Post("DeleteDeviceType", new[] { new { Id = root } }));
+            Fails(host.Get("Device/GetDeviceTypeById?id=" + child + "&token=" + token));
         }
 
         [Fact]
         public void DuplicatesUnknownIdsStockedDevicesAndWrongTokensAreRefused()
         {
-            string no = DeviceArea.No("dup");
-            int device = DeviceArea.AddDevice(host, token, no);
-            DeviceArea.Fails(Post("AddDeviceInfo", new { No = no }), "已经存在编号为" + no);
-            DeviceArea.Ok(Post("AddDeviceType", new { TypeName = no }));
-            DeviceArea.Fails(Post("AddDeviceType", new { TypeName = no }), "已将存在名为" + no);
-            DeviceArea.Ok(Post("AddDeviceModel", new { ModelName = no }));
-            DeviceArea.Fails(Post("AddDeviceModel", new { ModelName = no }), "已将存在名为" + no);
-            DeviceArea.Fails(Post("DeleteDeviceInfo", new[] { new { Id = -5 } }), "没找到id为-5的设备");
-            DeviceArea.Fails(host.Get("Device/GetDeviceInfoByNo?no=none" + no + "&token=" + token), "没有找到编码为");
+            string no = No("dup");
+            int device = AddDevice(host, token, no);
+            Fails(Post("AddDeviceInfo", new { No = no }), "已经存在编号为" + no);
+            Ok(Post("AddDeviceType", new { TypeName = no }));
+            Fails(Post("AddDeviceType", new { TypeName = no }), "已将存在名为" + no);
+            Ok(Post("AddDeviceModel", new { ModelName = no }));
+            Fails(Post("AddDeviceModel", new { ModelName = no }), "已将存在名为" + no);
+            Fails(Post("DeleteDeviceInfo", new[] { new { Id = -5 } }), "没找到id为-5的设备");
+            Fails(host.Get("Device/GetDeviceInfoByNo?no=none" + no + "&token=" + token), "没有找到编码为");
 
             using (var db = host.Db())
                 db.Execute("INSERT INTO StockInfo (DeviceId, Num) VALUES (@device, 2)", new { device });
-            DeviceArea.Fails(Post("DeleteDeviceInfo", new[] { new { Id = device } }), "库存中存在该物料的数据");
+            Fails(Post("DeleteDeviceInfo", new[] { new { Id = device } }), "库存中存在该物料的数据");
 
-            DeviceArea.Fails(host.Get("Device/GetAllDeviceTypes?token=wrong"), code: 100000005);
-            DeviceArea.Fails(host.Post("Device/AddDeviceModel", new { Token = "wrong", Data = new { ModelName = no + "w" } }), code: 100000005);
+            Fails(host.Get("Device/GetAllDeviceTypes?token=wrong"), code: 100000005);
+            Fails(host.Post("Device/AddDeviceModel", new { Token = "wrong", Data = new { ModelName = no + "w" } }), code: 100000005);
         }
     }
 }

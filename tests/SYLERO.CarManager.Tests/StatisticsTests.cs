@@ -3,6 +3,7 @@ using System.Linq;
 using Dapper;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using static SYLERO.CarManager.Tests.DeviceArea;
 
 namespace SYLERO.CarManager.Tests
 {
@@ -16,12 +17,12 @@ namespace SYLERO.CarManager.Tests
         public StatisticsTests(Host host)
         {
             this.host = host;
-            token = DeviceArea.Login(host);
+            token = Login(host);
         }
 
         JToken Get(string actionAndQuery, int rows)
         {
-            var data = DeviceArea.Ok(host.Get("Statistics/" + actionAndQuery + "&token=" + token))["Data"];
+            var data = Ok(host.Get("Statistics/" + actionAndQuery + "&token=" + token))["Data"];
             Assert.Equal(rows, data.Count());
             return data;
         }
@@ -29,33 +30,33 @@ namespace SYLERO.CarManager.Tests
         [Fact]
         public void ConfirmedAndIssuedOrdersAreCountedPerDeviceProjectAndContract()
         {
-            string no = DeviceArea.No("dev"), project = DeviceArea.No("p"), contract = DeviceArea.No("c"), customerNo = DeviceArea.No("cu");
-            int device = DeviceArea.AddDevice(host, token, no);
+            string no = No("dev"), project = No("p"), contract = No("c"), customerNo = No("cu");
+            int device = AddDevice(host, token, no);
             int customer;
             using (var db = host.Db())
             {
                 customer = db.ExecuteScalar<int>("INSERT INTO CustomerInfo (No, Name) VALUES (@customerNo, 'Acme'); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { customerNo });
                 db.Execute("INSERT INTO ContractInfo (No, Concludingdate) VALUES (@contract, NULL)", new { contract });
             }
-            var stocked = DeviceArea.AddIn(host, token, DeviceArea.No("in"), "s", device, 3);
+            var stocked = AddIn(host, token, No("in"), "s", device, 3);
             stocked["DateTime"] = DateTime.Now;
-            DeviceArea.Ok(DeviceArea.Change(host, token, "ChangeInStorageStaue", stocked, 1));
-            DeviceArea.Ok(DeviceArea.Change(host, token, "ChangeInStorageStaue", stocked, 3));
+            Ok(Change(host, token, "ChangeInStorageStaue", stocked, 1));
+            Ok(Change(host, token, "ChangeInStorageStaue", stocked, 3));
             foreach (int num in new[] { 2, 1 })
             {
-                var order = DeviceArea.AddOut(host, token, "s", device, num, project, contract, customerNo);
+                var order = AddOut(host, token, "s", device, num, project, contract, customerNo);
                 foreach (int statue in new[] { 1, 2, 3 })
-                    DeviceArea.Ok(DeviceArea.Change(host, token, "ChangeOutStorageStaue", order, statue));
+                    Ok(Change(host, token, "ChangeOutStorageStaue", order, statue));
             }
             // Not issued: not counted.
-            DeviceArea.AddOut(host, token, "s", device, 5, project, contract, customerNo);
+            AddOut(host, token, "s", device, 5, project, contract, customerNo);
 
             Assert.Equal(3, (int)Get("GetDeviceStatisticByTime?pageIndex=1&pageSize=10&keyword=" + no + Range, 1)[0]["Num"]);
             Assert.Equal(3, (int)Get("DeviceInStorageHistory?pageIndex=1&pageSize=10&deviceId=" + device + Range, 1)[0]["Num"]);
             var history = Get("DeviceOutStorageHistory?pageIndex=1&pageSize=10&deviceId=" + device + Range, 2);
             Assert.Equal("Carl", (string)history[0]["PersonName"]);
             Assert.Equal(customer, (int)history[0]["CustomerId"]);
-            var orders = DeviceArea.Ok(host.Get("Statistics/GetAllOrders?token=" + token))["Data"];
+            var orders = Ok(host.Get("Statistics/GetAllOrders?token=" + token))["Data"];
             Assert.Equal(DateTime.MinValue, (DateTime)orders.Single(o => (string)o["No"] == contract)["Concludingdate"]);
 
             var perOrder = Get("GetOrderAndProjectOfDeviceStatistic?pageIndex=1&pageSize=10&deviceId=" + device, 1)[0];
@@ -71,7 +72,7 @@ namespace SYLERO.CarManager.Tests
             Get("GetHistoryOutDeviceStatisticsGoupByType?deviceId=" + device + "&contractNo=" + contract + "&customerId=" + customer, 2);
             Get("GetHistoryOutDeviceStatisticsGoupByType?deviceId=" + device + "&contractNo=" + contract + "&customerId=-1", 0);
 
-            DeviceArea.Fails(host.Get("Statistics/GetAllOrders?token=wrong"), code: 100000005);
+            Fails(host.Get("Statistics/GetAllOrders?token=wrong"), code: 100000005);
         }
     }
 }
