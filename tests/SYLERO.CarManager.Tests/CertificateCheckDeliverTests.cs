@@ -14,12 +14,9 @@ namespace SYLERO.CarManager.Tests
     {
         private static readonly Random random = new Random();
 
-        public static string Login(Host host, int staffId = 0)
+        public static string Login(Host host)
         {
-            string name = "u" + Guid.NewGuid().ToString("N");
-            using (var db = host.Db())
-                db.Execute("INSERT INTO UserInfo (UserName, PassWord, StaffId) VALUES (@name, 'pw', @staffId)", new { name, staffId });
-            return (string)host.Login(name, "pw")["Message"];
+            return Accounts.Token(host);
         }
 
         public static int NewId()

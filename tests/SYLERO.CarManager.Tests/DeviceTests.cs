@@ -15,10 +15,7 @@ namespace SYLERO.CarManager.Tests
     {
         public static string Login(Host host)
         {
-            string name = No("user");
-            using (var db = host.Db())
-                db.Execute("INSERT INTO UserInfo (UserName, PassWord, StaffId) VALUES (@name, 'pw', 0)", new { name });
-            return (string)host.Login(name, "pw")["Message"];
+            return Accounts.Token(host);
         }
 
         public static string No(string prefix)

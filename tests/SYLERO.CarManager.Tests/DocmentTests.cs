@@ -18,10 +18,7 @@ namespace SYLERO.CarManager.Tests
     {
         public static string Login(Host host, out int userId)
         {
-            string name = New("user");
-            using (var db = host.Db())
-                db.Execute("INSERT INTO UserInfo (UserName, PassWord, StaffId) VALUES (@name, 'pw', 0)", new { name });
-            var answer = host.Login(name, "pw");
+            var answer = Accounts.SignIn(host);
             userId = (int)Ok(answer)["Id"];
             return (string)answer["Message"];
         }

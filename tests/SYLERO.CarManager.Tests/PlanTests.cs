@@ -36,10 +36,7 @@ namespace SYLERO.CarManager.Tests
             {
                 if (token == null)
                 {
-                    string user = "plan" + Unique();
-                    using (var db = host.Db())
-                        db.Execute("INSERT INTO UserInfo (UserName, PassWord, StaffId) VALUES (@user, 'pw', 0)", new { user });
-                    token = (string)host.Login(user, "pw")["Message"];
+                    token = Accounts.Token(host);
                 }
             }
             Token = token;

@@ -15,6 +15,7 @@ namespace SYLERO.CarManager.Tests
         protected readonly Host host;
         protected readonly int UserId;
         protected readonly int StaffId;
+        protected readonly string StaffName;
         protected readonly string Token;
         private readonly string prefix;
 
@@ -22,13 +23,11 @@ namespace SYLERO.CarManager.Tests
         {
             this.host = host;
             this.prefix = prefix;
-            string name = "r" + Key();
-            using (var db = host.Db())
-            {
-                StaffId = db.ExecuteScalar<int>("INSERT INTO StaffInfo (No, Name) VALUES (@Name, @Name); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { Name = name });
-                UserId = db.ExecuteScalar<int>("INSERT INTO UserInfo (UserName, PassWord, StaffId) VALUES (@Name, 'pw', @StaffId); SELECT CAST(SCOPE_IDENTITY() AS INT)", new { Name = name, StaffId });
-            }
-            Token = (string)host.Login(name, "pw")["Message"];
+            var login = Accounts.SignIn(host);
+            StaffId = (int)login["Data"]["StaffId"];
+            StaffName = (string)login["Data"]["StaffName"];
+            UserId = (int)login["Data"]["Id"];
+            Token = (string)login["Message"];
         }
 
         protected JObject Post(string path, object data, string token = null)

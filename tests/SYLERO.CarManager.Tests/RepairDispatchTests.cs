@@ -51,7 +51,7 @@ namespace SYLERO.CarManager.Tests
             var recode = Get("RepairOrder/GetRepairOrderDealRecodeInfos?repairOrderId=" + first)["Data"].Single();
             Assert.Equal(3, (int)recode["Status"]);
             Assert.Equal("已指派", (string)recode["Remake"]);
-            Assert.StartsWith("r", (string)recode["DealPersonName"]);
+            Assert.Equal(StaffName, (string)recode["DealPersonName"]);
 
             Assert.True((bool)Post("RepairOrder/DeleteRepairOrders", page["Data"])["Data"]);
             Assert.Equal(100000003, (int)Get("RepairOrder/GetRepairOrderInfoById?id=" + first)["Code"]);
