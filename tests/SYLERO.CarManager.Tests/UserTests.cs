@@ -131,7 +131,7 @@ namespace SYLERO.CarManager.Tests
         }
 
         [Fact]
-        public void ProjectChargerFtpHostAndNewestVersionComeFromTheDatabase()
+        public void ChargersFtpHostAndNewestVersionComeFromTheDatabase()
         {
             var login = Accounts.SignIn(host);
             string token = (string)login["Message"];
@@ -141,6 +141,7 @@ namespace SYLERO.CarManager.Tests
             using (var db = host.Db())
             {
                 db.Execute("INSERT INTO ProjectManagement (ProjectNo, ProjectName, PersonInChargeId) VALUES (@No, 'p', @Charger)", new { No = Accounts.Unique(), Charger = staff.ToString() });
+                db.Execute("INSERT INTO Production (No, Name, ChargerId) VALUES (@No, 'p', @Charger)", new { No = Accounts.Unique(), Charger = staff });
                 db.Execute("INSERT INTO FTPHostInfo (Host, Port, UserName, PassWord) VALUES (@Host, 21, 'ftp', 'pw')", new { Host = ftp });
                 db.Execute("INSERT INTO VersionInfo (Type, Version, FTPPath, UpTime) VALUES (@Type, @Version, '/v', GETDATE())",
                     new[] { new { Type = type, Version = "1.0" }, new { Type = type, Version = "1.1" } });
@@ -148,6 +149,8 @@ namespace SYLERO.CarManager.Tests
 
             Assert.True((bool)host.Get("User/IsProjectCharger?staffId=" + staff + "&token=" + token)["Data"]);
             Assert.False((bool)host.Get("User/IsProjectCharger?staffId=" + (staff + 100000) + "&token=" + token)["Data"]);
+            Assert.True((bool)host.Get("User/IsProductCharger?staffId=" + staff + "&token=" + token)["Data"]);
+            Assert.False((bool)host.Get("User/IsProductCharger?staffId=" + (staff + 100000) + "&token=" + token)["Data"]);
             Assert.Equal(ftp, (string)host.Get("User/GetFTPHostInfo?token=" + token)["Data"]["Host"]);
             Assert.Equal(ftp, (string)host.Get("User/GetFTPHostInfo")["Data"]["Host"]);
             Assert.Equal(100000005, (int)host.Get("User/GetFTPHostInfo?token=wrong")["Code"]);
