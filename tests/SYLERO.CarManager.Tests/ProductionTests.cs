@@ -129,19 +129,24 @@ namespace SYLERO.CarManager.Tests
             Assert.False((bool)ProductionSeed.Ok(Get("IsproductionSystemComplete", "systemId=" + systemB + "&token=" + token)));
             Assert.True((bool)ProductionSeed.Ok(Get("ChangeProductionsystemRecodeUsed", "no=RB" + key + "&isUsed=true&token=" + token)));
 
-            // A modification keeps the earlier version, with its tree, as history.
+            // A modification keeps the rows' ids, drops what the tree leaves out, and keeps the
+            // earlier version, with its tree, as history.
             var modified = (JObject)read.DeepClone();
             modified["Name"] = "甲二";
             modified["ProductionSystemInfos"][0]["SystemName"] = "新系统";
+            modified["ProductionSystemInfos"][0]["ProductionSystemInerTypeInfos"][0]["ProductionDeviceInfos"] = new JArray();
             Assert.True((bool)ProductionSeed.Ok(Post("ModifyProductionInfo", token, modified)));
             read = ProductionSeed.Ok(Get("GetProductionById", "id=" + id + "&token=" + token));
             Assert.Equal("甲二", (string)read["Name"]);
             Assert.Equal("新系统", (string)read["ProductionSystemInfos"].Single()["SystemName"]);
+            Assert.Equal(systemId, (int)read["ProductionSystemInfos"][0]["Id"]);
+            Assert.Equal((int)type["ProductionTasks"][0]["Id"], (int)read["ProductionSystemInfos"][0]["ProductionSystemInerTypeInfos"][0]["ProductionTasks"].Single()["Id"]);
+            Assert.Empty(ProductionSeed.Ok(Get("GetDevicesBySystemId", "systemId=" + systemId + "&token=" + token)));
             Assert.Equal(1, (int)read["HistoryCount"]);
             var history = ProductionSeed.Ok(Post("QueryHistoryProductionsByPage", token, new { ProductionId = id })).Single();
             Assert.Equal("甲", (string)history["Name"]);
             var nearest = ProductionSeed.Ok(Get("GetNearestHistoryProduction", "productionId=" + id + "&token=" + token));
-            Assert.Equal("系统A" + key, (string)nearest["ProductionSystemInfos"].Single()["SystemName"]);
+            Assert.Equal("电台", (string)nearest["ProductionSystemInfos"].Single()["ProductionSystemInerTypeInfos"][0]["ProductionDeviceInfos"].Single()["DeviceName"]);
             Assert.Equal("甲", (string)ProductionSeed.Ok(Get("GetHistoryProductionById", "id=" + history["Id"] + "&token=" + token))["Name"]);
             Assert.True((bool)ProductionSeed.Ok(Post("DeleteHistoryProduction", token, new[] { new { Id = (int)history["Id"] } })));
             ProductionSeed.Fails(Get("GetNearestHistoryProduction", "productionId=" + id + "&token=" + token));

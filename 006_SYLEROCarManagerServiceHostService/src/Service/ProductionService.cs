@@ -123,8 +123,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 InsertTree(conn, tx, old);
                 if (conn.Execute("UPDATE Production SET " + SetSql(ModifyColumns) + " WHERE Id = @Id", Args(production), tx) == 0)
                     return false;
-                DeleteTree(conn, tx, "(@Id)", new { production.Id });
-                InsertChildren(conn, tx, production, production.Id);
+                SaveChildren(conn, tx, production, production.Id, true);
                 return true;
             });
         }
@@ -340,35 +339,61 @@ namespace SYLERO.CarManager.ServiceHost.Service
         private static int InsertTree(IDbConnection conn, IDbTransaction tx, Production production)
         {
             int id = Insert(conn, tx, "Production", ProductionColumns, Args(production));
-            InsertChildren(conn, tx, production, id);
+            SaveChildren(conn, tx, production, id, false);
             return id;
         }
 
-        private static void InsertChildren(IDbConnection conn, IDbTransaction tx, Production production, int id)
+        /// <summary>
+        /// Writes the rows below a production. With update, a row that has an Id keeps it (so tasks,
+        /// teams and problems stay linked) and the production's rows left out of the tree go.
+        /// </summary>
+        private static void SaveChildren(IDbConnection conn, IDbTransaction tx, Production production, int id, bool update)
         {
+            var kept = new Dictionary<string, HashSet<int>>();
+            Func<string, string, object, int, object, int> save = (table, columns, row, rowId, links) => Save(conn, tx, kept, update, table, columns, row, rowId, links);
             if (production.PlatformCarInfo != null)
-                conn.Execute(InsertSql("ProductionPlatformInfo", PlatformColumns), Args(production.PlatformCarInfo, new { ProductionId = id }), tx);
+                save("ProductionPlatformInfo", PlatformColumns, production.PlatformCarInfo, production.PlatformCarInfo.Id, new { ProductionId = id });
             foreach (var docment in production.DocmentInfos ?? new List<DocmentInfo>())
-                conn.Execute(InsertSql("ProductionDocmentInfo", DocmentColumns), new { No = (string)null, ProductionId = id, DocmentId = docment.Id, InerTypeId = 0, Extend = 0, ExtendEx = (string)null }, tx);
+                save("ProductionDocmentInfo", DocmentColumns, new ProductionDocmentInfo { DocmentId = docment.Id }, 0, new { ProductionId = id });
             foreach (var system in production.ProductionSystemInfos ?? new List<ProductionSystemInfo>())
             {
-                int systemId = Insert(conn, tx, "ProductionSystemInfo", SystemColumns, Args(system, new { ProductionId = id }));
+                int systemId = save("ProductionSystemInfo", SystemColumns, system, system.Id, new { ProductionId = id });
                 foreach (var recode in system.ProductionSystemRecodes ?? new List<ResProductionSystemRecode>())
-                    conn.Execute(InsertSql("ProductionSystemRecode", RecodeColumns), Args(recode, new { ProductionSystemId = systemId }), tx);
+                    save("ProductionSystemRecode", RecodeColumns, recode, recode.Id, new { ProductionSystemId = systemId });
                 foreach (var type in system.ProductionSystemInerTypeInfos ?? new List<ProductionSystemInerTypeInfo>())
                 {
-                    int typeId = Insert(conn, tx, "ProductionSystemInerTypeInfo", InerTypeColumns, Args(type, new { ProductionId = id, ProductionSystemId = systemId }));
+                    int typeId = save("ProductionSystemInerTypeInfo", InerTypeColumns, type, type.Id, new { ProductionId = id, ProductionSystemId = systemId });
                     foreach (var device in type.ProductionDeviceInfos ?? new List<ProductionDeviceInfo>())
-                        conn.Execute(InsertSql("ProductionDeviceInfo", DeviceColumns), Args(device, new { ProductSystemId = systemId, InnerTypeId = typeId }), tx);
+                        save("ProductionDeviceInfo", DeviceColumns, device, device.Id, new { ProductSystemId = systemId, InnerTypeId = typeId });
                     foreach (var softWare in type.ProductionSoftWareInfos ?? new List<ProductionSoftWareInfo>())
-                        conn.Execute(InsertSql("ProductionSoftWareInfo", SoftWareColumns), Args(softWare, new { InerTypeId = typeId }), tx);
+                        save("ProductionSoftWareInfo", SoftWareColumns, softWare, softWare.Id, new { InerTypeId = typeId });
                     foreach (var docment in type.ProductionDocments ?? new List<ProductionDocmentInfo>())
-                        conn.Execute(InsertSql("ProductionDocmentInfo", DocmentColumns), Args(docment, new { ProductionId = id, InerTypeId = typeId }), tx);
+                        save("ProductionDocmentInfo", DocmentColumns, docment, docment.Id, new { ProductionId = id, InerTypeId = typeId });
                     // Tasks are the work of the production itself; a history copy leaves them out.
                     foreach (var task in production.IsHistory ? new List<ProductionTask>() : type.ProductionTasks ?? new List<ProductionTask>())
-                        conn.Execute(InsertSql("ProductionTask", TaskColumns), Args(task, new { ProductionId = id, ProductionSystemId = systemId, InerTypeId = typeId }), tx);
+                        save("ProductionTask", TaskColumns, task, task.Id, new { ProductionId = id, ProductionSystemId = systemId, InerTypeId = typeId });
                 }
             }
+            if (!update)
+                return;
+            foreach (var sql in DeleteTreeSql)
+            {
+                string table = sql.Split(' ')[2];
+                var stale = conn.Query<int>(string.Format(sql, "(@Id)").Replace("DELETE FROM", "SELECT Id FROM"), new { Id = id }, tx)
+                    .Where(rowId => !kept.ContainsKey(table) || !kept[table].Contains(rowId)).Select(rowId => new { Id = rowId }).ToList();
+                conn.Execute("DELETE FROM " + table + " WHERE Id = @Id", stale, tx);
+            }
+        }
+
+        private static int Save(IDbConnection conn, IDbTransaction tx, Dictionary<string, HashSet<int>> kept, bool update, string table, string columns, object row, int rowId, object links)
+        {
+            var args = Args(row, links);
+            if (!update || rowId <= 0 || conn.Execute("UPDATE " + table + " SET " + SetSql(columns) + " WHERE Id = @Id", args, tx) == 0)
+                rowId = Insert(conn, tx, table, columns, args);
+            if (!kept.ContainsKey(table))
+                kept[table] = new HashSet<int>();
+            kept[table].Add(rowId);
+            return rowId;
         }
 
         private static void DeleteTree(IDbConnection conn, IDbTransaction tx, string productions, object param)
