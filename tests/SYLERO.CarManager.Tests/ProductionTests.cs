@@ -93,7 +93,17 @@ namespace SYLERO.CarManager.Tests
         {
             string token = ProductionSeed.Token(host), key = Guid.NewGuid().ToString("N");
             int charger = ProductionSeed.Staff(host, "负责" + key), worker = ProductionSeed.Staff(host, "工人" + key);
-            var a = ProductionSeed.Ok(Post("AddProductionInfo", token, ProductionSeed.Production("A" + key, "甲", charger, worker)));
+            int doc, softWare;
+            using (var db = host.Db())
+            {
+                doc = db.ExecuteScalar<int>("INSERT INTO DocmentInfo (Name) VALUES ('说明书'); SELECT CAST(SCOPE_IDENTITY() AS INT)");
+                softWare = db.ExecuteScalar<int>("INSERT INTO SoftWareInfo (Name) VALUES ('调度软件'); SELECT CAST(SCOPE_IDENTITY() AS INT)");
+            }
+            var data = JObject.FromObject(ProductionSeed.Production("A" + key, "甲", charger, worker));
+            data["DocmentInfos"] = new JArray(new JObject { ["Id"] = doc });
+            data["ProductionSystemInfos"][0]["ProductionSystemInerTypeInfos"][0]["ProductionSoftWareInfos"] = new JArray(new JObject { ["SoftWareId"] = softWare });
+            data["ProductionSystemInfos"][0]["ProductionSystemInerTypeInfos"][0]["ProductionDocments"] = new JArray(new JObject { ["DocmentId"] = doc });
+            var a = ProductionSeed.Ok(Post("AddProductionInfo", token, data));
             var b = ProductionSeed.Ok(Post("AddProductionInfo", token, ProductionSeed.Production("B" + key, "乙", charger, worker, 2)));
             int id = (int)a["Id"];
             Assert.Equal("负责" + key, (string)a["ChargerName"]);
@@ -106,6 +116,8 @@ namespace SYLERO.CarManager.Tests
             Assert.Equal("工人" + key, (string)type["ProductionDeviceInfos"].Single()["StaffName"]);
             Assert.Equal("装配A" + key, (string)type["ProductionTasks"].Single()["Name"]);
             Assert.Equal("PCA" + key, (string)read["PlatformCarInfo"]["No"]);
+            Assert.Equal("说明书", (string)read["DocmentInfos"].Single()["Name"]);
+            Assert.Equal("说明书", (string)type["ProductionDocments"].Single()["DocmentInfo"]["Name"]);
 
             var page = Get("GetProductionsByPage", "pageIndex=1&pageSize=10&keyWord=" + key + "&staffId=0&token=" + token);
             Assert.Equal(2, (int)page["totalCount"]);
@@ -118,7 +130,7 @@ namespace SYLERO.CarManager.Tests
             Assert.Equal("硬件", (string)ProductionSeed.Ok(Get("GetProductSystemInerTypeBySystemId", "systemId=" + systemId + "&token=" + token)).Single()["TypeName"]);
             Assert.Equal("电台", (string)ProductionSeed.Ok(Get("GetDevicesBySystemId", "systemId=" + systemId + "&token=" + token)).Single()["DeviceName"]);
             Assert.Equal("平台车A" + key, (string)ProductionSeed.Ok(Get("GetProductionPlatformInfosByProductionId", "productionId=" + id + "&token=" + token)).Single()["Name"]);
-            Assert.Empty(ProductionSeed.Ok(Get("GetProductionSoftWareInfosByProductionId", "productionId=" + id + "&token=" + token)));
+            Assert.Equal("调度软件", (string)ProductionSeed.Ok(Get("GetProductionSoftWareInfosByProductionId", "productionId=" + id + "&token=" + token)).Single()["SoftWareInfo"]["Name"]);
             Assert.False(string.IsNullOrEmpty((string)ProductionSeed.Ok(Get("GetProductionNo", "token=" + token))));
 
             // The system of B is produced (COMPLETE); its task is not done yet, and its record can be marked used.
