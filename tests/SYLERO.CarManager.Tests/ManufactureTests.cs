@@ -62,10 +62,11 @@ namespace SYLERO.CarManager.Tests
             Assert.Equal(taskId, (int)Get("GetHistoryProductionTasksByCharger", "pageIndex=1&pageSize=10&staffId=" + charger + "&systemId=0&status=UNKNOWN" + t).Single()["Id"]);
 
             // A problem goes to the supervisor and the solver until it is solved, once.
-            Assert.True((bool)ProductionSeed.Ok(Post("ReportedProblem", token, new { Title = "缺线" + key, productionTaskId = taskId, ProductionId = productionId, StaffId = worker, SolverId = manager, Grade = 2 })));
+            Assert.True((bool)ProductionSeed.Ok(Post("ReportedProblem", token, new { Title = "缺线" + key, productionTaskId = taskId, ProductionId = productionId, StaffId = worker, SolverId = manager, Grade = 2, DispatchImageInfos = new[] { new { FileName = "p.jpg", UpPersonId = worker } } })));
             var problem = Get("GetDispatchInfosbySubmintId", "staffId=" + worker + "&produtionId=" + productionId + "&taskId=0" + t).Single();
             Assert.Equal("布线" + key, (string)problem["productionTaskName"]);
             Assert.Equal("紧急", (string)problem["strGrade"]);
+            Assert.Equal("工人" + key, (string)problem["DispatchImageInfos"].Single()["UpPersonName"]);
             int problemId = (int)problem["Id"];
             Assert.Contains(problemId, Get("GetDispatchingInfosbySupervisor", "token=" + token).Select(p => (int)p["Id"]));
             Assert.Equal(problemId, (int)Get("GetDispatchingInfosbySolverId", "staffId=" + manager + t).Single()["Id"]);

@@ -107,13 +107,13 @@ namespace SYLERO.CarManager.ServiceHost.Service
             };
         }
 
-        private static void SaveImages(System.Data.IDbConnection conn, System.Data.IDbTransaction transaction, ResDispatchInfo info)
+        internal static void SaveImages(System.Data.IDbConnection conn, System.Data.IDbTransaction transaction, ResDispatchInfo info)
         {
             info.DispatchImageInfos.ForEach(i => i.DispatchInfoId = info.Id);
             conn.Execute(InsertImage, info.DispatchImageInfos, transaction);
         }
 
-        private static List<ResDispatchInfo> WithImages(List<ResDispatchInfo> infos)
+        internal static List<ResDispatchInfo> WithImages(List<ResDispatchInfo> infos)
         {
             foreach (var info in infos)
             {

@@ -12,7 +12,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
 {
     /// <summary>
     /// Production tasks (assigned to a charger, who runs them and attaches files) and the problems
-    /// reported on them (DispatchInfo rows of type ProductionProblem), solved by a manager.
+    /// reported on them (DispatchInfo rows of type ProductionProblem, with their DispatchImage
+    /// files), solved by a manager.
     /// A worker's tasks are those assigned to him; a system charger's (ProductChargerId) those of
     /// his systems. History lists hold the finished tasks (COMPLETE, FINISH), the others the rest;
     /// status UNKNOWN means any status.
@@ -136,7 +137,12 @@ namespace SYLERO.CarManager.ServiceHost.Service
             problem.Status = DispatchStatus.Manager;
             problem.RepairProblemStatus = RepairProblemStatus.Submit;
             problem.SubmintDate = DateTime.Now;
-            return DbHelper.Execute(ProductionService.InsertSql("DispatchInfo", DispatchColumns), ProductionService.Args(problem)) > 0;
+            return DbHelper.InTransaction((conn, tx) =>
+            {
+                problem.Id = ProductionService.Insert(conn, tx, "DispatchInfo", DispatchColumns, ProductionService.Args(problem));
+                DisPatchService.SaveImages(conn, tx, problem);
+                return problem.Id > 0;
+            });
         }
 
         /// <summary>
@@ -150,13 +156,17 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool DeleteProblems(List<DispatchInfo> problems)
         {
-            return DbHelper.InTransaction((conn, tx) => conn.Execute("DELETE FROM DispatchInfo WHERE Id = @Id", problems, tx) == problems.Count);
+            return DbHelper.InTransaction((conn, tx) =>
+            {
+                conn.Execute("DELETE FROM DispatchImage WHERE DispatchInfoId = @Id", problems, tx);
+                return conn.Execute("DELETE FROM DispatchInfo WHERE Id = @Id", problems, tx) == problems.Count;
+            });
         }
 
         public IEnumerable<ResDispatchInfo> GetDispatchInfos(int pageIndex, int pageSize, int productionId, int taskId, int staffId, DispatchStatus status, out int totalRecord)
         {
-            return DbHelper.Page<ResDispatchInfo>(DispatchSelect, DispatchFrom, Problems + " AND (@StaffId = 0 OR d.StaffId = @StaffId) AND (@Status = -1 OR d.Status = @Status)", "d.Id",
-                new { ProductionId = productionId, TaskId = taskId, StaffId = staffId, Status = (int)status }, pageIndex, pageSize, out totalRecord);
+            return DisPatchService.WithImages(DbHelper.Page<ResDispatchInfo>(DispatchSelect, DispatchFrom, Problems + " AND (@StaffId = 0 OR d.StaffId = @StaffId) AND (@Status = -1 OR d.Status = @Status)", "d.Id",
+                new { ProductionId = productionId, TaskId = taskId, StaffId = staffId, Status = (int)status }, pageIndex, pageSize, out totalRecord));
         }
 
         public IEnumerable<ResDispatchInfo> GetDispatchInfosbySubmintId(int staffId, int productionId, int taskId)
@@ -176,7 +186,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         private static List<ResDispatchInfo> Dispatchs(string where, object param)
         {
-            return DbHelper.Query<ResDispatchInfo>("SELECT " + DispatchSelect + " FROM " + DispatchFrom + " WHERE " + where + " ORDER BY d.Id", param);
+            return DisPatchService.WithImages(DbHelper.Query<ResDispatchInfo>("SELECT " + DispatchSelect + " FROM " + DispatchFrom + " WHERE " + where + " ORDER BY d.Id", param));
         }
 
         private static List<ResProductionTask> Tasks(string where, int staffId, int systemId, ProductStatusEnum status)
