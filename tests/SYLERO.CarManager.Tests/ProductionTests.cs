@@ -14,17 +14,12 @@ namespace SYLERO.CarManager.Tests
     {
         public static int Staff(Host host, string name)
         {
-            using (var db = host.Db())
-                return db.ExecuteScalar<int>("INSERT INTO StaffInfo (No, Name) VALUES (@No, @Name); SELECT CAST(SCOPE_IDENTITY() AS INT)",
-                    new { No = Guid.NewGuid().ToString("N"), Name = name });
+            return Accounts.AddStaff(host, name);
         }
 
         public static string Token(Host host)
         {
-            string user = "prod" + Guid.NewGuid().ToString("N");
-            using (var db = host.Db())
-                db.Execute("INSERT INTO UserInfo (UserName, PassWord, StaffId) VALUES (@User, 'pw', 0)", new { User = user });
-            return (string)host.Login(user, "pw")["Message"];
+            return Accounts.Token(host);
         }
 
         public static JToken Ok(JObject answer)
