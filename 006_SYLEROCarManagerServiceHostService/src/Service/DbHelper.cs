@@ -13,6 +13,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
     /// </summary>
     internal static class DbHelper
     {
+        private const string NewId = "; SELECT CAST(SCOPE_IDENTITY() AS INT)";
         private static string connectionString;
 
         public static IDbConnection GetConnection()
@@ -82,7 +83,56 @@ namespace SYLERO.CarManager.ServiceHost.Service
         /// </summary>
         public static int Insert(string sql, object param)
         {
-            return Scalar<int>(sql + "; SELECT CAST(SCOPE_IDENTITY() AS INT)", param);
+            return Scalar<int>(sql + NewId, param);
+        }
+
+        /// <summary>
+        /// Inserts a row of the given columns (a comma list) inside a transaction and returns its id.
+        /// </summary>
+        public static int Insert(IDbConnection conn, IDbTransaction transaction, string table, string columns, object param)
+        {
+            return conn.ExecuteScalar<int>(InsertSql(table, columns) + NewId, param, transaction);
+        }
+
+        /// <summary>
+        /// "INSERT INTO table (A, B) VALUES (@A, @B)" for a comma list of columns.
+        /// </summary>
+        public static string InsertSql(string table, string columns)
+        {
+            return string.Format("INSERT INTO {0} ({1}) VALUES ({2})", table, columns, string.Join(", ", Split(columns).Select(c => "@" + c)));
+        }
+
+        /// <summary>
+        /// "A = @A, B = @B" for an UPDATE of a comma list of columns.
+        /// </summary>
+        public static string SetSql(string columns)
+        {
+            return string.Join(", ", Split(columns).Select(c => c + " = @" + c));
+        }
+
+        /// <summary>
+        /// A record's members as parameters, a DateTime the client left unset (MinValue, which SQL
+        /// Server's DATETIME cannot hold) as NULL, then the members of extra (link ids and the like).
+        /// </summary>
+        public static DynamicParameters Params(object record, object extra = null)
+        {
+            var parameters = new DynamicParameters(record);
+            foreach (var property in record.GetType().GetProperties())
+            {
+                if (property.PropertyType == typeof(System.DateTime) && (System.DateTime)property.GetValue(record, null) == System.DateTime.MinValue)
+                    parameters.Add(property.Name, null, DbType.DateTime);
+            }
+            if (extra != null)
+            {
+                foreach (var property in extra.GetType().GetProperties())
+                    parameters.Add(property.Name, property.GetValue(extra, null));
+            }
+            return parameters;
+        }
+
+        private static IEnumerable<string> Split(string columns)
+        {
+            return columns.Split(',').Select(c => c.Trim());
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public bool AddProductionTask(ProductionTask task)
         {
             task.ProductStatus = task.ProductStatus ?? (int)ProductStatusEnum.UNSTART;
-            return DbHelper.Execute(ProductionService.InsertSql("ProductionTask", ProductionService.TaskColumns), task) > 0;
+            return DbHelper.Execute(DbHelper.InsertSql("ProductionTask", ProductionService.TaskColumns), task) > 0;
         }
 
         public bool DeleteProductionTask(List<ProductionTask> tasks)
@@ -139,7 +139,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             problem.SubmintDate = DateTime.Now;
             return DbHelper.InTransaction((conn, tx) =>
             {
-                problem.Id = ProductionService.Insert(conn, tx, "DispatchInfo", DispatchColumns, ProductionService.Args(problem));
+                problem.Id = DbHelper.Insert(conn, tx, "DispatchInfo", DispatchColumns, DbHelper.Params(problem));
                 DisPatchService.SaveImages(conn, tx, problem);
                 return problem.Id > 0;
             });
@@ -203,7 +203,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         {
             foreach (var file in files.Where(f => f.UpTime == DateTime.MinValue))
                 file.UpTime = DateTime.Now;
-            return conn.Execute(ProductionService.InsertSql("ProductionTaskImage", ImageColumns), files, tx);
+            return conn.Execute(DbHelper.InsertSql("ProductionTaskImage", ImageColumns), files, tx);
         }
     }
 }

@@ -71,7 +71,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             return DbHelper.InTransaction((conn, tx) =>
             {
                 InsertPlan(conn, tx, old);
-                if (conn.Execute("UPDATE PlanInfo SET " + PlanDb.Set(ModifyCols) + " WHERE Id = @Id", PlanDb.Params(plan), tx) == 0)
+                if (conn.Execute("UPDATE PlanInfo SET " + DbHelper.SetSql(ModifyCols) + " WHERE Id = @Id", DbHelper.Params(plan), tx) == 0)
                     return false;
                 conn.Execute(DeleteSystems + "; " + DeleteGroupItems, new { PlanId = plan.Id }, tx);
                 conn.Execute("DELETE FROM PlanGroupInfo WHERE Id = @Id AND PlanId = @PlanId", gone, tx);
@@ -118,7 +118,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
                     fields = "";
                     break;
             }
-            return DbHelper.Execute("UPDATE PlanInfo SET Status = @Status" + fields + " WHERE Id = @Id AND IsHistory = 0", PlanDb.Params(plan)) > 0;
+            return DbHelper.Execute("UPDATE PlanInfo SET Status = @Status" + fields + " WHERE Id = @Id AND IsHistory = 0", DbHelper.Params(plan)) > 0;
         }
 
         public bool ChangePlatformconfigByPlanChangeEquipment(ResPlanInfo plan)
@@ -316,7 +316,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         private static int InsertPlan(IDbConnection conn, IDbTransaction tx, ResPlanInfo plan)
         {
-            int id = PlanDb.Insert(conn, tx, "PlanInfo", PlanCols, plan);
+            int id = DbHelper.Insert(conn, tx, "PlanInfo", PlanCols, DbHelper.Params(plan));
             SaveTree(conn, tx, id, plan, false);
             return id;
         }
@@ -330,11 +330,11 @@ namespace SYLERO.CarManager.ServiceHost.Service
         {
             foreach (var system in plan.PlatformSystemInfos ?? new List<PlatformSystemInfo>())
             {
-                int systemId = system.Id = PlanDb.Insert(conn, tx, "PlanSystemInfo", SystemCols, system, new { PlanId = planId });
+                int systemId = system.Id = DbHelper.Insert(conn, tx, "PlanSystemInfo", SystemCols, DbHelper.Params(system, new { PlanId = planId }));
                 foreach (var inerType in system.PlatformSystemInerTypeInfos ?? new List<PlatformSystemInerTypeInfo>())
                 {
                     inerType.PlatformSystemInfoId = systemId;
-                    int id = inerType.Id = PlanDb.Insert(conn, tx, "PlanSystemInerTypeInfo", InerTypeCols, inerType);
+                    int id = inerType.Id = DbHelper.Insert(conn, tx, "PlanSystemInerTypeInfo", InerTypeCols, DbHelper.Params(inerType));
                     PlanDb.InsertAll(conn, tx, "PlanSystemDeviceInfo", SystemDeviceCols, inerType.PlatformSystemDeviceInfos, d => { d.InnerTypeId = id; d.PlatformSystemId = systemId; });
                     PlanDb.InsertAll(conn, tx, "PlanSystemDocmentInfo", SystemDocmentCols, inerType.PlatformSystemDocmentInfos, d => d.InerTypeId = id);
                     PlanDb.InsertAll(conn, tx, "PlanSystemSoftWareInfo", SystemSoftWareCols, inerType.PlatformSystemSoftWareInfos, s => s.InerTypeId = id);
@@ -344,8 +344,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
             {
                 group.PlanId = planId;
                 int id = group.Id;
-                if (!keepGroups || id <= 0 || conn.Execute("UPDATE PlanGroupInfo SET " + PlanDb.Set(GroupCols) + " WHERE Id = @Id AND PlanId = @PlanId", PlanDb.Params(group), tx) == 0)
-                    id = group.Id = PlanDb.Insert(conn, tx, "PlanGroupInfo", GroupCols, group);
+                if (!keepGroups || id <= 0 || conn.Execute("UPDATE PlanGroupInfo SET " + DbHelper.SetSql(GroupCols) + " WHERE Id = @Id AND PlanId = @PlanId", DbHelper.Params(group), tx) == 0)
+                    id = group.Id = DbHelper.Insert(conn, tx, "PlanGroupInfo", GroupCols, DbHelper.Params(group));
                 PlanDb.InsertAll(conn, tx, "PlanEquipmentInfo", EquipmentCols, group.PlatformEquipmentInfos, e => e.PlatformConfigGorupId = id);
                 PlanDb.InsertAll(conn, tx, "PlanParameterInfo", ParameterCols, group.PlatformParameterInfos, p => p.PlatformConfigGroupId = id);
                 PlanDb.InsertAll(conn, tx, "PlanDocmentInfo", DocmentCols, group.DocmentInfos, d => d.PlatformConfigGorupId = id);

@@ -27,7 +27,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             task.IsDelete = false;
             return DbHelper.InTransaction((conn, tx) =>
             {
-                int id = PlanDb.Insert(conn, tx, "PlanTaskInfo", TaskCols, task);
+                int id = DbHelper.Insert(conn, tx, "PlanTaskInfo", TaskCols, DbHelper.Params(task));
                 PlanDb.InsertAll(conn, tx, "PlanTaskFileInfo", FileCols, task.PlanTaskFileInfos, f => f.PlanTaskId = id);
                 PlanDb.InsertAll(conn, tx, "PlanChangeEquipMentInfo", EquipmentCols, task.RepairEquipmentInfos, e => e.PlanTaskId = id);
                 return id > 0;
@@ -46,14 +46,14 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool AssginTaskPerson(PlanTaskInfo task)
         {
-            return DbHelper.Execute("UPDATE PlanTaskInfo SET ChargerId = @ChargerId, ChargerName = @ChargerName, AssignPersonId = @AssignPersonId, AssignPersonName = @AssignPersonName, AssignDate = GETDATE() WHERE Id = @Id AND IsDelete = 0", PlanDb.Params(task)) > 0;
+            return DbHelper.Execute("UPDATE PlanTaskInfo SET ChargerId = @ChargerId, ChargerName = @ChargerName, AssignPersonId = @AssignPersonId, AssignPersonName = @AssignPersonName, AssignDate = GETDATE() WHERE Id = @Id AND IsDelete = 0", DbHelper.Params(task)) > 0;
         }
 
         public bool ChangeTaskStatus(PlanTaskInfo task)
         {
             string dates = task.Status == ProductStatusEnum.RUNNING ? ", StartData = GETDATE()"
                 : task.Status == ProductStatusEnum.COMPLETE ? ", EndDate = GETDATE()" : "";
-            return DbHelper.Execute("UPDATE PlanTaskInfo SET Status = @Status, RejectReason = @RejectReason" + dates + " WHERE Id = @Id AND IsDelete = 0", PlanDb.Params(task)) > 0;
+            return DbHelper.Execute("UPDATE PlanTaskInfo SET Status = @Status, RejectReason = @RejectReason" + dates + " WHERE Id = @Id AND IsDelete = 0", DbHelper.Params(task)) > 0;
         }
 
         public PlanTaskInfo GetPlanTaskInfoById(int id)
@@ -108,8 +108,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public bool SavePlanChangeEquipMent(RepairEquipmentInfo equipment)
         {
             if (equipment.Id > 0)
-                return DbHelper.Execute("UPDATE PlanChangeEquipMentInfo SET " + PlanDb.Set(EquipmentCols) + " WHERE Id = @Id", PlanDb.Params(equipment)) > 0;
-            return DbHelper.InTransaction((conn, tx) => PlanDb.Insert(conn, tx, "PlanChangeEquipMentInfo", EquipmentCols, equipment) > 0);
+                return DbHelper.Execute("UPDATE PlanChangeEquipMentInfo SET " + DbHelper.SetSql(EquipmentCols) + " WHERE Id = @Id", DbHelper.Params(equipment)) > 0;
+            return DbHelper.InTransaction((conn, tx) => DbHelper.Insert(conn, tx, "PlanChangeEquipMentInfo", EquipmentCols, DbHelper.Params(equipment)) > 0);
         }
 
         public bool DeletePlanChangeEquipMent(int id)

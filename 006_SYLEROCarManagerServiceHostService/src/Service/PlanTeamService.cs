@@ -22,7 +22,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             planTeam.CreatTime = System.DateTime.Now;
             return DbHelper.InTransaction((conn, tx) =>
             {
-                int id = PlanDb.Insert(conn, tx, "PlanTeamInfo", TeamCols, planTeam);
+                int id = DbHelper.Insert(conn, tx, "PlanTeamInfo", TeamCols, DbHelper.Params(planTeam));
                 InsertMenbers(conn, tx, id, planTeam);
                 return id > 0;
             });
@@ -32,7 +32,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         {
             return DbHelper.InTransaction((conn, tx) =>
             {
-                if (conn.Execute("UPDATE PlanTeamInfo SET PlanId = @PlanId, Name = @Name, Extend = @Extend, ExtendEx = @ExtendEx WHERE Id = @Id", PlanDb.Params(planTeam), tx) == 0)
+                if (conn.Execute("UPDATE PlanTeamInfo SET PlanId = @PlanId, Name = @Name, Extend = @Extend, ExtendEx = @ExtendEx WHERE Id = @Id", DbHelper.Params(planTeam), tx) == 0)
                     return false;
                 conn.Execute("DELETE FROM PlanTeamMenber WHERE PlanTeamId = @Id", new { planTeam.Id }, tx);
                 InsertMenbers(conn, tx, planTeam.Id, planTeam);
@@ -77,7 +77,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         private static void InsertMenbers(IDbConnection conn, IDbTransaction tx, int teamId, PlanTeamInfo planTeam)
         {
             foreach (var menber in planTeam.PlanTeamMenbers ?? new List<ProjectMenber>())
-                PlanDb.Insert(conn, tx, "PlanTeamMenber", MenberCols, menber, new { PlanTeamId = teamId });
+                DbHelper.Insert(conn, tx, "PlanTeamMenber", MenberCols, DbHelper.Params(menber, new { PlanTeamId = teamId }));
         }
     }
 }

@@ -19,7 +19,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         {
             knot.AplicationDate = DateTime.Now;
             knot.Status = (int)ProjectStatusEnum.ApplyKnot;
-            return DbHelper.Execute(ProductionService.InsertSql("ProductionKnotInfo", Columns), ProductionService.Args(knot)) > 0;
+            return DbHelper.Execute(DbHelper.InsertSql("ProductionKnotInfo", Columns), DbHelper.Params(knot)) > 0;
         }
 
         public bool ChageKnotStatus(ProductionKnot knot)

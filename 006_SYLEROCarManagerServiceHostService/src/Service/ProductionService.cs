@@ -64,45 +64,6 @@ namespace SYLERO.CarManager.ServiceHost.Service
             "DELETE FROM ProductionPlatformInfo WHERE ProductionId IN {0}"
         };
 
-        #region Helpers shared by the production area's services
-
-        internal static string InsertSql(string table, string columns)
-        {
-            return string.Format("INSERT INTO {0} ({1}) VALUES (@{2})", table, columns, columns.Replace(", ", ", @"));
-        }
-
-        internal static string SetSql(string columns)
-        {
-            return string.Join(", ", columns.Split(new[] { ", " }, StringSplitOptions.None).Select(c => c + " = @" + c));
-        }
-
-        /// <summary>
-        /// The parameters of a row: its members, a DateTime left unset (MinValue, which SQL Server's
-        /// DATETIME cannot hold) as NULL, and the link values given in links.
-        /// </summary>
-        internal static DynamicParameters Args(object row, object links = null)
-        {
-            var args = new DynamicParameters(row);
-            foreach (var property in row.GetType().GetProperties())
-            {
-                if (property.PropertyType == typeof(DateTime) && (DateTime)property.GetValue(row, null) == DateTime.MinValue)
-                    args.Add(property.Name, null, DbType.DateTime);
-            }
-            if (links != null)
-            {
-                foreach (var property in links.GetType().GetProperties())
-                    args.Add(property.Name, property.GetValue(links, null));
-            }
-            return args;
-        }
-
-        internal static int Insert(IDbConnection conn, IDbTransaction tx, string table, string columns, DynamicParameters args)
-        {
-            return conn.ExecuteScalar<int>(InsertSql(table, columns) + "; SELECT CAST(SCOPE_IDENTITY() AS INT)", args, tx);
-        }
-
-        #endregion
-
         public int AddProduction(Production production)
         {
             production.CreateTime = DateTime.Now;
@@ -121,7 +82,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             return DbHelper.InTransaction((conn, tx) =>
             {
                 InsertTree(conn, tx, old);
-                if (conn.Execute("UPDATE Production SET " + SetSql(ModifyColumns) + " WHERE Id = @Id", Args(production), tx) == 0)
+                if (conn.Execute("UPDATE Production SET " + DbHelper.SetSql(ModifyColumns) + " WHERE Id = @Id", DbHelper.Params(production), tx) == 0)
                     return false;
                 SaveChildren(conn, tx, production, production.Id, true);
                 return true;
@@ -338,7 +299,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         private static int InsertTree(IDbConnection conn, IDbTransaction tx, Production production)
         {
-            int id = Insert(conn, tx, "Production", ProductionColumns, Args(production));
+            int id = DbHelper.Insert(conn, tx, "Production", ProductionColumns, DbHelper.Params(production));
             SaveChildren(conn, tx, production, id, false);
             return id;
         }
@@ -387,9 +348,9 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         private static int Save(IDbConnection conn, IDbTransaction tx, Dictionary<string, HashSet<int>> kept, bool update, string table, string columns, object row, int rowId, object links)
         {
-            var args = Args(row, links);
-            if (!update || rowId <= 0 || conn.Execute("UPDATE " + table + " SET " + SetSql(columns) + " WHERE Id = @Id", args, tx) == 0)
-                rowId = Insert(conn, tx, table, columns, args);
+            var args = DbHelper.Params(row, links);
+            if (!update || rowId <= 0 || conn.Execute("UPDATE " + table + " SET " + DbHelper.SetSql(columns) + " WHERE Id = @Id", args, tx) == 0)
+                rowId = DbHelper.Insert(conn, tx, table, columns, args);
             if (!kept.ContainsKey(table))
                 kept[table] = new HashSet<int>();
             kept[table].Add(rowId);

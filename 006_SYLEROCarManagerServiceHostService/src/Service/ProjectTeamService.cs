@@ -30,7 +30,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             projectTeam.CreatTime = DateTime.Now;
             return DbHelper.InTransaction((conn, tx) =>
             {
-                projectTeam.Id = ProductionService.Insert(conn, tx, "ProjectTeamInfo", TeamColumns + ", CreatTime", ProductionService.Args(projectTeam));
+                projectTeam.Id = DbHelper.Insert(conn, tx, "ProjectTeamInfo", TeamColumns + ", CreatTime", DbHelper.Params(projectTeam));
                 InsertMenbers(conn, tx, projectTeam);
                 return projectTeam.Id > 0;
             });
@@ -40,7 +40,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         {
             return DbHelper.InTransaction((conn, tx) =>
             {
-                if (conn.Execute("UPDATE ProjectTeamInfo SET " + ProductionService.SetSql(TeamColumns) + " WHERE Id = @Id", ProductionService.Args(projectTeam), tx) == 0)
+                if (conn.Execute("UPDATE ProjectTeamInfo SET " + DbHelper.SetSql(TeamColumns) + " WHERE Id = @Id", DbHelper.Params(projectTeam), tx) == 0)
                     return false;
                 conn.Execute("DELETE FROM ProjectMenber WHERE ProjectTeamId = @Id", new { projectTeam.Id }, tx);
                 InsertMenbers(conn, tx, projectTeam);
@@ -92,7 +92,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         private static void InsertMenbers(IDbConnection conn, IDbTransaction tx, ProjectTeamInfo projectTeam)
         {
             foreach (var menber in projectTeam.ProjectMenbers ?? new List<ProjectMenber>())
-                conn.Execute(ProductionService.InsertSql("ProjectMenber", MenberColumns), ProductionService.Args(menber, new { ProjectTeamId = projectTeam.Id }), tx);
+                conn.Execute(DbHelper.InsertSql("ProjectMenber", MenberColumns), DbHelper.Params(menber, new { ProjectTeamId = projectTeam.Id }), tx);
         }
 
         private static List<ProjectTeamInfo> WithMenbers(List<ProjectTeamInfo> teams)

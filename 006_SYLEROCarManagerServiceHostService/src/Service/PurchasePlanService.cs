@@ -25,7 +25,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
             info.CreatDate = DateTime.Now;
             info.Id = DbHelper.InTransaction((conn, tx) =>
             {
-                int id = PlanDb.Insert(conn, tx, "PurchasePlanInfo", PlanCols, info);
+                int id = DbHelper.Insert(conn, tx, "PurchasePlanInfo", PlanCols, DbHelper.Params(info));
                 PlanDb.InsertAll(conn, tx, "PurchasePlanDeviceInfo", DeviceCols, info.PurchasePlanDeviceInfos, d => d.PurchasePlanId = id);
                 return id;
             });
@@ -34,7 +34,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool ModifyPurchasePlanInfo(PurchasePlanInfo info)
         {
-            return DbHelper.Execute("UPDATE PurchasePlanInfo SET No = @No, Name = @Name, Department = @Department, ApplicationId = @ApplicationId, ApplicationName = @ApplicationName, PurchaseType = @PurchaseType WHERE Id = @Id", PlanDb.Params(info)) > 0;
+            return DbHelper.Execute("UPDATE PurchasePlanInfo SET No = @No, Name = @Name, Department = @Department, ApplicationId = @ApplicationId, ApplicationName = @ApplicationName, PurchaseType = @PurchaseType WHERE Id = @Id", DbHelper.Params(info)) > 0;
         }
 
         public bool DeletePurchasePlanInfos(List<PurchasePlanInfo> infos, bool isAdmin)
@@ -53,7 +53,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         {
             string fields = info.Status == StatueType.Submit ? ", ApplicationDate = GETDATE()"
                 : info.Status == StatueType.Agree || info.Status == StatueType.Rebacke ? ", ApproveId = @ApproveId, ApproveName = @ApproveName, ApproveDate = GETDATE(), RebackeResion = @RebackeResion" : "";
-            return DbHelper.Execute("UPDATE PurchasePlanInfo SET Status = @Status" + fields + " WHERE Id = @Id", PlanDb.Params(info)) > 0;
+            return DbHelper.Execute("UPDATE PurchasePlanInfo SET Status = @Status" + fields + " WHERE Id = @Id", DbHelper.Params(info)) > 0;
         }
 
         public bool ChangePurchasePlanDeviceStatus(PurchasePlanDeviceInfo info)
@@ -63,7 +63,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool ModifyPurchasePlanDeviceInfo(PurchasePlanDeviceInfo info)
         {
-            return DbHelper.Execute("UPDATE PurchasePlanDeviceInfo SET " + PlanDb.Set(DeviceCols.Replace("PurchasePlanId, ", "").Replace(" Status,", "")) + " WHERE Id = @Id", PlanDb.Params(info)) > 0;
+            return DbHelper.Execute("UPDATE PurchasePlanDeviceInfo SET " + DbHelper.SetSql(DeviceCols.Replace("PurchasePlanId, ", "").Replace(" Status,", "")) + " WHERE Id = @Id", DbHelper.Params(info)) > 0;
         }
 
         public PurchasePlanInfo GetPurchasePlanInfosbyPlanId(int id)

@@ -18,9 +18,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
         public readonly string Parent;
         public readonly string Select;
         public readonly List<RowTable> Children = new List<RowTable>();
-        private readonly string[] columns;
         private readonly string history;
-        private readonly string insert;
+        private readonly string insertColumns;
         private readonly string update;
 
         public RowTable(string name, string parent, string history, string columns, string select = null, params RowTable[] children)
@@ -28,13 +27,12 @@ namespace SYLERO.CarManager.ServiceHost.Service
             Name = name;
             Parent = parent;
             this.history = history;
-            this.columns = columns.Split(',').Select(c => c.Trim()).ToArray();
             var all = new List<string>();
             if (parent != null) all.Add(parent);
             if (history != null) all.AddRange(new[] { "IsHistory", history });
-            all.AddRange(this.columns);
-            insert = string.Format("INSERT INTO {0} ({1}) VALUES ({2}); SELECT CAST(SCOPE_IDENTITY() AS INT)", name, string.Join(", ", all), string.Join(", ", all.Select(c => "@" + c)));
-            update = string.Format("UPDATE {0} SET {1} WHERE Id = @Id", name, string.Join(", ", this.columns.Select(c => c + " = @" + c)));
+            all.Add(columns);
+            insertColumns = string.Join(", ", all);
+            update = string.Format("UPDATE {0} SET {1} WHERE Id = @Id", name, DbHelper.SetSql(columns));
             Select = select ?? "SELECT x.* FROM " + name + " x";
             Children.AddRange(children);
         }
@@ -50,14 +48,14 @@ namespace SYLERO.CarManager.ServiceHost.Service
         /// </summary>
         public int Insert(IDbConnection conn, IDbTransaction transaction, object item, int parentId = 0, bool isHistory = false, int historyId = 0)
         {
-            var param = Params(item);
+            var param = DbHelper.Params(item);
             if (Parent != null) param.Add(Parent, parentId);
             if (history != null)
             {
                 param.Add("IsHistory", isHistory);
                 param.Add(history, historyId);
             }
-            return conn.ExecuteScalar<int>(insert, param, transaction);
+            return DbHelper.Insert(conn, transaction, Name, insertColumns, param);
         }
 
         /// <summary>
@@ -65,7 +63,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
         /// </summary>
         public int Update(IDbConnection conn, IDbTransaction transaction, object item)
         {
-            var param = Params(item);
+            var param = DbHelper.Params(item);
             param.Add("Id", Id(item));
             return conn.Execute(update, param, transaction);
         }
@@ -113,22 +111,6 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 Delete(conn, transaction, conn.Query<int>("SELECT Id FROM " + Name + " WHERE " + Parent + " = @ParentId AND Id NOT IN @Kept",
                     new { ParentId = parentId, Kept = kept }, transaction));
             }
-        }
-
-        private DynamicParameters Params(object item)
-        {
-            var param = new DynamicParameters();
-            foreach (var column in columns)
-            {
-                var property = item.GetType().GetProperty(column);
-                object value = property.GetValue(item);
-                if (value is Enum)
-                    value = Convert.ToInt32(value);
-                if (value is DateTime && (DateTime)value == DateTime.MinValue)
-                    value = null;
-                param.Add(column, value, property.PropertyType == typeof(DateTime) ? DbType.DateTime : (DbType?)null);
-            }
-            return param;
         }
     }
 }
