@@ -176,16 +176,25 @@ namespace SYLERO.CarManager.Tests
         }
 
         [Fact]
-        public void ATasksChangedEquipmentUpdatesThePlansConfiguration()
+        public void ATasksChangedEquipmentUpdatesTheCarConfigurationAndKeepsTheOldOne()
         {
             string key = PlanClient.Unique();
-            var plan = c.AddPlan(key);
-            int id = (int)plan["Id"];
-            c.Post("PlanTask/AddPlanTask", new { PlanId = id, Name = "换件", RepairEquipmentInfos = new[] { new { ObjId = 100, NewObjId = 200, NewName = "新设备", NewNo = "E2", Operation = 2 } } });
+            var config = RepairArea.Config(key, 11);
+            ((JArray)config["PlatformConfigGorupInfos"]).Add(JObject.FromObject(new { Name = "设备", Type = 2, PlatformEquipmentInfos = new[] { new { DeviceId = 13, Name = "旧设备" } } }));
+            int configId = (int)c.Post("PlatformCarConfig/AddPlatformCarConfig", config)["Data"];
+            int id = (int)c.Post("Plan/AddPlanInfo", new { No = key, Name = "计划" + key, PlatformCarConfigId = configId })["Data"]["Id"];
+            c.Post("PlanTask/AddPlanTask", new { PlanId = id, Name = "换件", RepairEquipmentInfos = new object[] {
+                new { ObjId = 11, NewObjId = 12, NewName = "新阀", NewNo = "D12", Operation = 2 }, new { ObjId = 13, Operation = 4 }, new { NewObjId = 14, NewName = "加装", Operation = 1 } } });
             Assert.Equal(0, (int)c.Post("Plan/ChangePlatformconfigByPlanChangeEquipment", new { Id = id })["Code"]);
-            var device = c.Get("Plan/GetPlanInfoById?id=" + id)["Data"]["PlanGroupInfos"].Single(g => (int)g["Type"] == 2)["PlatformEquipmentInfos"].Single();
-            Assert.Equal(200, (int)device["DeviceId"]);
-            Assert.Equal("新设备", (string)device["Name"]);
+
+            var live = c.Get("PlatformCarConfig/GetPlatformCarConfigById?id=" + configId)["Data"];
+            Assert.Equal("新阀", (string)RepairArea.Device(live)["DeviceName"]);
+            Assert.Equal(12, (int)RepairArea.Device(live)["DeviceId"]);
+            Assert.Equal(14, (int)live["PlatformConfigGorupInfos"].Single(g => (int)g["Type"] == 2)["PlatformEquipmentInfos"].Single()["DeviceId"]);
+            var old = c.Get("PlatformCarConfig/GetNearestHistoryPlatformCarConfigInfo?platformConfigId=" + configId)["Data"];
+            Assert.Equal(11, (int)RepairArea.Device(old)["DeviceId"]);
+            Assert.Equal(13, (int)old["PlatformConfigGorupInfos"].Single(g => (int)g["Type"] == 2)["PlatformEquipmentInfos"].Single()["DeviceId"]);
+            Assert.Equal(100000003, (int)c.Post("Plan/ChangePlatformconfigByPlanChangeEquipment", new { Id = (int)c.AddPlan(key + "2")["Id"] })["Code"]);
         }
 
         [Fact]

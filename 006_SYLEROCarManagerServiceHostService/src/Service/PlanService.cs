@@ -34,6 +34,8 @@ namespace SYLERO.CarManager.ServiceHost.Service
         private const string FilterWhere = "No LIKE @No AND COALESCE(Name, '') LIKE @Name AND (@ProjectId <= 0 OR ProjectId = @ProjectId) AND (@PlatformCarConfigId <= 0 OR PlatformCarConfigId = @PlatformCarConfigId) AND (@Type = 0 OR Type = @Type) AND (@Status = 0 OR Status = @Status) AND (@AplicationId <= 0 OR AplicationId = @AplicationId) AND (@HistoryPlanId <= 0 OR HistoryPlanId = @HistoryPlanId)";
         private const string PlanGroups = "(SELECT Id FROM PlanGroupInfo WHERE PlanId = @PlanId)";
         private const string PlanInerTypes = "(SELECT i.Id FROM PlanSystemInerTypeInfo i JOIN PlanSystemInfo s ON s.Id = i.PlatformSystemInfoId WHERE s.PlanId = @PlanId)";
+        private const string ConfigGroups = "(SELECT Id FROM PlatformConfigGroupInfo WHERE PlatformCarConfigId = @ConfigId)";
+        private const string ConfigInerTypes = "(SELECT i.Id FROM PlatformSystemInerTypeInfo i JOIN PlatformSystemInfo s ON s.Id = i.PlatformSystemInfoId WHERE s.PlatformCarConfigId = @ConfigId)";
         private const string DeleteSystems =
             "DELETE FROM PlanSystemDeviceInfo WHERE InnerTypeId IN " + PlanInerTypes + "; " +
             "DELETE FROM PlanSystemDocmentInfo WHERE InerTypeId IN " + PlanInerTypes + "; " +
@@ -123,26 +125,32 @@ namespace SYLERO.CarManager.ServiceHost.Service
 
         public bool ChangePlatformconfigByPlanChangeEquipment(ResPlanInfo plan)
         {
-            if (GetPlanInfoById(plan.Id) == null)
+            plan = GetPlanInfoById(plan.Id);
+            if (plan == null)
                 return false;
             var changes = DbHelper.Query<RepairEquipmentInfo>("SELECT c.* FROM PlanChangeEquipMentInfo c JOIN PlanTaskInfo t ON t.Id = c.PlanTaskId WHERE t.PlanId = @PlanId AND t.IsDelete = 0 ORDER BY c.Id", new { PlanId = plan.Id });
-            int deviceGroup = DbHelper.Scalar<int>("SELECT COALESCE(MIN(Id), 0) FROM PlanGroupInfo WHERE PlanId = @PlanId AND Type = @Type", new { PlanId = plan.Id, Type = (int)PlatGroupType.Device });
             return DbHelper.InTransaction((conn, tx) =>
             {
+                var stored = PlatformConfigService.LoadLive(conn, tx, plan.PlatformCarConfigId);
+                if (stored == null)
+                    return false;
+                PlatformConfigService.SaveHistory(conn, tx, stored, stored.Id);
+                int deviceGroup = conn.ExecuteScalar<int>("SELECT COALESCE(MIN(Id), 0) FROM PlatformConfigGroupInfo WHERE PlatformCarConfigId = @ConfigId AND Type = @Type", new { ConfigId = stored.Id, Type = (int)PlatGroupType.Device }, tx);
                 foreach (var change in changes)
                 {
-                    var param = new { PlanId = plan.Id, change.ObjId, change.NewObjId, change.NewName, change.NewNo, change.NewModel, change.NewSerialNumber, change.MainParameter, GroupId = deviceGroup };
+                    var param = new { ConfigId = stored.Id, change.ObjId, change.NewObjId, change.NewName, change.NewNo, change.NewModel, change.NewSerialNumber, change.NewBrand, change.MainParameter, GroupId = deviceGroup };
                     switch (change.Operation)
                     {
                         case OperationType.Add:
                             if (deviceGroup > 0)
-                                conn.Execute("INSERT INTO PlanEquipmentInfo (PlatformConfigGorupId, DeviceId, Name, No, Model, SerialNumber, MainParameter) VALUES (@GroupId, @NewObjId, @NewName, @NewNo, @NewModel, @NewSerialNumber, @MainParameter)", param, tx);
+                                conn.Execute("INSERT INTO PlatformEquipmentInfo (PlatformConfigGorupId, DeviceId, Name, No, Model, SerialNumber, MainParameter, IsHistory, HistoryPlatformEquipmentInfoId) VALUES (@GroupId, @NewObjId, @NewName, @NewNo, @NewModel, @NewSerialNumber, @MainParameter, 0, 0)", param, tx);
                             break;
                         case OperationType.Delete:
-                            conn.Execute("DELETE FROM PlanEquipmentInfo WHERE DeviceId = @ObjId AND PlatformConfigGorupId IN " + PlanGroups, param, tx);
+                            conn.Execute("DELETE FROM PlatformEquipmentInfo WHERE DeviceId = @ObjId AND PlatformConfigGorupId IN " + ConfigGroups + "; DELETE FROM PlatformSystemDeviceInfo WHERE DeviceId = @ObjId AND InnerTypeId IN " + ConfigInerTypes, param, tx);
                             break;
                         default:
-                            conn.Execute("UPDATE PlanEquipmentInfo SET DeviceId = @NewObjId, Name = @NewName, No = @NewNo, Model = @NewModel, SerialNumber = @NewSerialNumber, MainParameter = COALESCE(@MainParameter, MainParameter) WHERE DeviceId = @ObjId AND PlatformConfigGorupId IN " + PlanGroups, param, tx);
+                            conn.Execute("UPDATE PlatformEquipmentInfo SET DeviceId = @NewObjId, Name = @NewName, No = @NewNo, Model = @NewModel, SerialNumber = @NewSerialNumber, MainParameter = COALESCE(@MainParameter, MainParameter) WHERE DeviceId = @ObjId AND PlatformConfigGorupId IN " + ConfigGroups + "; " +
+                                "UPDATE PlatformSystemDeviceInfo SET DeviceId = @NewObjId, DeviceName = @NewName, DeviceNo = @NewNo, DeviceModel = @NewModel, Brand = @NewBrand WHERE DeviceId = @ObjId AND InnerTypeId IN " + ConfigInerTypes, param, tx);
                             break;
                     }
                 }
