@@ -58,7 +58,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         /// Data must hold a JSON ResPlatformCarInfo used as the search filter; parsing happens
         /// before the token check.
         /// </summary>
-        [HttpGet]
+        [HttpPost]
         public CustomResult GetPlatformsByPage(QueryParam param)
         {
             try

@@ -684,7 +684,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
-                return CustomResult.Success(null);
+                int totalCount = 0;
+                IEnumerable<OutStorageInfo> outStorageInfos = this.stockService.GetOutStoragesByPage(new StorageQueryParam { pageIndex = pageIndex, pageSize = pageSize, Data = new OutStorageInfo { No = keyWord } }, out totalCount);
+                if (outStorageInfos == null)
+                {
+                    return CustomResult.Fail(100000003);
+                }
+
+                return CustomResult.Success(pageIndex, outStorageInfos.Count(), totalCount, outStorageInfos);
             }
             catch (Exception ex)
             {
@@ -989,13 +996,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                JsonConvert.DeserializeObject<DeviceStock>(param.Data.ToString());
+                DeviceStock queryModel = JsonConvert.DeserializeObject<DeviceStock>(param.Data.ToString());
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
-                return CustomResult.Success(null);
+                int totalCount = 0;
+                IEnumerable<StockInfo> stockInfos = this.stockService.GetStoragesByPage(param.pageIndex, param.pageSize, queryModel, out totalCount);
+                if (stockInfos == null)
+                {
+                    return CustomResult.Fail(100000003);
+                }
+
+                return CustomResult.Success(param.pageIndex, stockInfos.Count(), totalCount, stockInfos);
 
 
             }

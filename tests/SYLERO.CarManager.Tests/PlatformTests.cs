@@ -32,6 +32,7 @@ namespace SYLERO.CarManager.Tests
             Area6.Ok(host.Post("Platform/AddPlatform", Platform(token, 0, key + "b", typeId)));
             var page = host.Get("Platform/GetPlatformsByPage?pageIndex=1&pageSize=10&keyWord=" + key + "&typeId=" + typeId + "&token=" + token);
             Assert.Equal(2, (int)page["totalCount"]);
+            Assert.Equal(2, (int)host.Post("Platform/GetPlatformsByPage", new { Token = token, pageIndex = 1, pageSize = 10, Data = new { TypeId = typeId } })["totalCount"]);
             var first = Area6.Ok(page)[0];
             Assert.Equal(key + "-type2", (string)first["PlatTypeName"]);
             int id = (int)first["Id"];

@@ -97,9 +97,12 @@ namespace SYLERO.CarManager.Tests
             var stocked = AddIn(host, token, No("in"), applicant, device, 3);
             Ok(Change(host, token, "ChangeInStorageStaue", stocked, 1));
             Ok(Change(host, token, "ChangeInStorageStaue", stocked, 3));
+            var stock = host.Post("Stock/QueryStorageOrdersByPage", new { Token = token, pageIndex = 1, pageSize = 10, Data = new { DeviceId = device } });
+            Assert.Equal(3, (int)Ok(stock)["Data"].Single()["Num"]);
 
             var order = AddOut(host, token, applicant, device, 2);
             var shortOrder = AddOut(host, token, applicant, device, 5);
+            Assert.Equal((int)order["Id"], (int)Ok(Get("GetOutStorageOrdersByPage?pageIndex=1&pageSize=10&keyWord=" + order["No"]))["Data"].Single()["Id"]);
             Assert.Equal(2, (int)Ok(Get("GetOutStorageOrdersOfCreatDateByPage?pageIndex=1&pageSize=10&applicatNo=" + applicant + Range))["totalCount"]);
             var query = host.Post("Stock/QueryOutStorageOrdersByPage", new { Token = token, pageIndex = 1, pageSize = 10, Data = new { No = (string)order["No"] } });
             Assert.Equal((int)order["Id"], (int)Ok(query)["Data"].Single()["Id"]);

@@ -35,6 +35,7 @@ namespace SYLERO.CarManager.ServiceHost.IService
         IEnumerable<ResDeviceStockExtend> GetResDeviceStockExtendByInMaterialInfoId(int inMaterialInfoId);
 
         IEnumerable<StockInfo> GetStoragesByPage(int pageIndex, int pageSize, int deviceTypeId, string keyWord, out int totalCount);
+        IEnumerable<StockInfo> GetStoragesByPage(int pageIndex, int pageSize, DeviceStock stock, out int totalCount);
         StockInfo GetStorageById(int id);
         StockInfo GetStorageByDevieId(int deviceId);
         IEnumerable<StockInfo> GetAllStockHaveNums();

@@ -241,6 +241,11 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 new { Key = DbHelper.Like(keyWord), TypeId = deviceTypeId }, pageIndex, pageSize, out totalCount);
         }
 
+        public IEnumerable<StockInfo> GetStoragesByPage(int pageIndex, int pageSize, DeviceStock stock, out int totalCount)
+        {
+            return DbHelper.Page<StockInfo>(StockSelect, StockFrom, "(@DeviceId = 0 OR s.DeviceId = @DeviceId)", "s.Id", new { stock.DeviceId }, pageIndex, pageSize, out totalCount);
+        }
+
         public StockInfo GetStorageById(int id)
         {
             return QueryStock("s.Id = @Id", new { Id = id }).FirstOrDefault();
