@@ -135,15 +135,15 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 if (stored == null)
                     return false;
                 PlatformConfigService.SaveHistory(conn, tx, stored, stored.Id);
-                int deviceGroup = conn.ExecuteScalar<int>("SELECT COALESCE(MIN(Id), 0) FROM PlatformConfigGroupInfo WHERE PlatformCarConfigId = @ConfigId AND Type = @Type", new { ConfigId = stored.Id, Type = (int)PlatGroupType.Device }, tx);
+                int deviceGroup = stored.PlatformConfigGorupInfos.Where(g => g.Type == PlatGroupType.Device).Select(g => g.Id).DefaultIfEmpty().Min();
                 foreach (var change in changes)
                 {
-                    var param = new { ConfigId = stored.Id, change.ObjId, change.NewObjId, change.NewName, change.NewNo, change.NewModel, change.NewSerialNumber, change.NewBrand, change.MainParameter, GroupId = deviceGroup };
+                    var param = new { ConfigId = stored.Id, change.ObjId, change.NewObjId, change.NewName, change.NewNo, change.NewModel, change.NewSerialNumber, change.NewBrand, change.MainParameter };
                     switch (change.Operation)
                     {
                         case OperationType.Add:
                             if (deviceGroup > 0)
-                                conn.Execute("INSERT INTO PlatformEquipmentInfo (PlatformConfigGorupId, DeviceId, Name, No, Model, SerialNumber, MainParameter, IsHistory, HistoryPlatformEquipmentInfoId) VALUES (@GroupId, @NewObjId, @NewName, @NewNo, @NewModel, @NewSerialNumber, @MainParameter, 0, 0)", param, tx);
+                                PlatformConfigService.Equipments.Insert(conn, tx, new PlatformEquipmentInfo { DeviceId = change.NewObjId, Name = change.NewName, No = change.NewNo, Model = change.NewModel, SerialNumber = change.NewSerialNumber, MainParameter = change.MainParameter }, deviceGroup);
                             break;
                         case OperationType.Delete:
                             conn.Execute("DELETE FROM PlatformEquipmentInfo WHERE DeviceId = @ObjId AND PlatformConfigGorupId IN " + ConfigGroups + "; DELETE FROM PlatformSystemDeviceInfo WHERE DeviceId = @ObjId AND InnerTypeId IN " + ConfigInerTypes, param, tx);
