@@ -165,6 +165,10 @@ namespace CarManagerWindowsService
 
                         isConnectSql = false;
                     }
+                    finally
+                    {
+                        conn.Dispose();
+                    }
                 } while (!isConnectSql);
 
               

@@ -258,6 +258,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
                 var old = projectService.GetContractInfoById(contractInfo.Id);
+                if (old == null)
+                {
+                    return CustomResult.Fail(100000003, String.Format("没找到id为{0}的合同", contractInfo.Id));
+                }
                 if (!contractInfo.No.Equals(old.No) && projectService.IsHaveContractInfo(contractInfo.No))
                 {
                     return CustomResult.Fail(100000003, String.Format("已经存在编号为{0}的合同了", contractInfo.No));

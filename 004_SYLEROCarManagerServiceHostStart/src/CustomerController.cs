@@ -191,6 +191,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
                 var old = customerService.GetCustomerInfoById(customer.Id);
+                if (old == null)
+                {
+                    return CustomResult.Fail(100000003, String.Format("没找到id为{0}的客户", customer.Id));
+                }
                 if (!customer.No.Equals(old.No) && customerService.IsHaveCustomer(customer.No))
                 {
                     return CustomResult.Fail(100000003, String.Format("已经存在编号为{0}的客户了", customer.No));

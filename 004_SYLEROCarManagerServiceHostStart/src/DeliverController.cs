@@ -114,9 +114,9 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // delete, so one unknown id rejects the whole batch and nothing is removed.
                 foreach (DeliverInfo item in infos)
                 {
-                    if(_deliverService.GetCertificateInfoById(item.Id)==null)
+                    if(_deliverService.GetDeliverInfoById(item.Id)==null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的合格证记录", item.Id),null);
+                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的发货记录", item.Id),null);
                     }
                 }
 

@@ -221,8 +221,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     // uniqueness check then runs only when the number actually changes, which lets
                     // a record keep its own number.
                     var m = factoryService.GetFactoryInfoById(factoryInfo.Id);
-                    // If no record has that Id, m is null. The resulting exception is reported
-                    // through the catch block.
+                    if (m == null)
+                    {
+                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("没找到Id为{0}的厂商", factoryInfo.Id));
+                    }
                     if (!factoryInfo.FactoryNo.Equals(m.FactoryNo) && factoryService.IsHaveFactory(factoryInfo.FactoryNo))
                     {
                         return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("已经存在编号为{0}的厂商了", factoryInfo.FactoryNo));

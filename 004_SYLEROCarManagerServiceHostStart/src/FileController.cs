@@ -1,3 +1,4 @@
+using SYLERO.CarManager.ServiceHost.Common;
 using SYLERO.CarManager.ServiceHost.Common.Helpers;
 using System;
 using System.Collections.Generic;
@@ -19,8 +20,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
 
         [HttpPost]
-        public async Task<Dictionary<string, string>> UpFile(int id = 0)//上传
+        public async Task<Dictionary<string, string>> UpFile(int id = 0, string token = null)//上传
         {
+            if (!Session.Instance.CheckeToken(token))
+            {
+                throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.Unauthorized));
+            }
 
             //1.检测是否是mime类型
             if (!Request.Content.IsMimeMultipartContent())
@@ -49,7 +54,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     {
                         if (item.Value.Replace(root + Path.DirectorySeparatorChar, "").ToString() == fi.Name)
                         {
-                            fi.MoveTo(root + "\\" + fileName);
+                            string target = root + "\\" + fileName;
+                            if (File.Exists(target))
+                            {
+                                File.Delete(target);
+                            }
+                            fi.MoveTo(target);
+                            dic[fileName] = target;
                         }
                     }
                 }

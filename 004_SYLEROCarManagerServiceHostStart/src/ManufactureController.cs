@@ -500,7 +500,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(100000003, null);
                 }
-                return CustomResult.Success(result);
+                return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
@@ -568,7 +568,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(100000003, null);
                 }
-                return CustomResult.Success(result);
+                return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {

@@ -96,7 +96,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //3.针对修改功能，只要编号不是本身，修改后编号存在才报异常
-                if (!_planService.GetPlanInfoById(plan.Id).No.Equals(plan.No) && _planService.IsHavePlanInfoOfNo(plan.No))
+                ResPlanInfo old = _planService.GetPlanInfoById(plan.Id);
+                if (old == null)
+                {
+                    return CustomResult.Fail(CustomResultCode.Exception, string.Format("没有找到Id为{0}的计划任务书", plan.Id));
+                }
+                if (!old.No.Equals(plan.No) && _planService.IsHavePlanInfoOfNo(plan.No))
                 {
                     return CustomResult.Fail(CustomResultCode.Exception, string.Format("已经存在编号为{0}的计划任务书", plan.No));
                 }

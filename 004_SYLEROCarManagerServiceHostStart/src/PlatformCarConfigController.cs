@@ -87,6 +87,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The stored record is loaded so the car number uniqueness check can tell an
                 // unchanged number apart from a real rename.
                 PlatformCarConfigInfo old = _platformConfigService.GetPlatformConfigById(info.Id);
+                if (old == null)
+                {
+                    return CustomResult.Fail((int)ErrorCode.OperationEntityError, string.Format("没找到id为{0}的平台车配置信息", info.Id));
+                }
                 // The duplicate lookup runs only when the car number changes. Without this
                 // condition, saving a record under its own number would collide with itself.
                 if(!old.CarNo.Equals(info.CarNo) && _platformConfigService.IsHavePlatformConfig(info.CarNo))

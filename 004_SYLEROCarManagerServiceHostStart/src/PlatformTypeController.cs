@@ -130,6 +130,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
                 var oldPlatformType = _platformTypeService.GetPlatformCarTypeById(platformType.Id);
+                if (oldPlatformType == null)
+                {
+                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的平台车类型", platformType.Id));
+                }
                 // The duplicate-name check runs only when the name actually changes, so saving a
                 // type under its own name is not rejected as a clash with itself.
                 if(!platformType.TypeName.Equals(oldPlatformType.TypeName)&&_platformTypeService.IsHavePlatformCarType(platformType.TypeName))

@@ -117,8 +117,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 var originProduction = _productionService.GetProductionById(production.Id);
+                if (originProduction == null)
+                {
+                    return CustomResult.Fail(ResultState.OperateFail, $"没找到id为{production.Id}的Bom表", null);
+                }
 
-                if (originProduction.No != production.No && originProduction.Name != production.Name)
+                if (originProduction.No != production.No || originProduction.Name != production.Name)
                 {
                     if (_productionService.IsHaveProductionByNoAndName(production.No, production.Name))
                     {
@@ -806,7 +810,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 foreach (var production in lstProduction)
                 {
-                    if (_productionService.GetProductionById(production.Id) == null)
+                    if (_productionService.GetHistoryProductionById(production.Id) == null)
                     {
                         return CustomResult.Fail(ResultState.OperateFail, $"没找到id为{production.Id}的历史产品Bom表", null);
                     }
@@ -1074,7 +1078,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultState.OperateFail);
                 }
-                return CustomResult.Success(result);
+                return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {
@@ -1108,7 +1112,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultState.OperateFail);
                 }
-                return CustomResult.Success(result);
+                return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {
@@ -1144,7 +1148,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultState.OperateFail);
                 }
-                return CustomResult.Success(result);
+                return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {
@@ -1179,7 +1183,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultState.OperateFail);
                 }
-                return CustomResult.Success(result);
+                return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {

@@ -285,9 +285,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
-                // If no project has this Id, oldPro is null and the comparison below throws, so
-                // the request ends in the catch block with code 100000003.
                 ProjectManagement oldPro = projectService.GetProjectInfoById(project.Id);
+                if (oldPro == null)
+                {
+                    return CustomResult.Fail(100000003, $"没找到id为{project.Id}的项目");
+                }
                 // The uniqueness check runs only when the project number changes; keeping the
                 // current number must not count as a duplicate.
                 if (!project.ProjectNo.Equals(oldPro.ProjectNo) && projectService.IsHaveProject(project.ProjectNo))

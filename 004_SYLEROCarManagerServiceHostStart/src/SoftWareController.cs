@@ -176,9 +176,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
                 }
                 #endregion
-                // IdEntity is used without a null check, so an id that does not exist ends in the
-                // catch block with an exception result.
                 var IdEntity = softWareService.GetSoftWareInfoById(entity.Id);
+                if (IdEntity == null)
+                {
+                    return CustomResult.Fail(ErrorCode.NotFindSoftWareById_10000, string.Format("没找到id为{0}的软件", entity.Id));
+                }
                 //上面根据Id能查到说明存在，那么下面如果name变了存不存在名字相同版本相同的软件了
                 if (!object.Equals(entity.Name, IdEntity.Name) || !object.Equals(entity.Version, IdEntity.Version))
                 {

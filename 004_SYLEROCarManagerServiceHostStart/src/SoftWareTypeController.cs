@@ -156,6 +156,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 #endregion
                 //在看数据库里有没有这么Id的数据
                 var typeEntity = softWareTypeService.GetSofrtWareTypeById(entity.Id);
+                if (typeEntity == null)
+                {
+                    return CustomResult.Fail(ErrorCode.NotFindSoftWareTypeById_10000, string.Format("没找到id为{0}的软件类型", entity.Id));
+                }
                 //上面根据Id能查到说明存在，那么下面如果name变了存不存在名字相同的类型了
                 if (!entity.TypeName.Equals(typeEntity.TypeName))
                 {

@@ -77,6 +77,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 //处理入库单号
                 InStorageInfo oldInStorOrder = stockService.GetInStorageById(inStorOrder.Id);
+                if (oldInStorOrder == null)
+                {
+                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的入库单", inStorOrder.Id));
+                }
                 if (!inStorOrder.No.Equals(oldInStorOrder.No) && stockService.IsHaveInStorage(inStorOrder.No))
                 {
                     return CustomResult.Fail(100000003, string.Format("已经存在编号为{0}的入库单了了", inStorOrder.No));
@@ -844,6 +848,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
+                OutStorageInfo stored = stockService.GetOutStorageById(outStorage.Id);
                 bool blag = stockService.ModyfyOutStorage(outStorage);
                 if (!blag)
                 {
@@ -880,7 +885,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         break;
                     case (int)StatueType.Rebacke:
                         s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.StockPersonNo);
-                        if (stockService.GetOutStorageByNo(outStorage.No).Statue == (int)StatueType.Submit)
+                        if (stored.Statue == (int)StatueType.Submit)
                         {
                             s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApprovalPersonNo);
                         }
@@ -942,7 +947,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
-                IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
+                IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Agree, out totalCount);
                 if (outs == null)
                 {
                     return CustomResult.Fail(100000003);

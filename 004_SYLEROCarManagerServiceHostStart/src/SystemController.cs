@@ -188,7 +188,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //如果修改了系统编号则验证系统编号重复性
-                if (_systemService.GetSystemInfoById(systemInfo.Id).No != systemInfo.No)
+                var old = _systemService.GetSystemInfoById(systemInfo.Id);
+                if (old == null)
+                {
+                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, string.Format("没找到id为{0}的系统", systemInfo.Id));
+                }
+                if (old.No != systemInfo.No)
                 {
                     if(_systemService.IsHaveSystemInfoNo(systemInfo.No))
                     {

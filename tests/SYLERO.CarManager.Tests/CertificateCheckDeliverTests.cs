@@ -181,7 +181,7 @@ namespace SYLERO.CarManager.Tests
         public void UnknownIdsEmptyFileListsAndWrongTokensAreRefused()
         {
             string token = Inspection.Login(host);
-            Assert.Equal("没找到id为-9的合格证记录", (string)host.Post("Deliver/DeleteDeliverInfos", new { Token = token, Data = new[] { new { Id = -9 } } })["Message"]);
+            Assert.Equal("没找到id为-9的发货记录", (string)host.Post("Deliver/DeleteDeliverInfos", new { Token = token, Data = new[] { new { Id = -9 } } })["Message"]);
             Assert.Equal(100000003, (int)host.Post("Deliver/SureDeliverInfo", new { Token = token, Data = -9 })["Code"]);
             Assert.Equal(100000003, (int)host.Post("Deliver/AddResaveDeliverFiles", new { Token = token, Data = new object[0] })["Code"]);
             Assert.Equal(100000005, (int)host.Get("Deliver/GetRecveDeliverFileInfoBy?productionId=1&token=wrong")["Code"]);

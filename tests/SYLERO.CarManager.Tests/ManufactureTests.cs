@@ -58,8 +58,12 @@ namespace SYLERO.CarManager.Tests
             Assert.NotNull((DateTime?)info["StartTime"]);
             Assert.NotNull((DateTime?)info["EndTime"]);
             Assert.Empty(Get("GetProductionTasksByStaff", "staffId=" + worker + "&systemId=0&status=UNKNOWN" + t));
-            Assert.Equal(taskId, (int)Get("GetHistoryProductionTasksByStaff", "pageIndex=1&pageSize=10&staffId=" + worker + "&systemId=" + systemId + "&status=COMPLETE" + t).Single()["Id"]);
-            Assert.Equal(taskId, (int)Get("GetHistoryProductionTasksByCharger", "pageIndex=1&pageSize=10&staffId=" + charger + "&systemId=0&status=UNKNOWN" + t).Single()["Id"]);
+            var history = host.Get("Manufacture/GetHistoryProductionTasksByStaff?pageIndex=1&pageSize=10&staffId=" + worker + "&systemId=" + systemId + "&status=COMPLETE" + t);
+            Assert.Equal(taskId, (int)ProductionSeed.Ok(history).Single()["Id"]);
+            Assert.Equal(1, (int)history["totalCount"]);
+            history = host.Get("Manufacture/GetHistoryProductionTasksByCharger?pageIndex=1&pageSize=10&staffId=" + charger + "&systemId=0&status=UNKNOWN" + t);
+            Assert.Equal(taskId, (int)ProductionSeed.Ok(history).Single()["Id"]);
+            Assert.Equal(1, (int)history["totalCount"]);
 
             // A problem goes to the supervisor and the solver until it is solved, once.
             Assert.True((bool)ProductionSeed.Ok(Post("ReportedProblem", token, new { Title = "缺线" + key, productionTaskId = taskId, ProductionId = productionId, StaffId = worker, SolverId = manager, Grade = 2, DispatchImageInfos = new[] { new { FileName = "p.jpg", UpPersonId = worker } } })));

@@ -130,8 +130,9 @@ namespace SYLERO.CarManager.Tests
 
             // The system of B is produced (COMPLETE); its task is not done yet, and its record can be marked used.
             int systemB = (int)b["ProductionSystemInfos"].Single()["Id"];
-            var completed = ProductionSeed.Ok(Get("GetProductionSystemInfosOfCompleted", "pageIndex=1&pageSize=10&keyWord=" + key + "&token=" + token));
-            Assert.Equal(systemB, (int)completed.Single()["Id"]);
+            var completed = Get("GetProductionSystemInfosOfCompleted", "pageIndex=1&pageSize=10&keyWord=" + key + "&token=" + token);
+            Assert.Equal(systemB, (int)ProductionSeed.Ok(completed).Single()["Id"]);
+            Assert.Equal(1, (int)completed["totalCount"]);
             Assert.Empty(ProductionSeed.Ok(Post("GetProductionSystemInfosOfBeingInstall", token, new { SystemName = key })));
             Assert.False((bool)ProductionSeed.Ok(Get("IsproductionSystemComplete", "systemId=" + systemB + "&token=" + token)));
             Assert.True((bool)ProductionSeed.Ok(Get("ChangeProductionsystemRecodeUsed", "no=RB" + key + "&isUsed=true&token=" + token)));
@@ -216,6 +217,13 @@ namespace SYLERO.CarManager.Tests
 
             ProductionSeed.Fails(Get("GetProductionById", "id=" + id + "&token=wrong"), 100000005);
             ProductionSeed.Fails(Post("ModifyProductionInfo", "wrong", new { Id = id, Name = "乙" }), 100000005);
+
+            // A rename of the name alone onto another production's number and name is a duplicate too;
+            // a live production is no history production.
+            var other = ProductionSeed.Ok(Post("AddProductionInfo", token, ProductionSeed.Production(key, "乙", staff, staff)));
+            other["Name"] = "甲";
+            Assert.Contains(key, (string)Post("ModifyProductionInfo", token, other)["Message"]);
+            Assert.Contains(id.ToString(), (string)Post("DeleteHistoryProduction", token, new[] { new { Id = id } })["Message"]);
         }
     }
 }

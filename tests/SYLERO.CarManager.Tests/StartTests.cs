@@ -70,10 +70,18 @@ namespace SYLERO.CarManager.Tests
         [Fact]
         public void UpFileStoresTheUploadUnderAppDataWithItsOwnName()
         {
-            var form = new MultipartFormDataContent();
-            form.Add(new ByteArrayContent(Encoding.UTF8.GetBytes("检测报告")), "file", "report.txt");
-            Assert.True(host.Http.PostAsync(host.Url("File/UpFile"), form).Result.IsSuccessStatusCode);
-            Assert.Equal("检测报告", File.ReadAllText(Path.Combine(host.Dir, "App_Data", "report.txt")));
+            Func<string, string, System.Net.HttpStatusCode> upload = (query, text) =>
+            {
+                var form = new MultipartFormDataContent();
+                form.Add(new ByteArrayContent(Encoding.UTF8.GetBytes(text)), "file", "report.txt");
+                return host.Http.PostAsync(host.Url("File/UpFile" + query), form).Result.StatusCode;
+            };
+            Assert.Equal(System.Net.HttpStatusCode.Unauthorized, upload("", "检测报告"));
+            Assert.False(File.Exists(Path.Combine(host.Dir, "App_Data", "report.txt")));
+            string token = Accounts.Token(host);
+            Assert.Equal(System.Net.HttpStatusCode.OK, upload("?token=" + token, "检测报告"));
+            Assert.Equal(System.Net.HttpStatusCode.OK, upload("?token=" + token, "检测报告二"));
+            Assert.Equal("检测报告二", File.ReadAllText(Path.Combine(host.Dir, "App_Data", "report.txt")));
         }
 
         [Fact]

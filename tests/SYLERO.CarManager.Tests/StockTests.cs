@@ -119,6 +119,8 @@ namespace SYLERO.CarManager.Tests
             var waiting = host.Post("Stock/QueryAllOutStarageByStatus", new { Token = token, pageIndex = 1, pageSize = 10, Data = new { ApplicatUserNo = applicant } });
             Assert.Equal(2, (int)Ok(waiting)["totalCount"]);
             Ok(Change(host, token, "ChangeOutStorageStaue", order, 2));
+            var approved = host.Post("Stock/QueryOutStorageByStatusOfStore", new { Token = token, pageIndex = 1, pageSize = 10, Data = new { ApplicatUserNo = applicant } });
+            Assert.Equal((int)order["Id"], (int)Ok(approved)["Data"].Single()["Id"]);
             Ok(Change(host, token, "ChangeOutStorageStaue", order, 3));
             Assert.Equal(1, StockOf(device));
             Assert.Contains("审核出库了一个出库单号为" + order["No"] + "的出库单", host.Log());

@@ -217,9 +217,11 @@ namespace CarManagerWindowsService.Controls
                 {
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
-                // A record with this Id must exist; otherwise the comparison below throws and the
-                // request returns 100000003.
                 var existCustomerInfo = customerService.GetCustomerInfoById(uynCustomerInfo.Id);
+                if (existCustomerInfo == null)
+                {
+                    return CustomResult.Fail(100000003, $"没找到id为{uynCustomerInfo.Id}的客户");
+                }
                 // The uniqueness check runs only when No changes, since the record's own number
                 // would otherwise match itself.
                 if(!uynCustomerInfo.No.Equals(existCustomerInfo.No))

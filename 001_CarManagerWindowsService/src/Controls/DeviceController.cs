@@ -136,6 +136,10 @@ namespace CarManagerWindowsService.Controls
                 }
 
                 var oldDeviceType=deviceService.GetDeviceTypeById(deviceType.Id);
+                if (oldDeviceType == null)
+                {
+                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备类型", deviceType.Id));
+                }
                 // The name is checked for duplicates only when it differs from the stored one, so
                 // saving a type under its own current name is not reported as a clash with itself.
                 if (!deviceType.TypeName.Equals(oldDeviceType.TypeName) && deviceService.IsHaveDeviceType(deviceType.TypeName ))
@@ -312,6 +316,10 @@ namespace CarManagerWindowsService.Controls
                 }
 
                  var oldDeviceModel=deviceService.GetDeviceModelById(deviceModel.Id);
+                if (oldDeviceModel == null)
+                {
+                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备型号", deviceModel.Id));
+                }
                 // The name is checked for duplicates only when it differs from the stored one, so
                 // a model keeps its own name without tripping the duplicate check.
                 if (!deviceModel.ModelName.Equals(oldDeviceModel.ModelName) && deviceService.IsHaveDeviceModel(deviceModel.ModelName))
@@ -516,6 +524,10 @@ namespace CarManagerWindowsService.Controls
                     return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
                 }
                 var oldDeviceInfo=deviceService.GetDeviceInfoById(deviceInfo.Id);
+                if (oldDeviceInfo == null)
+                {
+                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备", deviceInfo.Id));
+                }
                 // The number is checked for duplicates only when it differs from the stored one,
                 // so an unchanged number does not match the record being edited.
                 if (!deviceInfo.No.Equals(oldDeviceInfo.No) && deviceService.IsHaveDeviceInfo(deviceInfo.No ))

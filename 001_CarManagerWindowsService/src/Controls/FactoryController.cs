@@ -210,6 +210,10 @@ namespace CarManagerWindowsService.Controls
                     return CustomResult.Fail(Convert.ToInt32(CodeDefine.SecurityValidateFailed), "安全验证失败，请重新登录");
                 }
                 FactoryInfo oldInfo = factoryService.GetFactoryInfoById(info.Id);
+                if (oldInfo == null)
+                {
+                    return CustomResult.Fail(Convert.ToInt32(CodeDefine.ErrorOccurred), "没找到Id为" + info.Id + "的厂商");
+                }
                 if (!info.FactoryNo.Equals(oldInfo.FactoryNo))
                 {
                     if (factoryService.IsHaveFactory(info.FactoryNo))

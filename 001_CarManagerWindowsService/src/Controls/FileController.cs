@@ -1,3 +1,4 @@
+using SYLERO.CarManager.ServiceHost.Common;
 using SYLERO.CarManager.ServiceHost.Common.Helpers;
 using Newtonsoft.Json;
 using System;
@@ -14,8 +15,13 @@ namespace CarManagerWindowsService.Controls
     public class FileController : ApiController
     {
         [HttpPost]
-        public async Task<Dictionary<string, string>> UpFile(int id = 0)
+        public async Task<Dictionary<string, string>> UpFile(int id = 0, string token = null)
         {
+            if (!Session.Instance.CheckeToken(token))
+            {
+                throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.Unauthorized));
+            }
+
             if (!Request.Content.IsMimeMultipartContent())
             {
                 throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.UnsupportedMediaType));
@@ -46,7 +52,14 @@ namespace CarManagerWindowsService.Controls
                     {
                         if (file.Value.Replace(root + Path.DirectorySeparatorChar, "").ToString() == f.Name)
                         {
-                            f.MoveTo(root + "\\" + Path.GetFileName(file.Key.Trim('"')));
+                            string fileName = Path.GetFileName(file.Key.Trim('"'));
+                            string target = root + "\\" + fileName;
+                            if (File.Exists(target))
+                            {
+                                File.Delete(target);
+                            }
+                            f.MoveTo(target);
+                            dic[fileName] = target;
                         }
                     }
                     

@@ -707,10 +707,8 @@ namespace CarManagerWindowsService.Controls
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
-                // This passes the same fixed StatueType.Readday filter as
-                // QueryAllOutStarageByStatus, so both actions return the same result set for the
-                // same parameters. They differ only in the log text.
-                var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
+                // The status filter is fixed to the approved orders, the ones the store issues.
+                var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Agree, out totalCount);
                 if (null == result)
                 {
                     return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);

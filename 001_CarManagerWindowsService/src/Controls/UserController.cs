@@ -189,6 +189,8 @@ namespace CarManagerWindowsService.Controls
                     return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
 
                 UserInfo oldUser = userInfoService.GetUserInfoById(user.Id);
+                if (oldUser == null)
+                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("没找到Id为{0}的用户", user.Id));
 
                 if (user.UserName != oldUser.UserName)//修改了用户名
                 {

@@ -29,7 +29,7 @@ namespace SYLERO.CarManager.ServiceHost.IService
         /// The delivery record of this id with its files, or null (the controller checks the
         /// records to delete with it).
         /// </summary>
-        ResDeliverInfo GetCertificateInfoById(int id);
+        ResDeliverInfo GetDeliverInfoById(int id);
         /// <summary>
         /// systemId 0: every system.
         /// </summary>

@@ -47,7 +47,7 @@ namespace SYLERO.CarManager.ServiceHost.Service
                 new { ProductionId = productionId, Type = ReceivedFile });
         }
 
-        public ResDeliverInfo GetCertificateInfoById(int id)
+        public ResDeliverInfo GetDeliverInfoById(int id)
         {
             return WithFiles(DbHelper.Query<ResDeliverInfo>("SELECT * FROM DeliverInfo WHERE Id = @Id", new { Id = id })).FirstOrDefault();
         }

@@ -80,17 +80,6 @@ namespace SYLERO.CarManager.ServiceHost.Start
                 Application.SetUnhandledExceptionMode(UnhandledExceptionMode.CatchException);
                 Application.ThreadException += Application_ThreadException;
                 AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
-                #region 加载站台业务信息
-                if (!string.IsNullOrEmpty(CommonHelper.Instance.GetServiceConfig("SqlSource")))
-                {
-                    Task.Factory.StartNew(() =>
-                    {
-                        Inint();
-                        stockService.CheckedStock();
-                    });
-                }
-                #endregion
-
                 if (Process.GetProcessesByName(Process.GetCurrentProcess().ProcessName).GetUpperBound(0) > 0)
                 {
                     MessageBox.Show("系统已经在运行中，如果要重新启动，请从进程中关闭...", "系统警告", MessageBoxButtons.OK,
@@ -98,6 +87,17 @@ namespace SYLERO.CarManager.ServiceHost.Start
                 }
                 else
                 {
+                    #region 加载站台业务信息
+                    if (!string.IsNullOrEmpty(CommonHelper.Instance.GetServiceConfig("SqlSource")))
+                    {
+                        Task.Factory.StartNew(() =>
+                        {
+                            Inint();
+                            stockService.CheckedStock();
+                        });
+                    }
+                    #endregion
+
                     Application.EnableVisualStyles();
                     Application.SetCompatibleTextRenderingDefault(false);
 
@@ -197,6 +197,10 @@ namespace SYLERO.CarManager.ServiceHost.Start
                     catch (Exception)
                     {
                         ele = false;
+                    }
+                    finally
+                    {
+                        sqlCon.Dispose();
                     }
                 }
                 while (!ele);
