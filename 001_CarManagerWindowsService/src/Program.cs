@@ -21,7 +21,7 @@ namespace CarManagerWindowsService
             {
                 try
                 {
-                    LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "[service]入口进入");
+                    LogHelper.WriteLog(LogLevelEnum.Error, "[service]入口进入");
                      
                     HaspFeature feature = HaspFeature.FromFeature(4);
                     string vendorCode =
@@ -30,13 +30,13 @@ namespace CarManagerWindowsService
                     HaspStatus status = hasp.Login(vendorCode);
                     if (status != HaspStatus.StatusOk)
                     {
-                        LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "[service]未找到加密锁" + status.ToString());
+                        LogHelper.WriteLog(LogLevelEnum.Error, "[service]未找到加密锁" + status.ToString());
                         return;
                     }
                 }
                 catch (Exception exception)
                 {
-                    LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "windowsService入口进入异常", exception);
+                    LogHelper.WriteLog(LogLevelEnum.Error, "windowsService入口进入异常", exception);
                  
                     return;
                 }

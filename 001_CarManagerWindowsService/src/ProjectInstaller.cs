@@ -52,7 +52,7 @@ namespace CarManagerWindowsService
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, exception.Message, exception);
+                LogHelper.WriteLog(LogLevelEnum.Error, exception.Message, exception);
                  
             }
         }

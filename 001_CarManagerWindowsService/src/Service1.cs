@@ -66,7 +66,7 @@ namespace CarManagerWindowsService
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, exception.Message, exception);
+                LogHelper.WriteLog(LogLevelEnum.Error, exception.Message, exception);
             }
         
 
@@ -84,7 +84,7 @@ namespace CarManagerWindowsService
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, exception.Message, exception);
+                LogHelper.WriteLog(LogLevelEnum.Error, exception.Message, exception);
             }
         }
 
@@ -119,7 +119,7 @@ namespace CarManagerWindowsService
             catch (Exception exception)
             {
              
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "配置Webapi路由时异常", exception);
+                LogHelper.WriteLog(LogLevelEnum.Error, "配置Webapi路由时异常", exception);
             }
           
         }
@@ -144,7 +144,7 @@ namespace CarManagerWindowsService
                 }
                   bool isConnectSql = false;
                 // The password is masked so the logged connection string never contains it.
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, string.Format("Data Source={0};Initial Catalog=SYLEROCarManager;User ID={1};Password={2};", CommonHelper.Instance.GetServiceConfig("SqlSource"), CommonHelper.Instance.GetServiceConfig("SqlUser"), "******"));
+                LogHelper.WriteLog(LogLevelEnum.Error, string.Format("Data Source={0};Initial Catalog=SYLEROCarManager;User ID={1};Password={2};", CommonHelper.Instance.GetServiceConfig("SqlSource"), CommonHelper.Instance.GetServiceConfig("SqlUser"), "******"));
 
                 // Retries with no delay and no limit, so this call does not return while SQL
                 // Server refuses connections.
@@ -182,7 +182,7 @@ namespace CarManagerWindowsService
                 ConfigurationManager.OpenExeConfiguration(System.Windows.Forms.Application.ExecutablePath);
                 string baseAddress = string.Format("http://{0}:{1}", Ip, CommonHelper.Instance.GetServiceConfig("Port"));
                 Config = new HttpSelfHostConfiguration(baseAddress);
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, baseAddress);
+                LogHelper.WriteLog(LogLevelEnum.Error, baseAddress);
                 // Actions are chosen by method name, for example
                 // api/Customer/GetCustomerInfoById?id=5&token=…, and username is optional.
                 Config.Routes.MapHttpRoute(name: "API Default", routeTemplate: "api/{controller}/{action}/{username}", defaults: new { username = RouteParameter.Optional });
@@ -195,7 +195,7 @@ namespace CarManagerWindowsService
             catch (Exception exception)
             {
                 IsServiceStart = false;
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.WARN, exception.Message, exception);
+                LogHelper.WriteLog(LogLevelEnum.Warn, exception.Message, exception);
             }
         }
 

@@ -11,15 +11,6 @@ namespace SYLERO.CarManager.ServiceHost.Common
         /// </summary>
         public const int SuccessCode = 0;
 
-        /// <summary>
-        /// Codes of 001's stock API.
-        /// </summary>
-        public enum StatusCode
-        {
-            BadRequest = 100000003,
-            LoginTimeExceed = 100000005
-        }
-
         public int Code { get; set; }
         public string Message { get; set; }
         public object Data { get; set; }
@@ -40,11 +31,6 @@ namespace SYLERO.CarManager.ServiceHost.Common
         public static CustomResult Fail(int code, string message = null, object data = null)
         {
             return new CustomResult { Code = code, Message = message, Data = data };
-        }
-
-        public static CustomResult Fail(StatusCode code, string message, object data)
-        {
-            return Fail((int)code, message, data);
         }
     }
 }

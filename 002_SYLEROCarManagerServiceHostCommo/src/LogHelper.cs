@@ -8,9 +8,7 @@ namespace SYLERO.CarManager.ServiceHost.Common.Helpers
         Info,
         Warn,
         Error,
-        Fatal,
-        WARN = Warn,
-        ERROR = Error
+        Fatal
     }
 
     /// <summary>

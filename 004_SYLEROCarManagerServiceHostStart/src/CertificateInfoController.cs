@@ -34,7 +34,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // SafeFail is the code that tells the client to log in again. It is kept apart
                     // from Fail so that an expired session is not mistaken for a data error.
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var result = _certificateInfoService.AddCertificateInfo(certificate);
@@ -47,7 +47,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "添加合格证信息时发生异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加合格证信息时发生异常", ex);
                 // Exceptions are logged and their message is returned with Fail. The client always
                 // gets a CustomResult and never an unhandled HTTP error.
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
@@ -62,7 +62,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 CertificateInfo certificate = JsonConvert.DeserializeObject<CertificateInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var result = _certificateInfoService.ModifyCertificateInfo(certificate);
                 if (result == false)
@@ -74,7 +74,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "修改合格证信息时发生异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改合格证信息时发生异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }
@@ -87,7 +87,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // All ids are looked up before anything is deleted, so one unknown id rejects the
@@ -111,7 +111,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "删除合格证记录时发生异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除合格证记录时发生异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }
@@ -123,7 +123,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 // totalCount is filled by the service through the out parameter and reports the
@@ -141,7 +141,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "分页查询合格证记录时异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询合格证记录时异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }

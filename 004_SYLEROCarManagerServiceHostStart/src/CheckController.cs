@@ -31,7 +31,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResCheckInfo check = JsonConvert.DeserializeObject<ResCheckInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var result = _checkService.AddCheckInfo(check);
@@ -44,7 +44,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "添加验收信息时发生异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加验收信息时发生异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }
@@ -57,7 +57,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResCheckInfo check = JsonConvert.DeserializeObject<ResCheckInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var result = _checkService.ModifyCheckInfo(check);
                 if (result == false)
@@ -69,7 +69,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "修改验收信息时发生异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改验收信息时发生异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }
@@ -85,7 +85,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Every id must exist before the batch delete runs. The first missing id stops the
@@ -108,7 +108,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "删除验收记录时发生异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除验收记录时发生异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }
@@ -124,7 +124,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Inspection is confirmed by certificate id, not by inspection record id. A false
                 // result from the service becomes a plain Fail with no message.
@@ -138,7 +138,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "确认验收时发生异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "确认验收时发生异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }
@@ -149,7 +149,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ResultCode.SafeFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 // The service fills totalCount through the out parameter. A null list means the
@@ -168,7 +168,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "分页查询验收记录时异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询验收记录时异常", ex);
                 return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
             }
         }

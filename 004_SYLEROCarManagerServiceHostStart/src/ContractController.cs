@@ -41,13 +41,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount;
                 var contracts = projectService.QueryContractInfosByPage (pageIndex, pageSize, keyWord, out totalCount);
                 if (contracts == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // 1900-01-01 is the stored marker for "not concluded"
                 // (CancelConcludingContractInfo writes it). It is sent to clients as
@@ -67,7 +67,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询合同数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -82,12 +82,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var contractInfo = projectService.GetContractInfoByNo(no);
                 if (contractInfo == null)
                 {
-                    return CustomResult.Fail(100000003, String.Format("没有找到编码为{0}的合同", no));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到编码为{0}的合同", no));
                 }
                 // Same "not concluded" normalisation as the page query.
                 if (null == contractInfo.Concludingdate || contractInfo.Concludingdate == new DateTime(1900, 1, 1))
@@ -99,7 +99,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据编号获取合同信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -110,12 +110,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var contractInfo = projectService.GetAllContractInfos();
                 if (contractInfo == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (var item in contractInfo)
                 {
@@ -129,7 +129,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取所有合同信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -144,12 +144,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var contractInfo = projectService.GetAllContractInfosOfNoConcluded();
                 if (contractInfo == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (var item in contractInfo)
                 {
@@ -163,7 +163,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取所有未结题合同信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -174,12 +174,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var contractInfo = projectService.GetContractInfoById(id);
                 if (contractInfo == null)
                 {
-                    return CustomResult.Fail(100000003, String.Format("没有找到Id为{0}的合同", id));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到Id为{0}的合同", id));
                 }
                 if (null == contractInfo.Concludingdate || contractInfo.Concludingdate == new DateTime(1900, 1, 1))
                 {
@@ -190,7 +190,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取合同信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -211,17 +211,17 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // No must be unique; a duplicate is rejected before anything is written.
                 if (projectService.IsHaveContractInfo(contractInfo.No))
                 {
-                    return CustomResult.Fail(100000003, String.Format("已经存在编号为{0}的合同了", contractInfo.No));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("已经存在编号为{0}的合同了", contractInfo.No));
                 }
                 var result = projectService.AddContractInfo(contractInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 // The keys are copied with ToList so that clients connecting or leaving during the
@@ -238,7 +238,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加合同信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -255,21 +255,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var old = projectService.GetContractInfoById(contractInfo.Id);
                 if (old == null)
                 {
-                    return CustomResult.Fail(100000003, String.Format("没找到id为{0}的合同", contractInfo.Id));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没找到id为{0}的合同", contractInfo.Id));
                 }
                 if (!contractInfo.No.Equals(old.No) && projectService.IsHaveContractInfo(contractInfo.No))
                 {
-                    return CustomResult.Fail(100000003, String.Format("已经存在编号为{0}的合同了", contractInfo.No));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("已经存在编号为{0}的合同了", contractInfo.No));
                 }
                 var result = projectService.ModifyContractInfo(contractInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
                 foreach (var clientId in clientIdList)
@@ -281,7 +281,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改合同信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -299,14 +299,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 foreach (var item in idList)
                 {
                     var tmp = projectService.GetContractInfoById(item.Id);
                     if (tmp == null)
                     {
-                        return CustomResult.Fail(100000003, String.Format("没找到id为{0}的合同", item.Id));
+                        return CustomResult.Fail(ResultCode.Fail, String.Format("没找到id为{0}的合同", item.Id));
                     }
                 }
                 // All listed contracts go to the service in one call, and a single notification
@@ -314,7 +314,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var contractResult = projectService.DeleteContractInfo(idList);
                 if (!contractResult)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
@@ -327,7 +327,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除合同信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -344,14 +344,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 contractInfo.Concludingdate = DateTime.Now;
                 var result = projectService.Concluding(contractInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
@@ -366,7 +366,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "合同结题时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -383,14 +383,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 contractInfo.Concludingdate = new DateTime(1900, 1, 1);
                 var result = projectService.Concluding(contractInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
@@ -403,7 +403,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "合同结题时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion

@@ -36,13 +36,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount;
                 var factorys = customerService.GetCustomerInfosByPage(pageIndex, pageSize, keyWord, out totalCount);
                 if (factorys == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, factorys.Count(), totalCount, factorys);
@@ -50,7 +50,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询客户数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -70,13 +70,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount;
                 var factorys = customerService.QueryCustomerInfosByPage(index, size, customer, out totalCount);
                 if (factorys == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(index, factorys.Count(), totalCount, factorys);
@@ -84,7 +84,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询客户数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -96,19 +96,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var factory = customerService.GetCustomerInfoByNo(no);
                 if (factory == null)
                 {
-                    return CustomResult.Fail(100000003, String.Format("没有找到编码为{0}的客户", no));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到编码为{0}的客户", no));
                 }
                 return CustomResult.Success(factory);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取客户信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -120,19 +120,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var factory = customerService.GetCustomerInfoById(id);
                 if (factory == null)
                 {
-                    return CustomResult.Fail(100000003, String.Format("没有找到Id为{0}的客户", id));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到Id为{0}的客户", id));
                 }
                 return CustomResult.Success(factory);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取客户信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -153,16 +153,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 if (customerService.IsHaveCustomer(customer.No))
                 {
-                    return CustomResult.Fail(100000003, String.Format("已经存在编号为{0}的客户了", customer.No));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("已经存在编号为{0}的客户了", customer.No));
                 }
                 var result = customerService.AddCustomerInfo(customer);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                
@@ -171,7 +171,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加客户信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -188,21 +188,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var old = customerService.GetCustomerInfoById(customer.Id);
                 if (old == null)
                 {
-                    return CustomResult.Fail(100000003, String.Format("没找到id为{0}的客户", customer.Id));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没找到id为{0}的客户", customer.Id));
                 }
                 if (!customer.No.Equals(old.No) && customerService.IsHaveCustomer(customer.No))
                 {
-                    return CustomResult.Fail(100000003, String.Format("已经存在编号为{0}的客户了", customer.No));
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("已经存在编号为{0}的客户了", customer.No));
                 }
                 var result = customerService.ModyfyCustomerInfo(customer);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                
                 return CustomResult.Success(result);
@@ -210,7 +210,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改客户信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -228,21 +228,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 foreach (var item in idList)
                 {
                     var temp = customerService.GetCustomerInfoByNo(item.No);
                     if (temp == null)
                     {
-                        return CustomResult.Fail(100000003, String.Format("没找到id为{0}的客户", item.Id));
+                        return CustomResult.Fail(ResultCode.Fail, String.Format("没找到id为{0}的客户", item.Id));
                     }
                 }
                 // The whole list goes to the service in one call.
                 var result = customerService.DeleteCustomerInfo(idList);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
               
                 return CustomResult.Success(result);
@@ -250,7 +250,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除客户信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion

@@ -41,7 +41,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // in this controller uses the same code and message for this case.
                 if (Session.Instance.CheckeToken(param.Token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 bool result = _deliverService.AddDeliverInfo(info);
@@ -49,14 +49,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // A false result from the service gives 100000003 with no message, unlike the
                 // catch path, which passes the exception text to the client.
                 if (result == false)
-                    return CustomResult.Fail(100000003, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
 
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "添加发货信息时发生异常", ex, null);
-                return CustomResult.Fail(100000003, ex.Message, null);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加发货信息时发生异常", ex, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -74,20 +74,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (Session.Instance.CheckeToken(param.Token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 bool result = _deliverService.ModifyDeliverInfo(info);
 
                 if (result == false)
-                    return CustomResult.Fail(100000003, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
 
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "修改发货信息时发生异常", ex, null);
-                return CustomResult.Fail(100000003, ex.Message, null);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改发货信息时发生异常", ex, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -106,7 +106,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 // The list is deserialized as ResDeliverInfo but iterated as DeliverInfo, so each
@@ -116,21 +116,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if(_deliverService.GetDeliverInfoById(item.Id)==null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的发货记录", item.Id),null);
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的发货记录", item.Id),null);
                     }
                 }
 
                 bool result = _deliverService.DeleteDeliverInfos(infos);
 
                 if (result == false)
-                    return CustomResult.Fail(100000003, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
 
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "删除发货记录时发生异常", ex, null);
-                return CustomResult.Fail(100000003, ex.Message, null);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除发货记录时发生异常", ex, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -151,20 +151,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 bool result = _deliverService.SureDeliverInfo(Id);
 
                 if (result == false)
-                    return CustomResult.Fail(100000003, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
 
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "确认发货记录时发生异常", ex, null);
-                return CustomResult.Fail(100000003, ex.Message, null);
+                LogHelper.WriteLog(LogLevelEnum.Error, "确认发货记录时发生异常", ex, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -185,20 +185,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 bool result = _deliverService.AddResaveDeliverFiles(infos);
 
                 if (result == false)
-                    return CustomResult.Fail(100000003, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
 
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "确认发货记录时发生异常", ex, null);
-                return CustomResult.Fail(100000003, ex.Message, null);
+                LogHelper.WriteLog(LogLevelEnum.Error, "确认发货记录时发生异常", ex, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -215,7 +215,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _deliverService.GetRecveDeliverFileInfoBy(productionId);
@@ -223,14 +223,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // A null result is treated as failure, so the caller cannot tell "no files" from
                 // an error unless the service returns an empty collection for no matches.
                 if (result == null)
-                    return CustomResult.Fail(100000003, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
 
                 return CustomResult.Success(result,"");
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "分页查询发货记录时异常", ex, null);
-                return CustomResult.Fail(100000003, ex.Message, null);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询发货记录时异常", ex, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -250,7 +250,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 int total = 0;
@@ -259,7 +259,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _deliverService.GetDeliverInfosByPage(pageIndex, pageSize, systemId, out total);
 
                 if (result == null)
-                    return CustomResult.Fail(100000003, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
 
                 // The second argument is the number of rows on this page, not the page size asked
                 // for; for example, pageSize 20 with 45 records gives 5 on page 3 while total
@@ -268,8 +268,8 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "分页查询发货记录时异常", ex, null);
-                return CustomResult.Fail(100000003, ex.Message, null);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询发货记录时异常", ex, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
     }

@@ -29,20 +29,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResDispatchInfo info = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool flag = _disPatchService.ShieldDispatchInfo(info);
                 if (!flag)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "修改问题屏蔽状态时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改问题屏蔽状态时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -59,20 +59,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 DispatchOpinionInfo info = JsonConvert.DeserializeObject<DispatchOpinionInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int flag = _disPatchService.AddDispatchOpinionInfo(info);
                 if (flag <= 0)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "添加问题讨论信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加问题讨论信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -89,20 +89,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 DispatchOpinionInfo info = JsonConvert.DeserializeObject<DispatchOpinionInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool flag = _disPatchService.DeleteDispatchOpinionInfo(info);
                 if (!flag)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "删除问题讨论信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除问题讨论信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -119,20 +119,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var infos=_disPatchService.GetDispatchOpinionInfos(dispatchInfoId);
                 if (infos == null)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(infos);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "根据问题ID获取问题讨论信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据问题ID获取问题讨论信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         
@@ -151,20 +151,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResDispatchInfo info = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int flag = _disPatchService.AddDispatchOfRepair(info);
                 if (flag <= 0)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "添加维修问题信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加维修问题信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -181,20 +181,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResDispatchInfo info = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool flag = _disPatchService.ModifyDispatchOfRepair(info);
                 if (!flag)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "修改维修问题信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改维修问题信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -211,20 +211,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResDispatchInfo info = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool flag = _disPatchService.DeleteDispatchOfRepair(info);
                 if (!flag)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "删除维修问题信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除维修问题信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -241,20 +241,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResDispatchInfo info = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool flag = _disPatchService.ChangeDispatchOfRepairStatus(info);
                 if (!flag)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "修改维修问题信息状态时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改维修问题信息状态时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -275,20 +275,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int total = 0;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var dispatchs = _disPatchService.GetDispatchsOfRepairBypage(pageIndex, pageSize, keWord, staffId, out total);
                 if (dispatchs == null)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(pageIndex, pageSize, total, dispatchs);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "获取维修问题信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "获取维修问题信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -306,20 +306,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResDispatchInfo info = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var dispatchs = _disPatchService.GetDispatchsOfRepairBypage(param.pageIndex, param.pageSize, info, out total);
                 if (dispatchs == null)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(param.pageIndex, param.pageSize, total, dispatchs);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "精确获取维修问题信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "精确获取维修问题信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -339,20 +339,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResDispatchInfo info = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ReturnCodeEnum.TokenFailCode, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var dispatchs = _disPatchService.GetDispatchsOfPlanBypage(param.pageIndex, param.pageSize, info, out total);
                 if (dispatchs == null)
                 {
                     //查询数据不存在
-                    return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(param.pageIndex, param.pageSize, total, dispatchs);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogLevelEnum.ERROR, "精确获取维修问题信息时异常", ex);
-                return CustomResult.Fail((int)ReturnCodeEnum.OpreateFailCode, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "精确获取维修问题信息时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion

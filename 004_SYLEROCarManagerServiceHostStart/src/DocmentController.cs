@@ -49,23 +49,23 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                             // The notice is the document flag followed by an action suffix: 01 for
                             // add, 02 for modify and 03 for delete. Clients tell the three actions
                             // apart only by this suffix.
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}01", FlagNumber.DocmentFlage), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}01", TcpHeader.DocmentInfoChange), key);
                         }
                         return CustomResult.Success(flag);
                     }
                     else
                     {
                         // The service reported no change, so no station is notified.
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加文档信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -85,21 +85,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         foreach (var key in list)
                         {
                             // Suffix 02 marks a modification.
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}02", FlagNumber.DocmentFlage), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}02", TcpHeader.DocmentInfoChange), key);
                         }
                         return CustomResult.Success(flag);
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改文档信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -121,7 +121,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     {
                         if (_docmentService.GetDocmentInfosById(info.Id) == null)
                         {
-                            return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("没找到Id为{0}的文档", info.Id));
+                            return CustomResult.Fail(ResultCode.Fail, string.Format("没找到Id为{0}的文档", info.Id));
                         }
                     }
                     // This runs only after all Ids were found. Rows removed between the check and
@@ -133,22 +133,22 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         foreach (var key in list)
                         {
                             // Suffix 03 marks a deletion.
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}03", FlagNumber.DocmentFlage), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}03", TcpHeader.DocmentInfoChange), key);
                         }
                         return CustomResult.Success(flag);
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
 
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除文档信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -173,15 +173,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询文档信息时异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -206,15 +206,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改文档信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -236,15 +236,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "查询所有文档信息时异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #region 文档类型
@@ -269,18 +269,18 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         var list = Session.Instance.DictionaeryIps.Keys.ToList();
                         foreach (var key in list)
                         {
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}01", FlagNumber.DocmentTypeFlage), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}01", TcpHeader.DocmentTypeChange), key);
                         }
                         return CustomResult.Success(flag);
                     }
-                    return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加文档类型时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -298,21 +298,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         var list = Session.Instance.DictionaeryIps.Keys.ToList();
                         foreach (var key in list)
                         {
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}02", FlagNumber.DocmentTypeFlage), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}02", TcpHeader.DocmentTypeChange), key);
                         }
                         return CustomResult.Success(flag);
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改文档类型时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -334,22 +334,22 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         var list = Session.Instance.DictionaeryIps.Keys.ToList();
                         foreach (var key in list)
                         {
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}03", FlagNumber.DocmentTypeFlage), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}03", TcpHeader.DocmentTypeChange), key);
                         }
                         return CustomResult.Success(flag);
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
 
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除文档类型时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -367,15 +367,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询文档类型时异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -402,16 +402,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据文档Id分页查询文档历史信息时异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

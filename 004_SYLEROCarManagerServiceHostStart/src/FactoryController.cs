@@ -38,16 +38,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询厂商数据时异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -73,16 +73,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
 
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询厂商数据时异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpGet]
@@ -99,16 +99,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("没有找到编码为{0}的厂商", no));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到编码为{0}的厂商", no));
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取厂商信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpGet]
@@ -125,16 +125,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("没有找到id为{0}的厂商", id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到id为{0}的厂商", id));
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取厂商信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -155,16 +155,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("没有找到名为为{0}的设备", name));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到名为为{0}的设备", name));
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取设备信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -180,7 +180,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     // insert, and no notice is sent.
                     if (factoryService.IsHaveFactory(factoryInfo.FactoryNo))
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("已经存在编号为{0}的厂商了", factoryInfo.FactoryNo));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的厂商了", factoryInfo.FactoryNo));
                     }
                     int flag = factoryService.AddFactoryInfo(factoryInfo);
                     // Only a positive return from AddFactoryInfo counts as success. Zero or a
@@ -196,16 +196,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加厂商信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -223,11 +223,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     var m = factoryService.GetFactoryInfoById(factoryInfo.Id);
                     if (m == null)
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("没找到Id为{0}的厂商", factoryInfo.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到Id为{0}的厂商", factoryInfo.Id));
                     }
                     if (!factoryInfo.FactoryNo.Equals(m.FactoryNo) && factoryService.IsHaveFactory(factoryInfo.FactoryNo))
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("已经存在编号为{0}的厂商了", factoryInfo.FactoryNo));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的厂商了", factoryInfo.FactoryNo));
                     }
                     bool flag = factoryService.ModyfyFactoryInfo(factoryInfo);
                     if (flag)
@@ -241,17 +241,17 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
 
                 }
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改厂商信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -272,7 +272,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     {
                         if (factoryService.GetFactoryInfoByNo(info.FactoryNo) == null)
                         {
-                            return CustomResult.Fail(CustomStatus.OkDataIsEmpty, string.Format("没找到Id为{0}的厂商", info.Id));
+                            return CustomResult.Fail(ResultCode.Fail, string.Format("没找到Id为{0}的厂商", info.Id));
                         }
                     }
                     // The whole validated list is passed to the service in one call.
@@ -288,16 +288,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     else
                     {
-                        return CustomResult.Fail(CustomStatus.OkDataIsEmpty, null);
+                        return CustomResult.Fail(ResultCode.Fail, null);
                     }
                 }
 
-                return CustomResult.Fail(CustomStatus.OkUnkown, "安全验证失败，请重新登录");
+                return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除厂商信息时发生异常", ex);
-                return CustomResult.Fail(CustomStatus.OkDataIsEmpty, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

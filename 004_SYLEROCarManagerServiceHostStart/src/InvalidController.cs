@@ -47,7 +47,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_TOKEN_INVALIDATED, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool result = false;
 
@@ -61,7 +61,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 if (!result)
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 CommonHelper.Instance.WritLogs(string.Format("{0}提交了一个单号为{1}的{2}的作废申请", model.AplicationName, model.No, model.Type == 0 ? "入库单" : "出库单"));
                 return CustomResult.Success(result, "");
@@ -69,7 +69,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "申请作废异常", ex);
-                return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -82,12 +82,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 model.ApprovalDate = DateTime.Now;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_TOKEN_INVALIDATED, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool result = invalidService.ChangeStaues(ConverToTovoidOrder(model));
                 if (!result)
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 switch (model.Status)
                 {
@@ -104,7 +104,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "审批作废异常", ex);
-                return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpGet]
@@ -114,19 +114,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_TOKEN_INVALIDATED, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var result = invalidService.GetInvalidOperationMode(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取作废申请信息异常", ex);
-                return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -138,19 +138,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_TOKEN_INVALIDATED, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var result = invalidService.GetInvalidOperationMode(type, no);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据设备类型和单号获取作废申请信息异常", ex);
-                return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -165,20 +165,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_TOKEN_INVALIDATED, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 var result = invalidService.QueryInvalids(pageIndex, pageSize, model, out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询员工数据时异常", ex);
-                return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -194,7 +194,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //检测客户端硬件验证是否有效
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_TOKEN_INVALIDATED, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var paramList = JsonConvert.DeserializeObject<List<InvalidOperationMode>>(param.Data.ToString());
                 List<TovoidOrder> models = new List<TovoidOrder>();
@@ -202,21 +202,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (invalidService.GetInvalidOperationMode(p.Id) == null)
                     {
-                        return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR, string.Format("没找到id为{0}的作废单", p.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的作废单", p.Id));
                     }
                     models.Add(ConverToTovoidOrder(p));
                 }
                 var result = invalidService.DelteInvalid(models);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除作废单信息时发生异常", ex);
-                return CustomResult.Fail((int)ESystemReturnCode.RC_SQL_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

@@ -32,19 +32,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var productionTask = JsonConvert.DeserializeObject<ProductionTask>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.AssignTasks(productionTask.Id, productionTask.ChargerId.Value, productionTask.PlanStartTime.Value, productionTask.PlanEndTime.Value);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分配任务时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -61,19 +61,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var productionTask = JsonConvert.DeserializeObject<ResProductionTask>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.ChangeTasksStatus(productionTask, (ProductStatusEnum)productionTask.ProductStatus.Value);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改任务状态时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -90,19 +90,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var problemFiles = JsonConvert.DeserializeObject<List<ProductionTaskImage>>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.AddTaskFiles(problemFiles);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加任务文件时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -119,19 +119,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var problemFiles = JsonConvert.DeserializeObject<List<ProductionTaskImage>>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.RemoveTaskFiles(problemFiles);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加任务文件时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -151,19 +151,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var problemFiles = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.ReportedProblem(problemFiles);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "生产问题上报时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -180,19 +180,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var list = JsonConvert.DeserializeObject<List< DispatchInfo>>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.DeleteProblems(list);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除问题时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -212,19 +212,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var problemFiles = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.SolveProblem(problemFiles);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "处理上报生产问题时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -247,20 +247,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalRecord = 0;
                 var result = _manufactureService.GetDispatchInfos(pageIndex, pageSize, productionId,taskId,staffId,status, out totalRecord);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalRecord, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取生产问题信息列表时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -276,19 +276,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetDispatchingInfosbySolverId(staffId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "项目经理获取待解决问题时时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -303,19 +303,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetDispatchingInfosbySupervisor();
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "项目主管获取待解决问题时时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -334,19 +334,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetDispatchInfosbySubmintId(staffId, produtionId, taskId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据提交人获取生产问题信息列表时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -366,19 +366,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetStaffsBySystemId(systemId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据系统Id获取生产员工信息列表时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -395,19 +395,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetStaffsOfProductionSystemCharger(systemId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据系统Id获取生产负责人时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -429,19 +429,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetProductionTasksByStaff(staffId,systemId,status);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据人员获取生产任务时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -458,19 +458,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetProductionTaskInfoById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取生产任务详情时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -492,20 +492,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 var result = _manufactureService.GetHistoryProductionTasksByStaff(pageIndex, pageSize, staffId, systemId, status, out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据人员获取生产历史任务时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -527,19 +527,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.GetProductionTasksByCharger(staffId, systemId, status);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "生产负责人根据人员获取分配任务时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -560,20 +560,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 var result = _manufactureService.GetHistoryProductionTasksByCharger(pageIndex, pageSize, staffId, systemId, status, out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "生产负责人根据人员获取分配历史任务时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -591,19 +591,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var task = JsonConvert.DeserializeObject<ProductionTask>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.AddProductionTask(task);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加生产任务时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -620,19 +620,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var taskList = JsonConvert.DeserializeObject<List<ProductionTask>>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _manufactureService.DeleteProductionTask(taskList);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除生产任务时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

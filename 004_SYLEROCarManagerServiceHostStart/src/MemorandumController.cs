@@ -25,19 +25,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var memorandum = JsonConvert.DeserializeObject<Memorandum>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _memorandumService.AddMemorandumInfo(memorandum);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加备忘录信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -54,19 +54,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var memorandum = JsonConvert.DeserializeObject<Memorandum>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _memorandumService.DeleteMemorandumInfo(memorandum);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除备忘录信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -82,19 +82,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var result = _memorandumService.GetMemorandumInfos(productionId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取备忘录信息列表时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

@@ -47,13 +47,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //2.校验token
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //3.如果编号已经存在，直接返回失败
                 if (_planService.IsHavePlanInfoOfNo(plan.No))
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception, string.Format("已经存在编号为{0}的计划任务书", plan.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的计划任务书", plan.No));
                 }
 
                 //4.添加计划任务书
@@ -62,7 +62,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //5.返回自定义结果类
                 if (res_plan == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -73,7 +73,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加任务计划书时发生异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -92,18 +92,18 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //2.校验token
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //3.针对修改功能，只要编号不是本身，修改后编号存在才报异常
                 ResPlanInfo old = _planService.GetPlanInfoById(plan.Id);
                 if (old == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception, string.Format("没有找到Id为{0}的计划任务书", plan.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的计划任务书", plan.Id));
                 }
                 if (!old.No.Equals(plan.No) && _planService.IsHavePlanInfoOfNo(plan.No))
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception, string.Format("已经存在编号为{0}的计划任务书", plan.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的计划任务书", plan.No));
                 }
                 //4.修改计划任务书
                 bool is_success = _planService.ModifyPlanInfo(plan);
@@ -111,7 +111,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //5.返回自定义结果类
                 if (!is_success)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -122,7 +122,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改任务计划书时发生异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
 
             }
 
@@ -144,7 +144,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //2.校验token
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //3.删除计划任务书
@@ -153,7 +153,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (!is_success)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -164,7 +164,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除任务计划书时发生异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -184,7 +184,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //2.校验token
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //3.更改计划任务书的请求状态
@@ -193,7 +193,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (!is_success)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -204,7 +204,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改任务计划书状态时发生异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -225,7 +225,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.获取总数
@@ -238,7 +238,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (plans == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -249,7 +249,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字分页查询任务计划书时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -269,7 +269,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.获取总数
@@ -282,7 +282,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (plans == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -293,7 +293,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字分页查询任务计划书时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -312,7 +312,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.获取总数
@@ -325,7 +325,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (plans == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -336,7 +336,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取所有大于审批通过小于结题的任务书时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -357,7 +357,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.获取总数
@@ -370,7 +370,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (plans == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -381,7 +381,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字分页查询任务计划书时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -402,7 +402,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //2.校验token
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //3.获取总数
@@ -415,7 +415,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //5.返回自定义结果类
                 if (plans == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -426,7 +426,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "高级分页查询任务计划书时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -443,14 +443,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.查询计划任务书
                 ResPlanInfo plan = _planService.GetPlanInfoById(id);
                 if (plan == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception, string.Format("没有找到Id为{0}的平台车配置信息", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的平台车配置信息", id));
                 }
 
                 //3.根据id，在平台车系统表中获取系统信息，在平台车子系统类别表查询子系统类别信息，在平台车装配文档表，平台车装配设备表和平台车装配软件表中获取装配信息
@@ -554,7 +554,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取任务书计划信息时发生异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -574,7 +574,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.获取总数
@@ -587,7 +587,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (plans == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -598,7 +598,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字分页查询历史任务计划书时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -619,7 +619,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //2.校验token
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //3.获取总数
@@ -632,7 +632,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //5.返回自定义结果类
                 if (plans == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -643,7 +643,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "高级分页查询历史任务计划书时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -660,14 +660,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.查询历史任务书
                 ResPlanInfo plan = _planService.GetHistoryPlanInfoById(historyPlanId);
                 if (plan == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception, string.Format("没有找到Id为{0}的平台车配置信息", historyPlanId));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的平台车配置信息", historyPlanId));
                 }
 
                 //3.查询子系统名称
@@ -679,7 +679,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取历史任务书计划信息时发生异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -696,14 +696,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //1.校验token
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //2.查询历史任务书
                 ResPlanInfo plan = _planService.GetNearrestHistoryPlanInfoById(planId);
                 if (plan == null)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception, "没有历史记录");
+                    return CustomResult.Fail(ResultCode.Fail, "没有历史记录");
                 }
 
                 //3.查询子系统名称
@@ -716,7 +716,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据任务计划id获取历史任务书计划信息时发生异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -736,7 +736,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //2.校验token
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResultCode.TokenLostEfficacy, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //3.更新车辆配置信息
@@ -745,7 +745,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //4.返回自定义结果类
                 if (!is_success)
                 {
-                    return CustomResult.Fail(CustomResultCode.Exception);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 else
                 {
@@ -756,7 +756,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 //如果发生异常，写异常进日志，并返回异常给前台
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据计划书中所有任务变更的设备信息去更新车辆配置信息时异常", ex);
-                return CustomResult.Fail(CustomResultCode.Exception, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

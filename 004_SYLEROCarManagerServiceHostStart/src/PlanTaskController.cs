@@ -28,20 +28,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
                     if (!_planTaskService.IsHavePlanTaskOfId(dto.Id))
                     {
-                        return CustomResult.Fail(100000003, "该任务已经被删除");
+                        return CustomResult.Fail(ResultCode.Fail, "该任务已经被删除");
                     }
 
                     bool blean = _planTaskService.AssginTaskPerson(dto);
 
                     if (!blean)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(blean);
@@ -50,7 +50,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分配维护任务时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
         [HttpPost]
@@ -62,20 +62,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
                     if (!_planTaskService.IsHavePlanTaskOfId(dto.Id))
                     {
-                        return CustomResult.Fail(100000003, "该任务已经被删除");
+                        return CustomResult.Fail(ResultCode.Fail, "该任务已经被删除");
                     }
 
                     bool blean = _planTaskService.ChangeTaskStatus(dto);
 
                     if (!blean)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(blean);
@@ -84,7 +84,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变维护任务状态时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
         /// <summary>
@@ -100,7 +100,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
@@ -108,7 +108,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                     if (item == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(item);
@@ -118,7 +118,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取维护任务时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
         /// <summary>
@@ -134,14 +134,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
                     var list = _planTaskService.GetGroupStaffsByPlanId(planId);
                     if (list == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(list);
@@ -151,7 +151,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据任务书Id获取小组成员时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
         /// <summary>
@@ -167,14 +167,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
                     var list = _planTaskService.GetStaffsOfPlanTeamCharger(planId);
                     if (list == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(list);
@@ -184,7 +184,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据任务书Id获取小组负责人时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
         /// <summary>
@@ -204,7 +204,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
@@ -212,7 +212,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     var list = _planTaskService.GetPlanTasksByPlanInfoId(pageIndex, pageSize, planInfoId, chargerId, loginId, out rowCount);
                     if (list == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(pageIndex, pageSize, rowCount, list);
@@ -222,7 +222,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据任务书Id获取包含的任务列表信息时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -240,7 +240,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
@@ -249,7 +249,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     var list = _planTaskService.GetPlanTasksDetailesByPlanId(pageIndex, pageSize, planInfoId, out rowCount);
                     if (list == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(pageIndex, pageSize, rowCount, list);
@@ -259,7 +259,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据任务书Id获取包含的任务列表信息时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
         /// <summary>
@@ -275,14 +275,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
                     var list = _planTaskService.GetMyWorkingTask(chargerId);
                     if (list == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(list);
@@ -292,7 +292,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据任务书Id获取包含的任务列表信息时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -310,14 +310,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool blean = _planTaskService.AddTaskFiles(list);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -325,7 +325,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变维护任务状态时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -343,14 +343,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool blean = _planTaskService.DeleteTaskFiles(list);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -358,7 +358,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变维护任务状态时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -371,14 +371,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool blean = _planTaskService.SavePlanChangeEquipMent(dto);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -386,7 +386,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "保存设备变更时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -399,14 +399,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool blean = _planTaskService.DeletePlanChangeEquipMent(dto.Id);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -414,7 +414,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除任务设备变更时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -427,14 +427,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool blean = _planTaskService.AddPlanTask(dto);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -442,7 +442,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加任务时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -455,14 +455,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool blean = _planTaskService.DeletePlanTasks(dtos);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -470,7 +470,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception exc)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加任务时发生异常", exc);
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
     }

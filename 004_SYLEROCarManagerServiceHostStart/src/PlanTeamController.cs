@@ -33,19 +33,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 if (_planTeamService.IsHaveTeamOfPlan(planTeam.PlanId))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已经为该任务计划书创建了生产小组"));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经为该任务计划书创建了生产小组"));
                 }
 
                 bool blean = _planTeamService.AddPlanTeamInfo(planTeam);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -55,7 +55,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加计划任务书小组信息时发生异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -74,14 +74,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var tmpBlean = _planTeamService.ModifyPlanTeamInfo(planTeam);
 
                 if (!tmpBlean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(tmpBlean);
@@ -90,7 +90,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改任务小组信息时发生异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -108,7 +108,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 PlanTeamInfo tmpPlanTeam = null;
@@ -119,14 +119,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                     if (tmpPlanTeam == null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的生产小组", item.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的生产小组", item.Id));
                     }
                 }
                 bool blean = _planTeamService.DeletePlanTeamInfo(planTeamInfos);
 
                 if (!blean)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(blean);
@@ -135,7 +135,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除任务小组信息时发生异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -152,7 +152,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
@@ -160,7 +160,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                     if (item == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(item);
@@ -170,7 +170,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取任务小组时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -189,7 +189,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
@@ -199,7 +199,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                     if (item == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(pageIndex, item.Count(), total, item);
@@ -209,7 +209,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字查询任务小组信息时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
 
@@ -229,7 +229,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 else
                 {
@@ -239,7 +239,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                     if (item == null)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
 
                     return CustomResult.Success(pageIndex, item.Count(), total, item);
@@ -249,7 +249,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询任务小组信息时异常", exc);
 
-                return CustomResult.Fail(100000003, exc.Message);
+                return CustomResult.Fail(ResultCode.Fail, exc.Message);
             }
         }
     }

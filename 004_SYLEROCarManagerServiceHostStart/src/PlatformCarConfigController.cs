@@ -39,24 +39,24 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 // A malformed or empty Data body throws here, inside the try. The catch block
-                // turns it into OperationEntityError carrying the parser's message.
+                // turns it into ResultCode.Fail carrying the parser's message.
                 PlatformCarConfigInfo info = JsonConvert.DeserializeObject<PlatformCarConfigInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Car numbers must be unique among configurations. A duplicate is rejected before
                 // anything is written.
                 if(_platformConfigService.IsHavePlatformConfig(info.CarNo))
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError, string.Format("已经存在车号为{0}的平台车配置信息", info.CarNo));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在车号为{0}的平台车配置信息", info.CarNo));
                 }
                 // The service returns the new row id. Any value of zero or below counts as a
                 // failed insert.
                 int id = _platformConfigService.AddPlatformConfig(info);
                 if (id <= 0)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(id);
             }
@@ -65,7 +65,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加平台车配置信息时发生异常", e);
                 // The exception message is sent back to the caller as it stands, and the full
                 // exception is only written to the log.
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -82,34 +82,34 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 PlatformCarConfigInfo info = JsonConvert.DeserializeObject<PlatformCarConfigInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // The stored record is loaded so the car number uniqueness check can tell an
                 // unchanged number apart from a real rename.
                 PlatformCarConfigInfo old = _platformConfigService.GetPlatformConfigById(info.Id);
                 if (old == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError, string.Format("没找到id为{0}的平台车配置信息", info.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的平台车配置信息", info.Id));
                 }
                 // The duplicate lookup runs only when the car number changes. Without this
                 // condition, saving a record under its own number would collide with itself.
                 if(!old.CarNo.Equals(info.CarNo) && _platformConfigService.IsHavePlatformConfig(info.CarNo))
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError, string.Format("已经存在车号为{0}的平台车", info.CarNo));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在车号为{0}的平台车", info.CarNo));
                 }
                 // The second argument is passed as false on this path. Its effect is decided
                 // inside the service.
                 bool result = _platformConfigService.ModifyPlatformConfig(info,false);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改平台车配置信息时发生异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -126,21 +126,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 PlatformCarConfigInfo info = JsonConvert.DeserializeObject<PlatformCarConfigInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // The new approval status travels inside the deserialized info object. This action
                 // only reports whether the service accepted it.
                 bool result = _platformConfigService.ChangePlatformCarConfigInfoStatus(info);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变平台车配置信息审批状态时发生异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -160,7 +160,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool result = false;
                 // Every id is checked before any deletion happens. One unknown id rejects the
@@ -172,7 +172,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     PlatformCarConfigInfo config = _platformConfigService.GetPlatformConfigById(info.Id);
                     if (config == null)
                     {
-                        return CustomResult.Fail((int)ErrorCode.OperationEntityError, string.Format("没找到id为{0}的平台车配置信息", info.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的平台车配置信息", info.Id));
                     }
                 }
                 // The service receives the full list in one call, so whether the batch is deleted
@@ -180,14 +180,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 result = _platformConfigService.DeletePlatformConfig(infos);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除平台车配置信息时发生异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -207,7 +207,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 // totalCount is filled by the service through the out parameter and stays 0 if the
@@ -215,7 +215,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 IEnumerable<PlatformCarConfigInfo> infos = _platformConfigService.GetPlatformConfigsByPage(pageIndex, pageSize, keyWord,carId,staffId, out totalCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // The second value is the number of items on this page, not the total. For
                 // example, 45 matching rows with pageSize 20 give totalCount 45, while the last
@@ -225,7 +225,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字分页查询平台车配置数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -240,7 +240,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 // platformConfigId limits the history rows to one configuration. Keyword filtering
@@ -248,14 +248,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 IEnumerable<PlatformCarConfigInfo> infos = _platformConfigService.GetHistoryPlatformConfigsByPage(pageIndex, pageSize, keyWord, platformConfigId, out totalCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, infos.Count(), totalCount, infos);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字分页查询平台车配置历史数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -271,7 +271,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 // Apart from the service method called, this matches GetPlatformCarConfigsByPage.
@@ -279,14 +279,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 IEnumerable<PlatformCarConfigInfo> infos = _platformConfigService.GetPlatformConfigsOfAgreedByPage(pageIndex, pageSize, keyWord, carId,staffId, out totalCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, infos.Count(), totalCount, infos);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "关键字分页查询平台车配置数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -302,13 +302,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 PlatformCarConfigInfo info = _platformConfigService.GetHistoryPlatformCarConfigInfoById(historyId);
 
                 if (info == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // Each product system gets its SystemInfo attached with one lookup per system. A
                 // history record with many systems makes that many calls.
@@ -320,7 +320,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据历史记录Id获取车辆配置历史记录数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -336,14 +336,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // The service decides which record is the nearest. This action only enriches it
                 // with system details.
                 PlatformCarConfigInfo info = _platformConfigService.GetNearestHistoryPlatformCarConfigInfo(platformConfigId);
                 if (info == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 info.PlatformSystemInfos.ForEach(s => {
                     s.SystemInfo = _systemService.GetSystemInfoById(s.SystemId);
@@ -353,7 +353,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据车辆配置Id获取车辆配置最新历史记录数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -374,20 +374,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int pageIndex = param.pageIndex, pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 IEnumerable<PlatformCarConfigInfo> infos = _platformConfigService.GetPlatformConfigsByPage(pageIndex, pageSize, data, out totalCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, infos.Count(), totalCount, infos);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "高级分页平台车配置数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -405,20 +405,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int pageIndex = param.pageIndex, pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 IEnumerable<PlatformCarConfigInfo> infos = _platformConfigService.GetHistoryPlatformConfigsByPage(pageIndex, pageSize, data, out totalCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, infos.Count(), totalCount, infos);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "高级分页平台车配置历史数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -437,20 +437,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int pageIndex = param.pageIndex, pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 IEnumerable<PlatformCarConfigInfo> infos = _platformConfigService.GetPlatformConfigsOfAgreedByPage(pageIndex, pageSize, data, out totalCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, infos.Count(), totalCount, infos);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "高级分页查询审批通过的平台车配置数据时异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -466,13 +466,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 //判断平台车是否存在，获取平台车备信息
                 PlatformCarConfigInfo platformCarConfigInfo = _platformConfigService.GetPlatformConfigById(id);
                 if (platformCarConfigInfo == null)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError, string.Format("没有找到Id为{0}的平台车配置信息", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的平台车配置信息", id));
                 }
                 // The configuration is assembled level by level: product systems, then their inner
                 // types, then the items of each type, and finally the configuration groups. Each
@@ -538,7 +538,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取平台车信息时发生异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -555,13 +555,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 //判断平台车是否存在，获取平台车备信息
                 PlatformCarConfigInfo platformCarConfigInfo = _platformConfigService.GetPlatformConfigByCarNo(carNo);
                 if (platformCarConfigInfo == null )
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError, string.Format("没有找到车号为{0}的平台车配置信息", carNo));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到车号为{0}的平台车配置信息", carNo));
                 }
                 List<PlatformSystemInfo> infos = _platformConfigService.GetPlatformProductionSystemInfo(platformCarConfigInfo.Id).ToList();
                 foreach (PlatformSystemInfo info in infos)
@@ -611,7 +611,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据车号获取平台车信息时发生异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
         #endregion
@@ -632,19 +632,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 PlatformSystemInfo infos = JsonConvert.DeserializeObject<PlatformSystemInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)ErrorCode.AccountSecurityVerificationFailed, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool result = _platformConfigService.AddProductionSystem(infos,infos.Extend);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)ErrorCode.OperationEntityError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception e)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "平台车配置信息添加产品信息时发生异常", e);
-                return CustomResult.Fail((int)ErrorCode.OperationEntityError, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 

@@ -33,14 +33,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // requests never reach the data.
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var platformTypes = _platformTypeService.GetPlatformCarTypes();
                 // A null list is reported as a failure with no message; an empty list still counts
                 // as success.
                 if(platformTypes==null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(platformTypes);
             }
@@ -49,7 +49,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 LogHelper.WriteLog(LogLevelEnum.Error, "查询平台车类型数据时异常", ex);
                 // Exceptions are logged and then returned as a normal failure result carrying the
                 // exception message, so callers never get an HTTP error from this action.
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -60,19 +60,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var platformType = _platformTypeService.GetPlatformCarTypeById(id);
                 if(platformType==null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的平台车类型", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的平台车类型", id));
                 }
                 return CustomResult.Success(platformType);
             }
             catch(Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取平台车类型时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -84,13 +84,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var platformType = JsonConvert.DeserializeObject<PlatformCarType>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Type names must be unique, so an add with an existing name is refused before
                 // anything is written.
                 if(_platformTypeService.IsHavePlatformCarType(platformType.TypeName))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已将存在名为{0}的平台车类型", platformType.TypeName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的平台车类型", platformType.TypeName));
                 }
                 int iScalar = _platformTypeService.AddPlatformCarType(platformType);
 
@@ -98,7 +98,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // to the client as the result.
                 if(iScalar==-1)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 // Keys.ToList() copies the keys first, so the loop walks a fixed list even if a
                 // client connects or drops while messages are sent.
@@ -115,7 +115,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch(Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加平台车类型时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -127,23 +127,23 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var platformType = JsonConvert.DeserializeObject<PlatformCarType>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var oldPlatformType = _platformTypeService.GetPlatformCarTypeById(platformType.Id);
                 if (oldPlatformType == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的平台车类型", platformType.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的平台车类型", platformType.Id));
                 }
                 // The duplicate-name check runs only when the name actually changes, so saving a
                 // type under its own name is not rejected as a clash with itself.
                 if(!platformType.TypeName.Equals(oldPlatformType.TypeName)&&_platformTypeService.IsHavePlatformCarType(platformType.TypeName))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已将存在名为{0}的平台车类型", platformType.TypeName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的平台车类型", platformType.TypeName));
                 }
                 var bFlag=_platformTypeService.ModifyPlatformCarType(platformType);
                 if(!bFlag)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 foreach (int key in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -155,7 +155,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch(Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改平台车类型时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -169,7 +169,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Every id in the batch is checked before anything is deleted, so one unknown id
                 // fails the whole request and nothing is removed.
@@ -177,7 +177,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if(_platformTypeService.GetPlatformCarTypeById(platformType.Id)==null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的平台车类型", platformType.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的平台车类型", platformType.Id));
                     }
                 }
                 bool bFlag = _platformTypeService.DeletPlatformCarType(list);
@@ -185,7 +185,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // tells the client to remove child nodes and this type's software records first.
                 if(!bFlag)
                 {
-                    return CustomResult.Fail(100000003, "请先删除子节点和该类型的软件信息");
+                    return CustomResult.Fail(ResultCode.Fail, "请先删除子节点和该类型的软件信息");
                 }
                 foreach (int key in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -197,7 +197,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch(Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除平台车类型时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -212,19 +212,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var platValue = _platformTypeService.GetPlatformCarInfoByTypeId(typeId);
                 if(platValue==null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到TypeId为{0}的平台车",typeId));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到TypeId为{0}的平台车",typeId));
                 }
                 return CustomResult.Success(platValue);
             }
             catch(Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据TypeId获取平台车时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

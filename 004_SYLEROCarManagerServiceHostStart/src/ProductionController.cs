@@ -36,19 +36,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 if (_productionService.IsHaveProductionByNoAndName(production.No, production.Name))
                 {
-                    return CustomResult.Fail(ResultState.OperateFail, $"已经存在编号为{production.No}且名称为{production.Name}的Bom表了", null);
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{production.No}且名称为{production.Name}的Bom表了", null);
                 }
 
                 //添加
                 var count = _productionService.AddProduction(production);
                 if (count == 0)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
                 return CustomResult.Success(_productionService.GetProductionById(count));
@@ -57,7 +57,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加Bom表信息时发生异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -76,14 +76,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //获取查询结果
                 var result = _productionService.GetProductionById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回数据
                 return CustomResult.Success(result);
@@ -91,7 +91,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id查询产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -113,20 +113,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var originProduction = _productionService.GetProductionById(production.Id);
                 if (originProduction == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail, $"没找到id为{production.Id}的Bom表", null);
+                    return CustomResult.Fail(ResultCode.Fail, $"没找到id为{production.Id}的Bom表", null);
                 }
 
                 if (originProduction.No != production.No || originProduction.Name != production.Name)
                 {
                     if (_productionService.IsHaveProductionByNoAndName(production.No, production.Name))
                     {
-                        return CustomResult.Fail(ResultState.OperateFail, $"已经存在编号为{production.No}且名称为{production.Name}的Bom表了", null);
+                        return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{production.No}且名称为{production.Name}的Bom表了", null);
                     }
                 }
 
@@ -134,7 +134,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var count = _productionService.ModifyProduction(production);
                 if (!count)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
                 return CustomResult.Success(count);
@@ -142,7 +142,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改Bom表信息时发生异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -162,19 +162,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 if (!_productionService.IsHaveProductionById(production.Id))
                 {
-                    return CustomResult.Fail(ResultState.OperateFail, $"不存在Id为{production.Id}的Bom表了", null);
+                    return CustomResult.Fail(ResultCode.Fail, $"不存在Id为{production.Id}的Bom表了", null);
                 }
 
                 //改变状态
                 var count = _productionService.ChangeStatus(production);
                 if (!count)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
                 return CustomResult.Success(count);
@@ -182,7 +182,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变Bom表信息状态时发生异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -204,21 +204,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 foreach (var production in lstProduction)
                 {
                     if (_productionService.GetProductionById(production.Id) == null)
                     {
-                        return CustomResult.Fail(ResultState.OperateFail, $"没找到id为{production.Id}的Bom表", null);
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{production.Id}的Bom表", null);
                     }
                 }
                 //删除产品
                 var count = _productionService.DeleteProduction(lstProduction);
                 if (!count)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
                 return CustomResult.Success(count);
@@ -226,7 +226,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除Bom表信息时发生异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -249,7 +249,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //查询
@@ -257,7 +257,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var results = _productionService.GetProductionsByPage(pageIndex, pageSize, keyWord, Model.Enum.ProjectStatusEnum.商务, staffId, out allCount);
                 if (results == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //返回结果
@@ -266,7 +266,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询Bom表数据时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -288,7 +288,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //查询
@@ -296,7 +296,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var results = _productionService.GetProductionsByPage(pageIndex, pageSize, keyWord, Model.Enum.ProjectStatusEnum.审批, staffId, out allCount);
                 if (results == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //返回结果
@@ -305,7 +305,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询Bom表数据时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -327,7 +327,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //查询
@@ -335,7 +335,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var results = _productionService.GetProductionsByPage(pageIndex, pageSize, keyWord, Model.Enum.ProjectStatusEnum.制造, staffId, out allCount);
                 if (results == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //返回结果
@@ -344,7 +344,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询Bom表数据时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -364,13 +364,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductionSoftWareInfosByProductionId(productionId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -378,7 +378,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据产品Id获取软件列表时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -399,13 +399,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductionPlatformInfosByProductionId(productionId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -413,7 +413,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据产品Id获取平台车列表时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -434,13 +434,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductionSystemInfosByProductionId(productionId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -448,7 +448,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据产品Id获取平台车列表时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -467,13 +467,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductSystemInerType(systemId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -481,7 +481,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据产品Id获取平台车列表时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -506,7 +506,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //查询
@@ -514,7 +514,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var results = _productionService.GetProductionsByPage(pageIndex, pageSize, production, Model.Enum.ProjectStatusEnum.商务, out allCount);
                 if (results == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //返回结果
@@ -523,7 +523,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询Bom表数据时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -544,7 +544,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductionNo();
@@ -553,7 +553,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取产品当天最大编号时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -578,7 +578,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //查询
@@ -586,7 +586,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var results = _productionService.GetProductionsByPage(pageIndex, pageSize, production, Model.Enum.ProjectStatusEnum.审批, out allCount);
                 if (results == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //返回结果
@@ -595,7 +595,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询Bom表数据时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -618,7 +618,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //查询
@@ -626,7 +626,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var results = _productionService.GetProductionsByPage(pageIndex, pageSize, production, Model.Enum.ProjectStatusEnum.制造, out allCount);
                 if (results == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //返回结果
@@ -635,7 +635,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询Bom表数据时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -656,14 +656,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //调用服务获取数据
                 var result = _productionService.GetProductionsByProjectId(projectId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -671,7 +671,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据项目Id查询产品信息时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -696,7 +696,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //查询
@@ -704,7 +704,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var results = _productionService.GetHistoryProductionsByPage(pageIndex, pageSize, production, out allCount);
                 if (results == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //返回结果
@@ -713,7 +713,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询历史产品Bom表数据时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -735,13 +735,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetNearestHistoryProduction(productionId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -749,7 +749,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据产品Id查询最近历史记录信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -770,13 +770,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetHistoryProductionById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -784,7 +784,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据产品Id查询历史记录信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -805,21 +805,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 foreach (var production in lstProduction)
                 {
                     if (_productionService.GetHistoryProductionById(production.Id) == null)
                     {
-                        return CustomResult.Fail(ResultState.OperateFail, $"没找到id为{production.Id}的历史产品Bom表", null);
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{production.Id}的历史产品Bom表", null);
                     }
                 }
                 //删除产品
                 var count = _productionService.DeleteHistoryProduction(lstProduction);
                 if (!count)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
                 return CustomResult.Success(count);
@@ -827,7 +827,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除历史产品Bom表信息时发生异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -849,13 +849,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductionsOfManufactureByCharger(staffId, 0);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -863,7 +863,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取生产负责人名下产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -887,7 +887,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var allCount = 0;
                 var result = _productionService.
@@ -895,7 +895,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     0, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, result.Count(),allCount, result);
@@ -903,7 +903,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取生产负责人名下产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -924,13 +924,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductionDevicesOfProductor(staffId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -938,7 +938,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取生产人名下产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -962,14 +962,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var allCount = 0;
                 var result = _productionService.GetHistoryProductionDevicesOfProductor(pageIndex, pageSize, staffId, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, result.Count(), allCount, result);
@@ -977,7 +977,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取生产人名下结项产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -998,14 +998,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var allCount = 0;
                 var result = _productionService.GetproductionsByManager(pageIndex, pageSize, staffId, keyWord, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, result.Count(),allCount, result);
@@ -1013,7 +1013,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取项目经理名下产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1035,14 +1035,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var allCount = 0;
                 var result = _productionService.GetproductionsOfApproved(pageIndex, pageSize, keyWord, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, result.Count(), allCount, result);
@@ -1050,7 +1050,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取审批通过产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1069,21 +1069,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var allCount = 0;
                 var result = _productionService.GetProductionSystemInfosOfCompleted(pageIndex, pageSize,
                     keyWord, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取已经完成系统时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1103,21 +1103,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var allCount = 0;
                 var result = _productionService.GetProductionSystemInfosOfBeingInstall(pageIndex, pageSize,
                     keyWord, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "模糊获取待安装系统时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1140,20 +1140,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var allCount = 0;
                 var result = _productionService.GetProductionSystemInfosOfCompleted(pageIndex, pageSize,systemInfo, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取已经完成系统时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1175,20 +1175,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 var allCount = 0;
                 var result = _productionService.GetProductionSystemInfosOfBeingInstall(pageIndex, pageSize, systemInfo, out allCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultState.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), allCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取待安装系统时异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1208,7 +1208,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.IsproductionSystemComplete(systemId);
@@ -1217,7 +1217,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "判断系统是否生产完成异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1238,7 +1238,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetDevicesBySystemId(systemId);
@@ -1247,7 +1247,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据生产产品Id获取所有未出库材料信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1268,7 +1268,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.GetProductionSystemInfoById(systemId);
@@ -1277,7 +1277,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据生产产品Id获取产品信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         
@@ -1297,7 +1297,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //验证登录是否过期
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ResultState.SecurityCode, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 var result = _productionService.ChangeProductionsystemRecodeUsed(no,isUsed);
@@ -1306,7 +1306,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改产品安装状态时信息异常", ex);
-                return CustomResult.Fail(ResultState.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

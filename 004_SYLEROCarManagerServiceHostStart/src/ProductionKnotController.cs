@@ -36,7 +36,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(param.Token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // A false result is reported as a plain Fail with no message. Only exceptions
@@ -44,7 +44,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _productionKnotService.AddProductionKnotInfo(production);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -54,7 +54,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Any exception, including a JSON parse error or a null Data, is logged and
                 // returned as Fail with the exception text.
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "申请生产项目结题时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -71,13 +71,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(param.Token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var result = _productionKnotService.DeleteProductionKnotInfo(productionKnots);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -85,7 +85,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "删除生产项目结题时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -101,7 +101,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(param.Token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Approval is a status change on the posted record, so the record must carry the
@@ -109,7 +109,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _productionKnotService.ChageKnotStatus(productionKnot);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -117,7 +117,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "审批生产项目结题时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -134,14 +134,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var productionKnots = _productionKnotService.GetProductionKnotsByProductionId(productionId);
                 // Only null counts as failure here. An empty list is returned as a success.
                 if (productionKnots == null)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(productionKnots);
@@ -149,7 +149,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据生产项目Id获取结题信息异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

@@ -35,7 +35,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 // totalCount is the number of rows matching the whole query, not just this page.
@@ -44,7 +44,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (projects == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // The entities are changed in place. If the service returns a lazily evaluated
                 // sequence, these changes and the Count call below could each enumerate it
@@ -68,7 +68,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "分页查询项目数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -88,7 +88,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 // This overload filters using the fields of the deserialized project instead of a
@@ -97,7 +97,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (projects == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (ProjectManagement pt in projects)
                 {
@@ -114,7 +114,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "分页精确查询项目数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -131,14 +131,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // A missing project number returns code 100000003 with the number in the message,
                 // rather than an empty success.
                 ProjectManagement project = projectService.GetProjectInfoByNo(no);
                 if (project == null)
                 {
-                    return CustomResult.Fail(100000003, $"没有找到编码为{no}的项目");
+                    return CustomResult.Fail(ResultCode.Fail, $"没有找到编码为{no}的项目");
                 }
 
                 if (project.PersonInChargeId == null)
@@ -153,7 +153,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "根据编码获取项目信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -170,12 +170,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 ProjectManagement project = projectService.GetProjectInfoById(id);
                 if (project == null)
                 {
-                    return CustomResult.Fail(100000003, $"没有找到Id为{id}的项目");
+                    return CustomResult.Fail(ResultCode.Fail, $"没有找到Id为{id}的项目");
                 }
                 if (project.PersonInChargeId == null)
                 {
@@ -189,7 +189,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "根据id获取项目信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -205,14 +205,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // The service picks which projects count as not concluded. The date normalisation
                 // below follows the same rule as the other read actions.
                 IEnumerable<ProjectManagement> projects = projectService.GetAllProjectsOfNoConcluded();
                 if (projects == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 //重置默认最小日期
@@ -231,7 +231,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "根据id获取项目信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -249,16 +249,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Project numbers must be unique. As with system type names, the check and the
                 // insert are separate calls.
                 if (projectService.IsHaveProject(project.ProjectNo))
                 {
-                    return CustomResult.Fail(100000003, $"已经存在编号为{project.ProjectNo}的项目了");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{project.ProjectNo}的项目了");
                 }
                 bool result = projectService.AddProjectInfo(project);
-                if (!result) return CustomResult.Fail(100000003);
+                if (!result) return CustomResult.Fail(ResultCode.Fail);
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
                     // "FF07" plus "01", "02" or "03" tells clients that a project was added,
@@ -270,7 +270,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "添加项目信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -283,21 +283,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 ProjectManagement oldPro = projectService.GetProjectInfoById(project.Id);
                 if (oldPro == null)
                 {
-                    return CustomResult.Fail(100000003, $"没找到id为{project.Id}的项目");
+                    return CustomResult.Fail(ResultCode.Fail, $"没找到id为{project.Id}的项目");
                 }
                 // The uniqueness check runs only when the project number changes; keeping the
                 // current number must not count as a duplicate.
                 if (!project.ProjectNo.Equals(oldPro.ProjectNo) && projectService.IsHaveProject(project.ProjectNo))
                 {
-                    return CustomResult.Fail(100000003, $"已经存在编号为{project.ProjectNo}的项目了");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{project.ProjectNo}的项目了");
                 }
                 bool result = projectService.ModyfyProjectInfo(project);
-                if (!result) return CustomResult.Fail(100000003);
+                if (!result) return CustomResult.Fail(ResultCode.Fail);
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF07"), ip);
@@ -307,7 +307,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "修改项目信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -325,7 +325,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Records are looked up by ProjectNo, but the failure message shows Id, so a
@@ -334,7 +334,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (projectService.GetProjectInfoByNo(project.ProjectNo) == null)
                     {
-                        return CustomResult.Fail(100000003, $"没找到id为{project.Id}的项目");
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{project.Id}的项目");
                     }
 
                 }
@@ -342,7 +342,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 bool result = projectService.DeleteProjectInfo(projectlist);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -353,7 +353,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "删除项目信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -371,7 +371,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // The server clock sets the conclusion date; any date sent by the client is
                 // overwritten.
@@ -379,7 +379,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 bool result = projectService.Concluding(project);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -393,7 +393,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "项目结题时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -410,7 +410,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ProjectManagement project = JsonConvert.DeserializeObject<ProjectManagement>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Reopening stores 1900-01-01, the same sentinel the read actions turn into
                 // DateTime.MinValue, so it reuses the Concluding call rather than a separate
@@ -419,7 +419,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 bool result = projectService.Concluding(project);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -432,7 +432,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "项目结题时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

@@ -34,7 +34,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(param.Token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // A team is unique per product and system pair. SystemId 0 stands for a team of
@@ -44,11 +44,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (projectTeam.SystemId==0)
                     {
-                        return CustomResult.Fail((int)CustomState.Fail, string.Format("已经为该产品创建了生产小组"));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经为该产品创建了生产小组"));
                     }
                     else
                     {
-                        return CustomResult.Fail((int)CustomState.Fail, string.Format("已经为该系统创建了生产小组"));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经为该系统创建了生产小组"));
                     }
                     
                 }
@@ -57,7 +57,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _projectTeamService.AddProjectTeam(projectTeam);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 // The keys are copied to a list before sending so the loop does not enumerate the
@@ -78,7 +78,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "添加生产小组信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -94,13 +94,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(param.Token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var result = _projectTeamService.ModifyProjectTeam(projectTeam);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 var keys = Session.Instance.DictionaeryIps.Keys.ToList();
@@ -117,7 +117,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "修改生产小组信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -134,7 +134,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Every id is checked before anything is deleted. One unknown id rejects the whole
@@ -144,7 +144,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     var teamInfo = _projectTeamService.GetProjectTeamInfoById(item.Id);
                     if (teamInfo==null)
                     {
-                        return CustomResult.Fail((int)CustomState.Fail, string.Format("没找到id为{0}的生产小组", item.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的生产小组", item.Id));
                     }
                 }
                 // An empty array passes the existence check and goes straight to
@@ -152,7 +152,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _projectTeamService.DeleteProjectTeam(projectTeams);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 var keys = Session.Instance.DictionaeryIps.Keys.ToList();
@@ -169,7 +169,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "删除生产小组信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -189,14 +189,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // A missing id and a failed lookup both come back as the same plain Fail.
                 var result = _projectTeamService.GetProjectTeamInfoById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -204,7 +204,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据Id获取生产小组时异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -219,7 +219,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int counts = 0;
@@ -228,7 +228,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _projectTeamService.GetProjectTeamInfosByPage(pageIndex, pageSize, keyWord, out counts);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // The result carries the requested page index, the row count of this page and the
                 // overall total. For example, page 2 of size 10 with 25 matches gives 2, 10, 25.
@@ -237,7 +237,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "关键字查询生产小组信息时异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -257,7 +257,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(param.Token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int counts = 0;
@@ -266,14 +266,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _projectTeamService.GetProjectTeamInfosByPage(pageIndex, pageSize, projectTeamInfo, out counts);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), counts, result);
             }
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "精确查询生产小组信息时异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -289,7 +289,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int counts = 0;
@@ -298,14 +298,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _projectTeamService.GetProjectTeamInfosByproductionId(pageIndex, pageSize, productionId, out counts);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), counts, result);
             }
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据产品Id查询生产小组信息时异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -321,7 +321,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var flag = Session.Instance.CheckeToken(token);
                 if (!flag)
                 {
-                    return CustomResult.Fail((int)CustomState.VerificationFail, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int counts = 0;
@@ -330,14 +330,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _projectTeamService.GetProjectTeamInfosSystemId(pageIndex, pageSize, systemId, out counts);
                 if (result == null)
                 {
-                    return CustomResult.Fail((int)CustomState.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), counts, result);
             }
             catch (System.Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据系统Id查询生产小组信息时异常", ex, null);
-                return CustomResult.Fail((int)CustomState.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

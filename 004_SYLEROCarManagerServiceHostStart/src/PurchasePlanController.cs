@@ -25,20 +25,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var info = JsonConvert.DeserializeObject<PurchasePlanInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _purchasePlanService.AddPurchasePlanInfo(info);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "添加采购计划时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -53,20 +53,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var info = JsonConvert.DeserializeObject<PurchasePlanInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _purchasePlanService.ModifyPurchasePlanInfo(info);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "修改采购计划时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -81,21 +81,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var infos = JsonConvert.DeserializeObject<List<PurchasePlanInfo>>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _purchasePlanService.DeletePurchasePlanInfos(infos, param.UserId == -1);
 
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "删除采购计划时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -110,20 +110,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var info = JsonConvert.DeserializeObject<PurchasePlanInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _purchasePlanService.ChangePurchasePlanInfoStatus(info);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "改变采购计划状态时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -137,20 +137,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var info = JsonConvert.DeserializeObject<PurchasePlanDeviceInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _purchasePlanService.ChangePurchasePlanDeviceStatus(info);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "改变采购计划物资状态时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -164,20 +164,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var info = JsonConvert.DeserializeObject<PurchasePlanDeviceInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _purchasePlanService.ModifyPurchasePlanDeviceInfo(info);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "改变采购计划物资内容时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -191,21 +191,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var info = JsonConvert.DeserializeObject<PurchasePlanInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 int totalConunt = 0;
                 var lst = _purchasePlanService.GetPurchasePlanInfosByPage(param.pageIndex, param.pageSize, info, param.UserId, out totalConunt);
                 if (lst == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(param.pageIndex, lst.Count(), totalConunt, lst);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "高级查询采购计划时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
 
             }
         }
@@ -219,21 +219,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 int totalCount = 0;
                 var lst = _purchasePlanService.GetPurchasePlanInfosByPage(pageIndex, pageSize, keyWord, loginId, out totalCount);
                 if (lst == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, lst.Count(), totalCount, lst);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "分页查询采购计划时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -246,21 +246,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 int totalCount = 0;
                 var lst = _purchasePlanService.GetPurchasePlanDeviceInfos(pageIndex, pageSize, keyWord, loginId, out totalCount);
                 if (lst == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, lst.Count(), totalCount, lst);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "分页查询所有采购物资时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -275,21 +275,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var info = JsonConvert.DeserializeObject<PurchasePlanDeviceInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 int totalConunt = 0;
                 var lst = _purchasePlanService.GetPurchasePlanDeviceInfos(param.pageIndex, param.pageSize, info, param.UserId, out totalConunt);
                 if (lst == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(param.pageIndex, lst.Count(), totalConunt, lst);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "高级查询采购计划所有物资时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
 
             }
         }
@@ -304,20 +304,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var model = _purchasePlanService.GetPurchasePlanInfosbyPlanId(id);
                 if (model == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据Id查询采购计划时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

@@ -33,13 +33,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _rebackDeviceInfoService.AddRebackDeviceInfo(lst);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //通知修改文档信息(先只通知不另加ip判断)
                 foreach (var key in Session.Instance.DictionaeryIps.Keys.ToList())
@@ -52,7 +52,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加文档信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -67,13 +67,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 var result = _rebackDeviceInfoService.ModifyRebackDeviceInfo(lst);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 //通知修改文档信息(先只通知不另加ip判断)
                 foreach (var key in Session.Instance.DictionaeryIps.Keys.ToList())
@@ -86,7 +86,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加文档信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -103,21 +103,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 int totalCount = 0;
                 var lst = _rebackDeviceInfoService.GetRebackDeviceInfosByPage(pageIndex, pageSize, type, fkId, out totalCount);
                 if (lst == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, lst.Count(), totalCount, lst);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(LogLevelEnum.Error, "分页查询文档信息时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -128,21 +128,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
                 int totalCount = 0;
                 var lst = _rebackDeviceInfoService.GetRepairStaticInfos(pageIndex, pageSize, statickey, startTime, endtime, out totalCount);
                 if (lst == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, lst.Count(), totalCount, lst);
             }
             catch (Exception ex)
             {
                 Common.Helpers.LogHelper.WriteLog(LogLevelEnum.Error, "分页查询文档信息时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

@@ -44,14 +44,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // report OperationError for the same failure, so clients must handle both codes.
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.TokenError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // The duplicate check and the insert are separate calls, so two concurrent
                 // requests with the same No can both pass this check.
                 if (_repairOrderService.IsHaveRepairOrderInfo(entity.No))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, $"已经存在编号为{entity.No}的维修单");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{entity.No}的维修单");
                 }
 
                 var result = _repairOrderService.AddRepairOrderInfo(entity);
@@ -59,7 +59,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Only a positive result counts as success, so zero means nothing was inserted.
                 if (result <= 0)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 // The positive service result is passed straight back to the caller.
@@ -70,7 +70,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"添加维修单信息时发生异常", ex, null);
                 // The exception message is returned to the client as the failure text.
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -88,7 +88,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.TokenError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // The service returns only true or false, so the client gets no detail about why a
@@ -97,7 +97,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -106,7 +106,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"修改维修单信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -125,7 +125,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.TokenError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // The whole list goes to the service in one call, and a single false fails the
@@ -134,7 +134,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -143,7 +143,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"删除维修单信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -161,14 +161,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.TokenError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var result = _repairOrderService.ChangeStatus(entity);
 
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -179,7 +179,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // This log text is the same as the one used by DeleteRepairOrders, so log entries
                 // from the two actions look alike.
                 LogHelper.WriteLog(LogLevelEnum.Error, $"删除维修单信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -197,7 +197,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.TokenError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // The order entity is handed to the service, which updates the vehicle
@@ -206,7 +206,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -215,7 +215,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"用维修设备更新车辆配置时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -236,7 +236,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 if (!Session.Instance.CheckeToken(token))
                 {
                     // This GET reports a token failure as OperationError, not TokenError.
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 int total = 0;
@@ -246,7 +246,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // returned as success with a count of 0.
                 if (entity == null)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 // The second argument is the number of rows on this page, and total is the full
@@ -258,7 +258,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"分页查询维修单数据时异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -277,7 +277,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 int total = 0;
@@ -286,7 +286,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (entity == null)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, entity.Count(), total, entity);
@@ -295,7 +295,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"根据问题分页查询维修单数据时异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -317,7 +317,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.TokenError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int total = 0;
@@ -326,7 +326,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (vEntity == null)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, vEntity.Count(), total, vEntity);
@@ -335,7 +335,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"分页精确查询维修单数据时异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -352,7 +352,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 var entity = _repairOrderService.GetRepairOrderInfoById(id);
@@ -361,7 +361,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // with no message.
                 if (entity == null)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(entity);
@@ -370,7 +370,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"根据Id查询维修单数据时异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -387,7 +387,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 var entitys = _repairOrderService.GetRepairOrderDealRecodeInfos(repairOrderId);
@@ -396,7 +396,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // with an empty collection.
                 if (entitys == null)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(entitys);
@@ -404,7 +404,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"根据维修单Id获取处理信息记录时异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -420,7 +420,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 // The result is returned as it is, with no null or range check, so the caller sees
@@ -433,7 +433,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"获取最大维修单Id时异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

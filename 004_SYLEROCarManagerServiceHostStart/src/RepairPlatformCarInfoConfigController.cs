@@ -37,7 +37,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 // A result of -1 marks "no result yet". Both the modify and add paths overwrite
@@ -58,7 +58,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Unlike AddRepairOrderInfo, a result of 0 counts as success here.
                 if (result < 0)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -67,7 +67,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"保存维修车辆配置信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -86,21 +86,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 // The status can only change on an existing record, and a missing one fails
                 // without a message.
                 if (!repairPlatformCarInfoConfigService.IsHave(entity.RepairOrderOrTaskId, entity.Type))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 var result = repairPlatformCarInfoConfigService.ChangeStatus(entity);
 
                 if (!result)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -109,7 +109,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"修改维修车辆配置状态时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -127,7 +127,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 var entity = repairPlatformCarInfoConfigService.GetRepairPlatformCarInfoConfigInfo(repairOrderOrTaskId, type);
@@ -136,7 +136,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // mentions a repair order even when the type is a task.
                 if (entity == null)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError,"该维修单没有维修车辆配置信息");
+                    return CustomResult.Fail(ResultCode.Fail,"该维修单没有维修车辆配置信息");
                 }
 
                 return CustomResult.Success(entity);
@@ -145,7 +145,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, $"根据id获取维修车辆配置信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -164,7 +164,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
                 int total = 0;
@@ -175,7 +175,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (entity == null)
                 {
-                    return CustomResult.Fail((int)CustomResultEnum.OperationError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, entity.Count(), total, entity);
@@ -186,7 +186,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // This log text is the same as the one used by GetRepairPlatformCarInfoConfigInfo,
                 // so log entries from the two actions look alike.
                 LogHelper.WriteLog(LogLevelEnum.Error, $"根据id获取维修车辆配置信息时发生异常", ex, null);
-                return CustomResult.Fail((int)CustomResultEnum.OperationError, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

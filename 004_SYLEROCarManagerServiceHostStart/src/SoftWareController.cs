@@ -40,7 +40,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.AuthFailed_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 int recordCount = 0;
@@ -51,7 +51,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // and is returned as success with a count of zero.
                 if (list == null)
                 {
-                    return CustomResult.Fail(ErrorCode.SqlFailed_10000, ErrorMessage.SqlFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
                 // Null IsDelete and Extend are sent as 0, so callers always receive a number for
                 // these two fields on every row of the page.
@@ -70,7 +70,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Every unexpected error is logged as Fatal and its message is returned to the
                 // caller instead of an HTTP error status.
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "分页查询软件数据时异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -88,7 +88,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.AuthFailed_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 // A missing id produces a failure result with NotFindSoftWareById rather than an
@@ -96,14 +96,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var model = softWareService.GetSoftWareInfoById(id);
                 if (model == null)
                 {
-                    return CustomResult.Fail(ErrorCode.NotFindSoftWareById_10000, string.Format("没有找到Id为{0}的软件", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的软件", id));
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "根据id获取软件信息时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -124,19 +124,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ErrorCode.AuthFailed_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 //看数据库是都已经存在该软件名和版本了
                 if (softWareService.IsHaveSoftWareInfo(entity.Name,entity.Version))
                 {
-                    return CustomResult.Fail(ErrorCode.SoftWareExist_10000, string.Format(ErrorMessage.SoftWareExist,entity.Name,entity.Version));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format(ErrorMessage.SoftWareExist,entity.Name,entity.Version));
                 }
                 //否则新增一个软件
                 bool flag = softWareService.AddSoftWareInfo(entity);
                 if (!flag)
                 {
-                    return CustomResult.Fail(ErrorCode.SqlFailed_10000, ErrorMessage.SqlFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
@@ -152,7 +152,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "添加软件信息时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -173,27 +173,27 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // This endpoint reports a failed token check with TokenExpire, whereas the add
                     // and read endpoints in this class use AuthFailed.
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 var IdEntity = softWareService.GetSoftWareInfoById(entity.Id);
                 if (IdEntity == null)
                 {
-                    return CustomResult.Fail(ErrorCode.NotFindSoftWareById_10000, string.Format("没找到id为{0}的软件", entity.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的软件", entity.Id));
                 }
                 //上面根据Id能查到说明存在，那么下面如果name变了存不存在名字相同版本相同的软件了
                 if (!object.Equals(entity.Name, IdEntity.Name) || !object.Equals(entity.Version, IdEntity.Version))
                 {
                     if (softWareService.IsHaveSoftWareInfo(entity.Name, entity.Version))
                     {
-                        return CustomResult.Fail(ErrorCode.SoftWareExist_10000, string.Format(ErrorMessage.SoftWareExist,entity.Name,entity.Version));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format(ErrorMessage.SoftWareExist,entity.Name,entity.Version));
                     }
                 }
                 //否则跟新软件
                 bool flag = softWareService.ModifySoftWareInfo(entity);
                 if (!flag)
                 {
-                    return CustomResult.Fail(ErrorCode.SqlFailed_10000, ErrorMessage.SqlFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
@@ -206,7 +206,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "修改软件信息时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -226,7 +226,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 //判断要删除的参数中，是否有不存在的软件
@@ -234,14 +234,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (softWareService.GetSoftWareInfoById(entity.Id)==null)
                     {
-                        return CustomResult.Fail(ErrorCode.NotFindSoftWareById_10000, string.Format("没找到id为{0}的软件",entity.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的软件",entity.Id));
                     }
                 }
                 //直接删除
                 var flag = softWareService.DeleteSoftWareInfo(entitys);
                 if (!flag)
                 {
-                    return CustomResult.Fail(ErrorCode.SoftWareDeleteFailed_10000, ErrorMessage.SoftWareDeleteFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SoftWareDeleteFailed);
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
@@ -254,7 +254,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "删除软件信息时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -274,7 +274,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.AuthFailed_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 int recordCount = 0;
@@ -283,7 +283,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var list = softWareService.GetHistorySoftWareInfosBysoftId(pageIndex,pageSize,id, out recordCount);
                 if (list == null)
                 {
-                    return CustomResult.Fail(ErrorCode.QueryFailed_10000, ErrorMessage.QueryFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.QueryFailed);
                 }
                 foreach (var item in list)
                 {
@@ -298,7 +298,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "根据软件信息分页查询软件历史数据时异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

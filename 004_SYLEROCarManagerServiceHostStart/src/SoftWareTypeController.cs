@@ -35,7 +35,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 
@@ -44,14 +44,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Null means the query failed; an empty list is returned as success.
                 if (list == null)
                 {
-                    return CustomResult.Fail(ErrorCode.SqlFailed_10000, ErrorMessage.SqlFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
                 return CustomResult.Success(list);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "查询软件类型数据时异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -69,21 +69,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 
                 var model = softWareTypeService.GetSofrtWareTypeById(id);
                 if (model == null)
                 {
-                    return CustomResult.Fail(ErrorCode.NotFindSoftWareTypeById_10000, string.Format("没有找到Id为{0}的软件类型",id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的软件类型",id));
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "根据id获取软件类型时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -106,19 +106,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 //看数据库是都已经存在该类型名了
                 if (softWareTypeService.IsHaveSofrtWareType(entity.TypeName))
                 {
-                    return CustomResult.Fail(ErrorCode.SoftWareTypeExist_10000, string.Format("已将存在名为{0}的软件类型",entity.TypeName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的软件类型",entity.TypeName));
                 }
                 //否则新增一个软件类型
                 int flag = softWareTypeService.AddSofrtWareType(entity);
                 if (flag==-1)
                 {
-                    return CustomResult.Fail(ErrorCode.SqlFailed_10000, ErrorMessage.SqlFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
@@ -132,7 +132,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "添加软件类型时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -151,21 +151,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 //在看数据库里有没有这么Id的数据
                 var typeEntity = softWareTypeService.GetSofrtWareTypeById(entity.Id);
                 if (typeEntity == null)
                 {
-                    return CustomResult.Fail(ErrorCode.NotFindSoftWareTypeById_10000, string.Format("没找到id为{0}的软件类型", entity.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的软件类型", entity.Id));
                 }
                 //上面根据Id能查到说明存在，那么下面如果name变了存不存在名字相同的类型了
                 if (!entity.TypeName.Equals(typeEntity.TypeName))
                 {
                     if (softWareTypeService.IsHaveSofrtWareType(entity.TypeName))
                     {
-                        return CustomResult.Fail(ErrorCode.SoftWareTypeExist_10000, string.Format("已将存在名为{0}的软件类型了",entity.TypeName));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的软件类型了",entity.TypeName));
                     }
 
                 }
@@ -174,7 +174,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 bool flag = softWareTypeService.ModifySofrtWareType(entity);
                 if (!flag)
                 {
-                    return CustomResult.Fail(ErrorCode.SqlFailed_10000, ErrorMessage.SqlFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
                 new List<int>(Session.Instance.DictionaeryIps.Keys).ForEach(it =>
@@ -186,7 +186,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "修改软件类型时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -204,7 +204,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 // A null result is reported as not found; an empty list for a type with no
@@ -212,14 +212,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var model = softWareTypeService.GetSoftWareInfosByTypeId(typeId);
                 if (model == null)
                 {
-                    return CustomResult.Fail(ErrorCode.NotFindSoftWareTypeById_10000, string.Format("没有找到TypeId为{0}的软件", typeId));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到TypeId为{0}的软件", typeId));
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "根据TypeId获取软件时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -239,7 +239,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.TokenExpire_10000, ErrorMessage.AuthFailed);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
                 //判断要删除的参数中，是否有不存在的类型
@@ -247,14 +247,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (softWareTypeService.GetSofrtWareTypeById(entity.Id) == null)
                     {
-                        return CustomResult.Fail(ErrorCode.NotFindSoftWareTypeById_10000, string.Format("没找到id为{0}的软件类型",entity.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的软件类型",entity.Id));
                     }
                 }
                 //再判断　类型下面是否有类型和软件
                 var flag = softWareTypeService.DeletSofrtWareType(entitys);
                 if (!flag)
                 {
-                    return CustomResult.Fail(ErrorCode.SoftWareTypeDeleteFailed_10000, ErrorMessage.SoftWareTypeDeleteFailed);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SoftWareTypeDeleteFailed);
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
@@ -267,7 +267,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Fatal, "删除软件类型时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.Exception_10000, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion

@@ -31,7 +31,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 分页查询员工数据
                 int totalCount;
@@ -40,7 +40,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // matches.
                 var staffs = staffService.GetStaffInfosByPage(pageIndex, pageSize, keyWord, out totalCount);
                 if (staffs == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 // 直接返回员工数据
                 return CustomResult.Success(pageIndex, staffs.Count(), totalCount, staffs);
@@ -48,7 +48,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询员工数据时异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
 
         }
@@ -66,13 +66,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // 安全验证失败
                 if (Session.Instance.CheckeToken(param.Token) == false)
-                    return CustomResult.Fail(ServiceHostErrorCode.SecurityChecking, ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 分页查询员工数据
                 int totalCount;
                 var staffs = staffService.GetStaffInfosByPage(pageIndex, pageSize, staffInfo, out totalCount);
                 if (staffs == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 // 直接返回员工数据
                 return CustomResult.Success(pageIndex, staffs.Count(), totalCount, staffs);
@@ -80,7 +80,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询员工数据时异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -92,20 +92,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // A missing record is reported with the system error code, not a separate
                 // not-found code.
                 var staff = staffService.GetStaffInfoByNo(no);
                 if (staff == null)
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, String.Format("没有找到编码为{0}的用户", no), null);
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到编码为{0}的用户", no), null);
 
                 return CustomResult.Success(staff);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取用户信息时发生异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -116,18 +116,18 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 var staff = staffService.GetStaffInfoById(id);
                 if (staff == null)
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, String.Format("没有找到Id为{0}的用户", id), null);
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到Id为{0}的用户", id), null);
 
                 return CustomResult.Success(staff);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -140,17 +140,17 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // 安全验证失败
                 if (Session.Instance.CheckeToken(param.Token) == false)
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 表示已经存在了编号为No的员工
                 if (staffService.IsHaveStaff(staffInfo.No))
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError, string.Format("已经存在编号为{0}的员工了", staffInfo.No), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", staffInfo.No), null);
 
                 // Clients are notified only when the add succeeds; a false result returns before
                 // any message is sent.
                 bool flag = staffService.AddStaffInfo(staffInfo);
                 if (flag == false)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
 
                 // Keys are copied with ToList so the loop walks a snapshot; changes to
@@ -168,7 +168,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加员工信息时发生异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -181,7 +181,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // 安全验证失败
                 if (Session.Instance.CheckeToken(param.Token) == false)
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // The duplicate-number check only runs when the number changes, so saving a record
                 // with its own unchanged No is not rejected as a duplicate.
@@ -192,12 +192,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 if (!staffInfo.No.Equals(oldStaffInfo.No) && staffService.IsHaveStaff(staffInfo.No))
                 {
 
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError, string.Format("已经存在编号为{0}的员工了", staffInfo.No), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", staffInfo.No), null);
                 }
 
                 bool flag = staffService.ModyfyStaffInfo(staffInfo);
                 if (flag == false)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 foreach (var id in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -211,7 +211,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改员工信息时发生异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -225,19 +225,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // 安全验证失败
                 if (Session.Instance.CheckeToken(token) == false)
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // All Ids are checked before anything is deleted, so one unknown Id rejects the
                 // whole batch and nothing is removed.
                 foreach (var staff in staffs)
                 {
                     if (staffService.GetStaffInfoById(staff.Id) == null)
-                        return CustomResult.Fail(ServiceHostErrorCode.SystemError, string.Format("没找到id为为{0}的员工", staff.Id), null);
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为为{0}的员工", staff.Id), null);
                 }
 
                 bool flag = staffService.DeleteStaffInfo(staffs);
                 if (flag == false)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
 
                 foreach (var id in Session.Instance.DictionaeryIps.Keys.ToList())
@@ -255,7 +255,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除员工信息时发生异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -266,11 +266,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 var staff = staffService.GetStaffInfoByName(name);
                 if (staff == null)
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, String.Format("没有找到名为{0}的用户", name), null);
+                    return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到名为{0}的用户", name), null);
 
                 return CustomResult.Success(staff);
             }
@@ -278,7 +278,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // The log text says "by Id" although this lookup is by name.
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 

@@ -36,7 +36,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 按照时间查询物料入出库统计
                 int totalCount;
@@ -44,7 +44,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // count of 0.
                 var result = _statisticsService.GetDeviceStatisticByTime(pageIndex,pageSize,startTime,endTime,keyword,out totalCount);
                 if (result == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 // 直接返回数据
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
@@ -52,7 +52,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "物料出入库历史统计异常", ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -72,7 +72,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 根据Id查询具体物料的入库历史
                 int totalCount;
@@ -80,7 +80,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // from this method's own parameters.
                 var result = _statisticsService.DeviceInStorageHistory(pageIndex, pageSize, deviceId, startTime, endTime, out totalCount);
                 if (result == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 // 直接返回数据
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
@@ -90,7 +90,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The deviceId is included in the log message so the failing item can be
                 // identified.
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("Id为{0}的物料入库历史统计异常",deviceId), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -110,14 +110,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
                 // 分页查询物料出库统计
                 int totalCount;
                 // The argument order here matches DeviceInStorageHistory: paging first, then
                 // deviceId, then the time range.
                 var result = _statisticsService.DeviceOutStorageHistory(pageIndex, pageSize, deviceId, startTime, endTime, out totalCount);
                 if (result == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 // 直接返回数据
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
@@ -125,7 +125,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("Id为{0}的物料出库历史统计异常", deviceId), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -140,11 +140,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 var orders = _statisticsService.GetAllOrders();
                 if (orders == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 // The cast in foreach assumes each element is a ContractInfo; any other element
                 // type throws, and the catch returns a system error.
                 foreach (ContractInfo order in orders)
@@ -159,7 +159,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("获取所有合同异常"), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         #region 出库统计
@@ -177,7 +177,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
                 // 出库物料统计
                 int totalcount;
                 // The service fills totalcount with the number of matches across all pages, while
@@ -185,7 +185,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _statisticsService.GetOrderAndProjectOfDeviceStatistic(pageIndex, pageSize, deviceId, out totalcount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, result.Count(), totalcount, result);
@@ -193,7 +193,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("根据物料查询所有项目和合同编号异常"), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -208,7 +208,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 出库物料统计
                 int totalCount;
@@ -216,7 +216,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // is left to the service.
                 var result = _statisticsService.GetOutDeviceStatisticByProject(pageIndex, pageSize, keyword, out totalCount);
                 if (result == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
@@ -225,7 +225,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The log text is the same as the one in GetOrderAndProjectOfDeviceStatistic,
                 // although this action groups by project.
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("根据物料查询所有项目和合同编号异常"), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -244,20 +244,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
                 // 出库物料统计
                 int totalCount;
                 // Results are filtered by both contractNo and customerId.
                 var result = _statisticsService.GetOutDeviceStatisticByOrderNo(pageIndex, pageSize, contractNo, customerId, out totalCount);
                 if (result == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("按照合同编号统计出库物料异常"), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -274,14 +274,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 出库物料统计明细
                 var result = _statisticsService.GetOutDeviceStatisticsGoupByType(deviceId, projectNo);
                 // Unlike the paged queries, this one returns the whole result set without paging
                 // or a total count.
                 if (result == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
 
                 return CustomResult.Success(result);
             }
@@ -290,7 +290,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The log text here is the same as the one in GetOutDeviceStatisticByOrderNo, so
                 // the log alone cannot tell the two actions apart.
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("按照合同编号统计出库物料异常"), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -308,20 +308,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // 安全验证失败
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail(Common.ServiceHostErrorCode.SecurityChecking, Common.ServiceHostMessage.SecurityChecking, null);
+                    return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed, null);
 
                 // 出库物料统计明细
                 var result = _statisticsService.GetHistoryOutDeviceStatisticsGoupByContract(deviceId, contractNo, customerId);
                 // This action calls the service's GroupByContract method even though the action's
                 // own name says GoupByType.
                 if (result == null)
-                    return CustomResult.Fail(ServiceHostErrorCode.SystemError);
+                    return CustomResult.Fail(ResultCode.Fail);
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("按照合同编号统计指定物料出库历史异常"), ex);
-                return CustomResult.Fail(Common.ServiceHostErrorCode.SystemError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         #endregion

@@ -31,7 +31,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 InStorageInfo inStorOrder = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 //处理时间
                 inStorOrder.CreatDate = DateTime.Now;
@@ -40,21 +40,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //处理入库单号
                 if (stockService.IsHaveInStorage(inStorOrder.No))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已经存在编号为{0}的入库单了", inStorOrder.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的入库单了", inStorOrder.No));
 
                 }
 
                 int iid = stockService.AddInStorageInfo(inStorOrder);
                 if (iid == 0)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(stockService.GetInStorageById(iid));
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加入库订单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -71,7 +71,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 InStorageInfo inStorOrder = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 inStorOrder = InintInStorage(inStorOrder);
 
@@ -79,17 +79,17 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 InStorageInfo oldInStorOrder = stockService.GetInStorageById(inStorOrder.Id);
                 if (oldInStorOrder == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的入库单", inStorOrder.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的入库单", inStorOrder.Id));
                 }
                 if (!inStorOrder.No.Equals(oldInStorOrder.No) && stockService.IsHaveInStorage(inStorOrder.No))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已经存在编号为{0}的入库单了了", inStorOrder.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的入库单了了", inStorOrder.No));
                 }
 
                 bool blag = stockService.ModyfyInStorage(inStorOrder);
                 if (!blag)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(blag);
 
@@ -98,7 +98,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改入库单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -116,7 +116,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //判断入库单是否存在
@@ -125,13 +125,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     var dd = stockService.GetInStorageById(item.Id);
                     if (dd == null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的入库单", item.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的入库单", item.Id));
                     }
                 }
                 bool blag = stockService.DeleteInStorage(inStorOrders);
                 if (!blag)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(blag);
 
@@ -140,7 +140,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除入库单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -161,14 +161,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int totalCount = 0;
                 IEnumerable<InStorageInfo> inStorageInfos = this.stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
                 if (inStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
@@ -176,7 +176,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -197,14 +197,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int totalCount = 0;
                 IEnumerable<InStorageInfo> inStorageInfos = this.stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.ApplicationDate, applicatNo, out totalCount);
                 if (inStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
@@ -212,7 +212,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -233,7 +233,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
 
@@ -241,7 +241,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 IEnumerable<InStorageInfo> inStorageInfos = this.stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.OrderDate, applicatNo, out totalCount);
                 if (inStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
@@ -249,7 +249,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -270,14 +270,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int totalCount = 0;
                 IEnumerable<InStorageInfo> inStorageInfos = this.stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.InOrOutDate, applicatNo, out totalCount);
                 if (inStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
@@ -285,7 +285,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -301,14 +301,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 IEnumerable<InStorageInfo> inStorageInfos = this.stockService.GetInStoragesByPage(param, out totalCount);
                 if (inStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(param.pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
@@ -316,7 +316,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询员工数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -333,12 +333,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 InStorageInfo inStorageInfo = stockService.GetInStorageById(id);
                 if (inStorageInfo == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的入库单", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的入库单", id));
 
                 }
 
@@ -348,7 +348,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取入库单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -365,22 +365,22 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 InStorageInfo inStorage = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool blag = stockService.ModyfyInStorage(inStorage);
                 if (!blag)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 int cout = stockService.ChangeInStorageStatue(inStorage);
                 switch (cout)
                 {
                     case 0:
-                        return CustomResult.Fail(100000003, "操作失败");
+                        return CustomResult.Fail(ResultCode.Fail, "操作失败");
                     case 2:
-                        return CustomResult.Fail(100000003, "操作失败，该入库单已经被他人删除");
+                        return CustomResult.Fail(ResultCode.Fail, "操作失败，该入库单已经被他人删除");
                     case 3:
-                        return CustomResult.Fail(100000003, "操作失败，该入库单状态已经被他人修改");
+                        return CustomResult.Fail(ResultCode.Fail, "操作失败，该入库单状态已经被他人修改");
                 }
                 switch (inStorage.Statue)
                 {
@@ -413,7 +413,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变入库单状态时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -430,14 +430,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 IEnumerable<InStorageInfo> inStorageInfos = this.stockService.StorGetInStoragesByPage(param, out totalCount);
                 if (inStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(param.pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
@@ -445,7 +445,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询员工数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -463,7 +463,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 InStorageInfo inStorage = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
 
@@ -473,7 +473,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变入库单是否录入系统数据时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -521,13 +521,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 if (outStorOrder.DateTime == DateTime.MinValue) { outStorOrder.DateTime = new DateTime(1900, 1, 1); }
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int iid = stockService.AddOutStorageInfo(outStorOrder);
                 if (iid == 0)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(stockService.GetOutStorageById(iid));
 
@@ -536,7 +536,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加出库订单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -553,12 +553,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 OutStorageInfo outStorageInfo = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool blag = stockService.ModyfyOutStorage(outStorageInfo);
                 if (!blag)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(blag);
 
@@ -567,7 +567,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改出库单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -585,7 +585,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //判断出库单是否存在
@@ -594,12 +594,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     var dd = stockService.GetOutStorageById(item.Id);
                     if (dd == null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的入库单", item.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的入库单", item.Id));
                     }
                 }
 
                 bool blag = stockService.DeleteOutStorage(inStorOrder);
-                if (!blag) { return CustomResult.Fail(100000003); }
+                if (!blag) { return CustomResult.Fail(ResultCode.Fail); }
                 return CustomResult.Success(blag);
 
 
@@ -607,7 +607,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除出库单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -625,19 +625,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int cout = stockService.AddDeviceStockExtend(item);
                 if (cout <= 0)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(cout);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加物料补充信息异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -655,19 +655,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int cout = stockService.ModifyDeviceStockExtend(item);
                 if (cout <= 0)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(cout);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改物料补充信息异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -686,13 +686,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 IEnumerable<OutStorageInfo> outStorageInfos = this.stockService.GetOutStoragesByPage(new StorageQueryParam { pageIndex = pageIndex, pageSize = pageSize, Data = new OutStorageInfo { No = keyWord } }, out totalCount);
                 if (outStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, outStorageInfos.Count(), totalCount, outStorageInfos);
@@ -700,7 +700,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询出库单数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -721,14 +721,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int totalCount = 0;
                 IEnumerable<OutStorageInfo> inStorageInfos = this.stockService.GetOutStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
                 if (inStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
@@ -736,7 +736,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询出库单数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -752,14 +752,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 IEnumerable<OutStorageInfo> outStorageInfos = this.stockService.GetOutStoragesByPage(param, out totalCount);
                 if (outStorageInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(param.pageIndex, outStorageInfos.Count(), totalCount, outStorageInfos);
@@ -767,7 +767,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询出库数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -785,12 +785,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 IEnumerable<ResDeviceStockExtend> inMaterialInfoExs = stockService.GetResDeviceStockExtendByInMaterialInfoId(inMaterialInfoId);
                 if (inMaterialInfoExs == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(inMaterialInfoExs);
@@ -798,7 +798,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询出库数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -815,12 +815,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 OutStorageInfo outStorageInfo = stockService.GetOutStorageById(id);
                 if (outStorageInfo == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的出库单", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的出库单", id));
                 }
 
                 return CustomResult.Success(outStorageInfo);
@@ -829,7 +829,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取出库单信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -846,23 +846,23 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 OutStorageInfo outStorage = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 OutStorageInfo stored = stockService.GetOutStorageById(outStorage.Id);
                 bool blag = stockService.ModyfyOutStorage(outStorage);
                 if (!blag)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 int cout = stockService.ChangeOutStorageStatue(outStorage);
                 switch (cout)
                 {
                     case 0:
-                        return CustomResult.Fail(100000003, "操作失败");
+                        return CustomResult.Fail(ResultCode.Fail, "操作失败");
                     case 2:
-                        return CustomResult.Fail(100000003, "操作失败，该出库单已经被他人删除");
+                        return CustomResult.Fail(ResultCode.Fail, "操作失败，该出库单已经被他人删除");
                     case 3:
-                        return CustomResult.Fail(100000003, "操作失败，该出库单状态已经被他人修改");
+                        return CustomResult.Fail(ResultCode.Fail, "操作失败，该出库单状态已经被他人修改");
                 }
                 switch (outStorage.Statue)
                 {
@@ -898,7 +898,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变出库单状态时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -913,21 +913,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
                 if (outs == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(param.pageIndex, outs.Count(), totalCount, outs);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "审核人员查询出库信息数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -943,21 +943,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 IEnumerable<OutStorageInfo> outs = stockService.QueryAllOutStarageByStatus(param, StatueType.Agree, out totalCount);
                 if (outs == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(param.pageIndex, outs.Count(), totalCount, outs);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "库房人员查询出库信息数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -974,7 +974,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 OutStorageInfo outStorageInfo = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
 
@@ -984,7 +984,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变出库单是否录入系统数据时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1005,13 +1005,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 IEnumerable<StockInfo> stockInfos = this.stockService.GetStoragesByPage(param.pageIndex, param.pageSize, queryModel, out totalCount);
                 if (stockInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(param.pageIndex, stockInfos.Count(), totalCount, stockInfos);
@@ -1021,7 +1021,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询库存数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -1041,13 +1041,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 IEnumerable<StockInfo> stockInfos = this.stockService.GetStoragesByPage(pageIndex, pageSize, deviceTypeId, keyWord, out totalCount);
                 if (stockInfos == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, stockInfos.Count(), totalCount, stockInfos);
@@ -1056,7 +1056,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询库存单数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1073,12 +1073,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 StockInfo stockInfo = stockService.GetStorageById(id);
                 if (stockInfo == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的库存信息", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的库存信息", id));
                 }
 
                 return CustomResult.Success(stockInfo);
@@ -1087,7 +1087,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取库存信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1104,12 +1104,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 StockInfo stockInfo = stockService.GetStorageByDevieId(deviceId);
                 if (stockInfo == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到物料Id为{0}的库存信息", deviceId));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到物料Id为{0}的库存信息", deviceId));
                 }
 
                 return CustomResult.Success(stockInfo);
@@ -1118,7 +1118,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据物料Id获取库存信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1135,12 +1135,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 IEnumerable<StockInfo> stockInfo = stockService.GetAllStockHaveNums();
                 if (stockInfo == null)
                 {
-                    return CustomResult.Fail(100000003, "没有任何物料有库存");
+                    return CustomResult.Fail(ResultCode.Fail, "没有任何物料有库存");
                 }
 
                 return CustomResult.Success(stockInfo);
@@ -1150,7 +1150,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取盘存信息异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -1166,14 +1166,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 PositionOfDeviceStoreInfo stock = JsonConvert.DeserializeObject<PositionOfDeviceStoreInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
 
                 int i = stockService.AddPostionOfStockInfo(stock);
                 if (i <= 0)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(stockService.GetPositionOfDeviceStoreInfo(i));
 
@@ -1181,7 +1181,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加库房库位时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1198,13 +1198,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 PositionOfDeviceStoreInfo stock = JsonConvert.DeserializeObject<PositionOfDeviceStoreInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool i = stockService.ModifyPostionOfStockInfo(stock);
                 if (!i)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(i);
 
@@ -1212,7 +1212,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "更改库房库位时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -1228,13 +1228,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 PositionOfDeviceStoreInfo stock = JsonConvert.DeserializeObject<PositionOfDeviceStoreInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool i = stockService.DeletePostionOfStockInfo(stock);
                 if (!i)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(i);
 
@@ -1242,7 +1242,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除库房库位时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -1259,12 +1259,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 IEnumerable<PositionOfDeviceStoreInfo> poss = stockService.GetPositionOfDeviceStoreInfosByDeviceId(deviceId);
                 if (poss == null)
                 {
-                    return CustomResult.Fail(100000003, "没有库位");
+                    return CustomResult.Fail(ResultCode.Fail, "没有库位");
                 }
 
                 return CustomResult.Success(poss);
@@ -1274,7 +1274,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取获取物料库位异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -1291,7 +1291,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var files = stockService.GetInStorageFilesByInstorageId(instorageId);
 
@@ -1301,7 +1301,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取入库单附件异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
 
@@ -1319,14 +1319,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 InStorageFile file = JsonConvert.DeserializeObject<InStorageFile>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
 
                 int i = stockService.AddInStorageFile(file);
                 if (i <= 0)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(i);
 
@@ -1334,7 +1334,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加入库单附件时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -1350,13 +1350,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 InStorageFile file = JsonConvert.DeserializeObject<InStorageFile>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 bool i = stockService.DeleteInStorageFile(file);
                 if (!i)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(i);
@@ -1365,7 +1365,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除入库单附件时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

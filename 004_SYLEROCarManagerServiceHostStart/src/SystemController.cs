@@ -1,4 +1,3 @@
-using Enums = SYLERO.CarManager.ServiceHost.Common.Enums;
 using SYLERO.CarManager.ServiceHost.IService;
 using SYLERO.CarManager.ServiceHost.Model;
 using SYLERO.CarManager.ServiceHost.Service;
@@ -39,7 +38,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                
                 //业务执行和错误异常捕获
@@ -47,14 +46,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _systemService.GetSystemInfosByPage(pageIndex, pageSize, keyWord,typeId,staffId, out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "分页查询系统数据时异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -76,7 +75,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //业务执行和错误异常捕获
@@ -84,14 +83,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _systemService.GetSystemInfosByPageOfManager(pageIndex, pageSize, keyWord, typeId, staffId, out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "分页查询系统数据时异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -109,21 +108,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //获取系统信息
                 var result = _systemService.GetSystemInfoById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, string.Format("没有找到Id为{0}的系统",id), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的系统",id), null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据id获取系统信息时发生异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -143,20 +142,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //系统编号重复性验证
                 if (_systemService.IsHaveSystemInfoNo(systemInfo.No))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError,string.Format("已经存在编号为{0}的系统了",systemInfo.No));
+                    return CustomResult.Fail(ResultCode.Fail,string.Format("已经存在编号为{0}的系统了",systemInfo.No));
                 }
 
                 //保存系统信息
                 var result = _systemService.AddSystemInfo(systemInfo);
                 if (result == -1)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.WriteDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.WriteDataException, null);
                 }
 
                 return CustomResult.Success(result);
@@ -164,7 +163,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "添加系统信息时发生异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -184,20 +183,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //如果修改了系统编号则验证系统编号重复性
                 var old = _systemService.GetSystemInfoById(systemInfo.Id);
                 if (old == null)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, string.Format("没找到id为{0}的系统", systemInfo.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的系统", systemInfo.Id));
                 }
                 if (old.No != systemInfo.No)
                 {
                     if(_systemService.IsHaveSystemInfoNo(systemInfo.No))
                     {
-                        return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, string.Format("已经存在编号为{0}的系统了", systemInfo.No));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的系统了", systemInfo.No));
                     }
                 }
 
@@ -205,7 +204,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _systemService.ModifySystemInfo(systemInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.WriteDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.WriteDataException, null);
                 }
 
                 return CustomResult.Success(result);
@@ -213,7 +212,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "修改系统信息时发生异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -234,7 +233,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //是否存在验证
@@ -242,7 +241,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if(_systemService.GetSystemInfoById(system.Id) == null)
                     {
-                        return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, string.Format("没找到id为{0}的系统", system.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的系统", system.Id));
                     }
                 }
 
@@ -250,7 +249,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _systemService.DeletSystemInfo(systems);
                 if (!result)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.WriteDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.WriteDataException, null);
                 }
 
                 return CustomResult.Success(result);
@@ -258,7 +257,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "删除系统信息时发生异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -275,7 +274,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //参数转换
@@ -285,7 +284,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _systemService.ChangSystemStatus(system);
                 if (!result)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.WriteDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.WriteDataException, null);
                 }
 
                 return CustomResult.Success(result);
@@ -293,7 +292,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "修改系统状态时发生异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         #endregion
@@ -316,7 +315,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //获取数据
@@ -324,7 +323,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _systemService.GetHistorySystemInfoBySystemId(pageIndex,pageSize,key,systemId,out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
 
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
@@ -332,7 +331,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据产品Id获取历史产品信息列表时异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -350,14 +349,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //获取数据
                 var result = _systemService.GetNearHistorySystemInfo(systemId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
 
                 return CustomResult.Success(result);
@@ -365,7 +364,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "分页查询系统数据时异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -383,14 +382,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
                 //获取数据
                 var result = _systemService.GetHistorySystemInfoById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
 
                 return CustomResult.Success(result);
@@ -398,7 +397,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "根据Id获取历史产品详情时异常", ex);
-                return CustomResult.Fail(Enums.ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         #endregion

@@ -42,19 +42,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // Code 100000005 is the only failure the client can treat as "sign in again";
                     // every other failure in this controller uses 100000003.
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Names must be unique across system types. The check and the insert below are
                 // separate calls, so two concurrent adds of the same name can both pass here.
                 if (_productTypeService.IsHaveProductTypeName(projectType.TypeName))
                 {
-                    return CustomResult.Fail(100000003, $"已经存在名称为{projectType.TypeName}的系统类型了");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在名称为{projectType.TypeName}的系统类型了");
                 }
                 int pt = _productTypeService.AddProductType(projectType);
                 // A return of -1 from the service marks a failed insert; any other value is passed
                 // back to the client as the result.
-                if (pt == -1) return CustomResult.Fail(100000003);
+                if (pt == -1) return CustomResult.Fail(ResultCode.Fail);
                 // Keys are copied with ToList so that clients connecting or leaving during the
                 // broadcast do not invalidate the enumeration.
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
@@ -68,7 +68,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "添加系统类型信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -84,25 +84,25 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 SystemType projectType = JsonConvert.DeserializeObject<SystemType>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // The stored record is loaded first so that its name can be compared with the
                 // incoming one.
                 SystemType oldPT = _productTypeService.GetProductTypeById(projectType.Id);
                 if (oldPT == null)
                 {
-                    return CustomResult.Fail(100000003, "修改的系统类型已经不存在");
+                    return CustomResult.Fail(ResultCode.Fail, "修改的系统类型已经不存在");
                 }
                 // The uniqueness check runs only when the name actually changes; otherwise the
                 // record would collide with itself and the rename check would always fail.
                 if (oldPT.TypeName != projectType.TypeName && _productTypeService.IsHaveProductTypeName(projectType.TypeName))
                 {
-                    return CustomResult.Fail(100000003, $"已经存在名称为{projectType.TypeName}的系统类型了");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在名称为{projectType.TypeName}的系统类型了");
                 }
                 bool result = _productTypeService.ModifyProductType(projectType);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -113,7 +113,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "修改系统；类型信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -132,7 +132,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Every id is checked before any delete. A single missing id rejects the whole
@@ -141,7 +141,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (_productTypeService.GetProductTypeById(projectType.Id)== null)
                     {
-                        return CustomResult.Fail(100000003, $"没找到id为{projectType.Id}的系统类型");
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{projectType.Id}的系统类型");
                     }
 
                 }
@@ -151,7 +151,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
                 {
@@ -162,7 +162,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "删除系统类型信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -178,20 +178,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var result = _productTypeService.GetProductTypes();
                 // A null result means the query failed. An empty list still counts as success.
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "查询系统类型数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -206,19 +206,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var result = _systemService.GetSoftWareInfosByTypeId(typeId);
                 if (result == null)
                 {
-                    return CustomResult.Fail(100000003, $"没有找到TypeId为{typeId}的软件");
+                    return CustomResult.Fail(ResultCode.Fail, $"没有找到TypeId为{typeId}的软件");
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Warn, "根据TypeId获取软件时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

@@ -1,5 +1,4 @@
 using SYLERO.CarManager.ServiceHost.Common;
-using SYLERO.CarManager.ServiceHost.Common.Enums;
 using SYLERO.CarManager.ServiceHost.Common.Helpers;
 using SYLERO.CarManager.ServiceHost.IService;
 using SYLERO.CarManager.ServiceHost.Model;
@@ -37,7 +36,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Common.Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 //参数转换
                 var unqualifiedInfo = JsonConvert.DeserializeObject<UnqualifiedInfo>(param.Data.ToString());
@@ -45,7 +44,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _unqualifiedInfoService.ChangeUnqualifiedInfoStatus(unqualifiedInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
 
                 return CustomResult.Success(result);
@@ -53,7 +52,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改状态时发生异常", ex);
-                return CustomResult.Fail(ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -73,21 +72,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 //查询操作
                 int totalCount = 0;
                 var result = _unqualifiedInfoService.GetUnqualifiedInfoByPages(pageIndex, pageSize, key, out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据列表时异常", ex);
-                return CustomResult.Fail(ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -108,21 +107,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Common.Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 //查询操作
                 int totalCount = 0;
                 var result = _unqualifiedInfoService.GetUnqualifiedInfoByPages(pageIndex, pageSize, model, out totalCount);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
                 return CustomResult.Success(pageIndex, result.Count(), totalCount, result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询员工数据时异常", ex);
-                return CustomResult.Fail(ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -140,20 +139,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //安全性验证
                 if (!Common.Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(ErrorCode.HaveNotMatchAuthorize, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 //查询操作
                 var result = _unqualifiedInfoService.GetUnqualifiedInfoById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ErrorCode.BuniessLogError, Constants.ReadDataException, null);
+                    return CustomResult.Fail(ResultCode.Fail, ErrorMessage.ReadDataException, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据列表时异常", ex);
-                return CustomResult.Fail(ErrorCode.BuniessLogError, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         #endregion

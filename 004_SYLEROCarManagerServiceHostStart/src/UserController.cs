@@ -49,14 +49,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string ip = userInfo.ExtendEx;   //记录用户登录的IP地址
                 if (!CheckeLoginToken(param.Token))
                 {
-                    return CustomResult.Fail(100000004, "token验证失败");
+                    return CustomResult.Fail(ResultCode.LoginTokenError, "token验证失败");
                 }
                 //验证用户名密码
                 var rinfo = userInfoService.Login(userInfo.UserName, userInfo.PassWord);
 
                 if (rinfo == null)
                 {
-                    return CustomResult.Fail(100000003, "用户名密码错误");
+                    return CustomResult.Fail(ResultCode.Fail, "用户名密码错误");
                 }
 
                 userInfo.Id = rinfo.Id;
@@ -76,7 +76,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             { 
                 LogHelper.WriteLog(LogLevelEnum.Error, "登录时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -95,14 +95,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 return CustomResult.Success(userInfoService.IsProductCharger(staffId), "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "是否有负责的生产项目时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -119,14 +119,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 return CustomResult.Success(userInfoService.IsProjectCharger(staffId), "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "判断是否是项目经理时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -145,7 +145,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 var result = userInfoService.GetUsersByPage(pageIndex, pageSize, keyWord, out totalCount);
@@ -155,13 +155,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 else
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询用户数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -182,7 +182,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount = 0;
                 var result = userInfoService.GetUsersByPage(pageIndex, pageSize,userInfo, out totalCount);
@@ -192,13 +192,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 else
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询用户数据时异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -215,12 +215,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var userInfo = userInfoService.GetUserInfoById(id);
                 if (userInfo == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的用户", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的用户", id));
                 }
 
                 return CustomResult.Success(userInfo, "");
@@ -228,7 +228,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -247,15 +247,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 if (userInfoService.IsHaveUser(userInfo) == 1)
                 {
-                    return CustomResult.Fail(100000003, string.Format("已经存在用户名为{0}的用户了", userInfo.UserName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在用户名为{0}的用户了", userInfo.UserName));
                 }
                 else if (userInfoService.IsHaveUser(userInfo) == 2)
                 {
-                    return CustomResult.Fail(100000003, string.Format("已经为该员工分配了账户", userInfo.UserName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经为该员工分配了账户", userInfo.UserName));
                 }
                 else  //不存在有效的用户名则添加用户
                 {
@@ -263,7 +263,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                     if (!result)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
                     return CustomResult.Success(result, "");
                 }
@@ -271,7 +271,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加用户时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -290,7 +290,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var user = userInfoService.GetUserInfoById(userInfo.Id);
@@ -298,14 +298,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 bool result = userInfoService.ModyfyUserInfo(userInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改用户时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -325,27 +325,27 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 foreach (var userInfo in userInfos)
                 {
                     var user = userInfoService.GetUserInfoById(userInfo.Id);
                     if (user == null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到Id为{0}的用户", userInfo.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到Id为{0}的用户", userInfo.Id));
                     }
                 }
                 bool result = userInfoService.DeleteUserInfo(userInfos);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除用户时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -364,19 +364,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool result = userInfoService.ChangePassword(userInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(result, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改密码时发生异常", ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -396,7 +396,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
 
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取最新版本信息", e);
-                return CustomResult.Fail(100000003, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -411,7 +411,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var result = _systemConfigService.GetFTPHostInfo();
@@ -421,7 +421,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
 
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取服务器FTP配置信息", e);
-                return CustomResult.Fail(100000003, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
 
@@ -443,7 +443,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
 
                 LogHelper.WriteLog(LogLevelEnum.Error, "获取服务器FTP配置信息", e);
-                return CustomResult.Fail(100000003, e.Message);
+                return CustomResult.Fail(ResultCode.Fail, e.Message);
             }
         }
     }

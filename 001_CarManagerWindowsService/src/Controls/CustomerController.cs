@@ -40,7 +40,7 @@ namespace CarManagerWindowsService.Controls
                 // The token is checked before any data is read.
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                
 
@@ -50,7 +50,7 @@ namespace CarManagerWindowsService.Controls
                 var model = customerService.GetCustomerInfosByPage(pageIndex,pageSize,keyWord,out allDto );
                 if (model == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // For example, 45 matches with page size 20 give a last page reporting count 5 and
                 // total 45.
@@ -58,8 +58,8 @@ namespace CarManagerWindowsService.Controls
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "分页查询客户数据时异常", exception);
-                return CustomResult.Fail(100000003, exception.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询客户数据时异常", exception);
+                return CustomResult.Fail(ResultCode.Fail, exception.Message);
             }
         }
 
@@ -80,7 +80,7 @@ namespace CarManagerWindowsService.Controls
                 var pageSize = param.pageSize;
                 if (Session.Instance.CheckeToken(param.Token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                
 
@@ -88,14 +88,14 @@ namespace CarManagerWindowsService.Controls
                 var model = customerService.QueryCustomerInfosByPage(pageIndex, pageSize, queryCustomerInfo, out allDto);
                 if (model == null)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, model.Count(), allDto, model);
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "分页精确查询客户数据时异常", exception);
-                return CustomResult.Fail(100000003, exception.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询客户数据时异常", exception);
+                return CustomResult.Fail(ResultCode.Fail, exception.Message);
             }
         }
 
@@ -112,20 +112,20 @@ namespace CarManagerWindowsService.Controls
             {
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // A null result means no customer has that number.
                 var model = customerService.GetCustomerInfoByNo(no);
                 if (model == null)
                 {
-                    return CustomResult.Fail(100000003, $"没有找到编码为{no}的客户");
+                    return CustomResult.Fail(ResultCode.Fail, $"没有找到编码为{no}的客户");
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "根据编码获取客户信息时发生异常", exception);
-                return CustomResult.Fail(100000003, exception.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取客户信息时发生异常", exception);
+                return CustomResult.Fail(ResultCode.Fail, exception.Message);
             }
         }
 
@@ -143,19 +143,19 @@ namespace CarManagerWindowsService.Controls
             {
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var model = customerService.GetCustomerInfoById(id);
                 if (model == null)
                 {
-                    return CustomResult.Fail(100000003, $"没有找到Id为{id}的客户");
+                    return CustomResult.Fail(ResultCode.Fail, $"没有找到Id为{id}的客户");
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "根据id获取客户信息时发生异常", exception);
-                return CustomResult.Fail(100000003, exception.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取客户信息时发生异常", exception);
+                return CustomResult.Fail(ResultCode.Fail, exception.Message);
             }
         }
 
@@ -173,12 +173,12 @@ namespace CarManagerWindowsService.Controls
                 var addCustomerInfo = JsonConvert.DeserializeObject<CustomerInfo>(param.Data.ToString());
                 if (Session.Instance.CheckeToken(param.Token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Customer numbers must be unique; a duplicate is rejected before any insert.
                 if (customerService.IsHaveCustomer(addCustomerInfo.No))
                 {
-                    return CustomResult.Fail(100000003, $"已经存在编号为{addCustomerInfo.No}的客户了");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{addCustomerInfo.No}的客户了");
                     
                 }
 
@@ -188,7 +188,7 @@ namespace CarManagerWindowsService.Controls
                     var status= customerService.AddCustomerInfo(addCustomerInfo);
                     if (!status)
                     {
-                        return CustomResult.Fail(100000003);
+                        return CustomResult.Fail(ResultCode.Fail);
                     }
                     return CustomResult.Success(status);
                 
@@ -196,8 +196,8 @@ namespace CarManagerWindowsService.Controls
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "添加客户信息时发生异常", exception);
-                return CustomResult.Fail(100000003, exception.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加客户信息时发生异常", exception);
+                return CustomResult.Fail(ResultCode.Fail, exception.Message);
             }
         }
 
@@ -215,12 +215,12 @@ namespace CarManagerWindowsService.Controls
                 var uynCustomerInfo = JsonConvert.DeserializeObject<CustomerInfo>(param.Data.ToString());
                 if (Session.Instance.CheckeToken(param.Token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var existCustomerInfo = customerService.GetCustomerInfoById(uynCustomerInfo.Id);
                 if (existCustomerInfo == null)
                 {
-                    return CustomResult.Fail(100000003, $"没找到id为{uynCustomerInfo.Id}的客户");
+                    return CustomResult.Fail(ResultCode.Fail, $"没找到id为{uynCustomerInfo.Id}的客户");
                 }
                 // The uniqueness check runs only when No changes, since the record's own number
                 // would otherwise match itself.
@@ -228,7 +228,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (customerService.IsHaveCustomer(uynCustomerInfo.No))
                     {
-                        return CustomResult.Fail(100000003, $"已经存在编号为{uynCustomerInfo.No}的客户了");
+                        return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{uynCustomerInfo.No}的客户了");
 
                     }
                 }
@@ -238,14 +238,14 @@ namespace CarManagerWindowsService.Controls
                 var status = customerService.ModyfyCustomerInfo(uynCustomerInfo);
                 if (!status)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(status);
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "修改客户信息时发生异常", exception);
-                return CustomResult.Fail(100000003, exception.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改客户信息时发生异常", exception);
+                return CustomResult.Fail(ResultCode.Fail, exception.Message);
             }
         }
 
@@ -265,27 +265,27 @@ namespace CarManagerWindowsService.Controls
                 var token = param.Token;
                 if (Session.Instance.CheckeToken(token) == false)
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 foreach (var deleteInfo in delCustomerInfos)
                 {
                     if (customerService.GetCustomerInfoByNo(deleteInfo.No) == null)
                     {
-                        return CustomResult.Fail(100000003, $"没找到id为{deleteInfo.Id}的客户");
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{deleteInfo.Id}的客户");
                     }
                 }
               
                 var status = customerService.DeleteCustomerInfo(delCustomerInfos);
                 if (!status)
                 {
-                    return CustomResult.Fail(100000003);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(status);
             }
             catch (Exception exception)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.ERROR, "删除客户信息时发生异常", exception);
-                return CustomResult.Fail(100000003, exception.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除客户信息时发生异常", exception);
+                return CustomResult.Fail(ResultCode.Fail, exception.Message);
             }
         }
 

@@ -32,7 +32,7 @@ namespace CarManagerWindowsService.Controls
                 // is distinct from the 100000003 used for all other errors.
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 IEnumerable<DeviceType> deviceTypes = deviceService.GetDeviceTypes();
                 // Only null counts as failure here. An empty list is returned as a success with no
@@ -41,7 +41,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     // Failure with code 100000003 and no message, so the client gets only the
                     // code.
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(deviceTypes);
             }
@@ -50,7 +50,7 @@ namespace CarManagerWindowsService.Controls
                 // Exceptions are logged and turned into a failure result carrying ex.Message, so
                 // no exception escapes the action to Web API.
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("询设备类型数据时异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -64,21 +64,21 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 DeviceType deviceType = deviceService.GetDeviceTypeById(id);
                 // A null result from the service means "no such id" and is reported with the id in
                 // the message.
                 if (deviceType == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的设备类型", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的设备类型", id));
                 }
                 return CustomResult.Success(deviceType);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("根据id获取设备类型时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -96,27 +96,27 @@ namespace CarManagerWindowsService.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Type names must be unique. The check runs before the insert, so a duplicate name
                 // never reaches AddDeviceType.
                 if (deviceService.IsHaveDeviceType(deviceType.TypeName))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已将存在名为{0}的设备类型了", deviceType.TypeName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的设备类型了", deviceType.TypeName));
                 }
                 // The service signals failure with -1. Any other value is returned to the client
                 // unchanged as the success payload.
                 int status = deviceService.AddDeviceType(deviceType);
                 if (status == -1)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(status);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("添加设备类型时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -132,19 +132,19 @@ namespace CarManagerWindowsService.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 var oldDeviceType=deviceService.GetDeviceTypeById(deviceType.Id);
                 if (oldDeviceType == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备类型", deviceType.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的设备类型", deviceType.Id));
                 }
                 // The name is checked for duplicates only when it differs from the stored one, so
                 // saving a type under its own current name is not reported as a clash with itself.
                 if (!deviceType.TypeName.Equals(oldDeviceType.TypeName) && deviceService.IsHaveDeviceType(deviceType.TypeName ))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已将存在名为{0}的设备类型了", deviceType.TypeName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的设备类型了", deviceType.TypeName));
                 }
 
 
@@ -152,14 +152,14 @@ namespace CarManagerWindowsService.Controls
                 // True is echoed back as the success payload.
                 if (!deviceService.ModifyDeviceType(deviceType))
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(true);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("修改设备类型时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -176,7 +176,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Every id in the batch must exist before anything is deleted. The first missing
                 // id ends the request, and none of the batch is passed to the service.
@@ -184,7 +184,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (deviceService.GetDeviceTypeById(deviceType.Id) == null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备类型", deviceType.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的设备类型", deviceType.Id));
                     }
 
                 }
@@ -193,14 +193,14 @@ namespace CarManagerWindowsService.Controls
                 bool flag = deviceService.DeletDeviceType(deviceTypes);
                 if (!flag)
                 {
-                    return CustomResult.Fail(100000003, "要删除节点或子节点存在库存数据或者存在物料信息，不能删除");
+                    return CustomResult.Fail(ResultCode.Fail, "要删除节点或子节点存在库存数据或者存在物料信息，不能删除");
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("删除设备类型时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -216,7 +216,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 int total = 0;
@@ -226,7 +226,7 @@ namespace CarManagerWindowsService.Controls
                     pageSize, keyWord, out total);
                 if (deviceModels == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 // The second value is the size of this page, not the overall count. For example,
                 // with 23 matches and a page size of 10, page 3 reports 3 here and 23 as total.
@@ -235,7 +235,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("分页查询设备型号数据时异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     
@@ -249,19 +249,19 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 DeviceModel deviceModel = deviceService.GetDeviceModelById(id);
                 if (deviceModel == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的设备型号", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的设备型号", id));
                 }
                 return CustomResult.Success(deviceModel);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("根据id获取设备型号时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -277,26 +277,26 @@ namespace CarManagerWindowsService.Controls
                
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Model names must be unique, so a duplicate is rejected before AddDeviceModel is
                 // called.
                 if (deviceService.IsHaveDeviceModel(deviceModel.ModelName))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已将存在名为{0}的设备型号了", deviceModel.ModelName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的设备型号了", deviceModel.ModelName));
                 }
                 bool flag = deviceService.AddDeviceModel(deviceModel);
                 if (!flag )
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("添加设备型号时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -312,19 +312,19 @@ namespace CarManagerWindowsService.Controls
     
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                  var oldDeviceModel=deviceService.GetDeviceModelById(deviceModel.Id);
                 if (oldDeviceModel == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备型号", deviceModel.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的设备型号", deviceModel.Id));
                 }
                 // The name is checked for duplicates only when it differs from the stored one, so
                 // a model keeps its own name without tripping the duplicate check.
                 if (!deviceModel.ModelName.Equals(oldDeviceModel.ModelName) && deviceService.IsHaveDeviceModel(deviceModel.ModelName))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已将存在名为{0}的设备型号了", deviceModel.ModelName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的设备型号了", deviceModel.ModelName));
                 }
                
 
@@ -332,14 +332,14 @@ namespace CarManagerWindowsService.Controls
                 bool flag = deviceService.ModifyDeviceModel(deviceModel);
                 if ( !flag)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("修改设备型号时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -356,7 +356,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // All ids are checked before the delete call, so one unknown id rejects the whole
                 // batch and nothing is removed.
@@ -364,7 +364,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (deviceService.GetDeviceModelById(deviceModel.Id) == null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备型号", deviceModel.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的设备型号", deviceModel.Id));
                     }
 
                 }
@@ -373,14 +373,14 @@ namespace CarManagerWindowsService.Controls
                 bool flag = deviceService.DeletDeviceModel(deviceModels);
                 if (!flag)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("删除设备型号时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion
@@ -397,7 +397,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int total = 0;
                 // total is filled by the service with the count of all matching devices,
@@ -406,7 +406,7 @@ namespace CarManagerWindowsService.Controls
                     pageSize, keyWord, typeId, out total);
                 if (devices == null)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 // This returns the page number, the number of items on this page and the overall
                 // total. With 45 matches and a page size of 20, page 3 gives 5 and 45.
@@ -415,7 +415,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("分页查询设备数据时异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -429,21 +429,21 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Lookup is by device number, not by id. A null result is reported with the number
                 // as given.
                 ResDeviceInfo device = deviceService.GetDeviceInfoByNo(no);
                 if (device == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到编码为{0}的设备", no));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到编码为{0}的设备", no));
                 }
                 return CustomResult.Success(device);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("根据编码获取设备信息时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -457,19 +457,19 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 ResDeviceInfo device = deviceService.GetDeviceInfoById(id);
                 if (device == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到Id为{0}的设备", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的设备", id));
                 }
                 return CustomResult.Success(device);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("根据id获取设备信息时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -485,27 +485,27 @@ namespace CarManagerWindowsService.Controls
                
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Device numbers must be unique, so a duplicate is rejected before AddDeviceInfo
                 // is called.
                 if (deviceService.IsHaveDeviceInfo(deviceInfo.No))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已经存在编号为{0}的设备了", deviceInfo.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的设备了", deviceInfo.No));
                 }
                 // The service signals failure with -1. Any other value is returned to the client
                 // as the success payload.
                 int status = deviceService.AddDeviceInfo(deviceInfo);
                 if (status == -1)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(status);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("添加设备信息时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -521,18 +521,18 @@ namespace CarManagerWindowsService.Controls
     
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 var oldDeviceInfo=deviceService.GetDeviceInfoById(deviceInfo.Id);
                 if (oldDeviceInfo == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备", deviceInfo.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的设备", deviceInfo.Id));
                 }
                 // The number is checked for duplicates only when it differs from the stored one,
                 // so an unchanged number does not match the record being edited.
                 if (!deviceInfo.No.Equals(oldDeviceInfo.No) && deviceService.IsHaveDeviceInfo(deviceInfo.No ))
                 {
-                    return CustomResult.Fail(100000003, string.Format("已经存在编号为{0}的设备了", deviceInfo.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的设备了", deviceInfo.No));
                 }
                 
 
@@ -540,14 +540,14 @@ namespace CarManagerWindowsService.Controls
                 bool flag = deviceService.ModifyDeviceInfo(deviceInfo);
                 if ( !flag)
                 {
-                    return CustomResult.Fail(100000003, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("修改设备信息时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -564,7 +564,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // All ids are checked before the delete call, so one unknown id rejects the whole
                 // batch and nothing is removed.
@@ -572,7 +572,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (deviceService.GetDeviceInfoById(deviceInfo.Id) == null)
                     {
-                        return CustomResult.Fail(100000003, string.Format("没找到id为{0}的设备", deviceInfo.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的设备", deviceInfo.Id));
                     }
 
                 }
@@ -581,14 +581,14 @@ namespace CarManagerWindowsService.Controls
                 bool flag = deviceService.DeletDeviceInfo(deviceInfos);
                 if (!flag)
                 {
-                    return CustomResult.Fail(100000003, "库存中存在该物料的数据，不能删除");
+                    return CustomResult.Fail(ResultCode.Fail, "库存中存在该物料的数据，不能删除");
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("删除设备信息时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -603,21 +603,21 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(100000005, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 IEnumerable<ResDeviceInfo> device = deviceService.GetDeviceInfoByTypeId(typeId);
                 // Only null is treated as "not found". An empty sequence for this typeId is
                 // returned as a success with no items.
                 if (device == null)
                 {
-                    return CustomResult.Fail(100000003, string.Format("没有找到typeId为{0}的设备", typeId));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到typeId为{0}的设备", typeId));
                 }
                 return CustomResult.Success(device);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, string.Format("根据typeId获取设备信息时发生异常"), ex);
-                return CustomResult.Fail(100000003, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion

@@ -44,7 +44,7 @@ namespace CarManagerWindowsService.Controls
                 // a count of 0.
                 if (projectInfos == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // Success carries pageIndex as sent, the size of this page, and the overall total.
                 // For example, page 3 of size 10 with 23 matches gives 3, 3, 23.
@@ -52,10 +52,10 @@ namespace CarManagerWindowsService.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "分页查询项目数据时异常", ex);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询项目数据时异常", ex);
                 // Every exception, including a malformed JSON body, comes back as OperateFail with
                 // the exception message.
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -82,15 +82,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (projectInfos == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(pageIndex, projectInfos.Count(), total, projectInfos);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "分页精确查询项目数据时异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询项目数据时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -110,15 +110,15 @@ namespace CarManagerWindowsService.Controls
                 {
                     // A missing record is reported as OperateFail, not as a distinct not-found
                     // code.
-                    return CustomResult.Fail(ResultCode.OperateFail, string.Format("没有找到编码为{0}的项目", no));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到编码为{0}的项目", no));
                 }
 
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "根据编码获取项目信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取项目信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -136,15 +136,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (model == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail, string.Format("没有找到Id为{0}的项目", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的项目", id));
                 }
 
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "根据id获取项目信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取项目信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -164,7 +164,7 @@ namespace CarManagerWindowsService.Controls
                 // anything is written.
                 if (projectService.IsHaveProject(projectManagement.ProjectNo))
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail, string.Format("已经存在编号为{0}的项目了", projectManagement.ProjectNo));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的项目了", projectManagement.ProjectNo));
                 }
 
                 var result = projectService.AddProjectInfo(projectManagement);
@@ -173,15 +173,15 @@ namespace CarManagerWindowsService.Controls
                 // success payload.
                 if (!result)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "添加项目信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加项目信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -207,7 +207,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (projectService.IsHaveProject(projectManagement.ProjectNo))
                     {
-                        return CustomResult.Fail(ResultCode.OperateFail, string.Format("已经存在编号为{0}的项目了", projectManagement.ProjectNo));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的项目了", projectManagement.ProjectNo));
                     }
                 }
 
@@ -215,15 +215,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "修改项目信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改项目信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -248,7 +248,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (projectService.GetProjectInfoByNo(z.ProjectNo) == null)
                     {
-                        return CustomResult.Fail(ResultCode.OperateFail, string.Format("没找到id为{0}的项目", z.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的项目", z.Id));
                     }
                 }
 
@@ -257,15 +257,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "删除项目信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除项目信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

@@ -42,14 +42,14 @@ namespace CarManagerWindowsService.Controls
                 // Only null counts as failure. An empty page is still a success.
                 if (staffsInfos == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, staffsInfos.Count(), total, staffsInfos);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "分页查询员工数据时异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询员工数据时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -75,7 +75,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (staffInfos == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 // Same result shape as the keyword search: pageIndex, this page's count and the
@@ -84,8 +84,8 @@ namespace CarManagerWindowsService.Controls
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "分页查询员工数据时异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "分页查询员工数据时异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -102,15 +102,15 @@ namespace CarManagerWindowsService.Controls
                 var result = staffService.GetStaffInfoByNo(no);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail, string.Format("没有找到编码为{0}的用户", no));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到编码为{0}的用户", no));
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "根据编码获取用户信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取用户信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -127,15 +127,15 @@ namespace CarManagerWindowsService.Controls
                 var result = staffService.GetStaffInfoById(id);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail, string.Format("没有找到Id为{0}的用户", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的用户", id));
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -154,7 +154,7 @@ namespace CarManagerWindowsService.Controls
                 // The staff number must be unique among existing staff. A duplicate stops the add.
                 if (staffService.IsHaveStaff(structure.No))
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail, string.Format("已经存在编号为{0}的员工了", structure.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", structure.No));
                 }
 
                 var result = staffService.AddStaffInfo(structure);
@@ -162,15 +162,15 @@ namespace CarManagerWindowsService.Controls
                 // False from the service becomes OperateFail. Only true is returned as data.
                 if (!result)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "添加员工信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "添加员工信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -195,7 +195,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (staffService.IsHaveStaff(structure.No))
                     {
-                        return CustomResult.Fail(ResultCode.OperateFail, string.Format("已经存在编号为{0}的员工了", structure.No));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", structure.No));
                     }
                 }
 
@@ -203,15 +203,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "修改员工信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "修改员工信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -235,7 +235,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (staffService.GetStaffInfoById(z.Id) == null)
                     {
-                        return CustomResult.Fail(ResultCode.OperateFail, string.Format("没找到id为为{0}的员工", z.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为为{0}的员工", z.Id));
                     }
                 }
 
@@ -245,15 +245,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (!result)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "删除员工信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "删除员工信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -272,7 +272,7 @@ namespace CarManagerWindowsService.Controls
                 var result = staffService.GetStaffInfoByName(name);
                 if (result == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail, string.Format("没有找到名为{0}的用户", name));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到名为{0}的用户", name));
                 }
 
                 return CustomResult.Success(result);
@@ -281,8 +281,8 @@ namespace CarManagerWindowsService.Controls
             {
                 // This log text is the one used for the Id lookup, so log entries alone do not
                 // tell the two lookups apart.
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

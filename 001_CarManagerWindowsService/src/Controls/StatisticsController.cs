@@ -35,15 +35,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (deviceStatistic == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 // Returns pageIndex, the page's row count and the total matches in the time range.
                 return CustomResult.Success(pageIndex, deviceStatistic.Count(), total, deviceStatistic);
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, "物料出入库历史统计异常", ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, "物料出入库历史统计异常", ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -63,7 +63,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (deviceInStorageHistory == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, deviceInStorageHistory.Count(), total, deviceInStorageHistory);
             }
@@ -71,8 +71,8 @@ namespace CarManagerWindowsService.Controls
             {
                 // The device Id is written into the log text so the failing material can be
                 // identified.
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, string.Format("Id为{0}的物料入库历史统计异常", deviceId), ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, string.Format("Id为{0}的物料入库历史统计异常", deviceId), ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -92,15 +92,15 @@ namespace CarManagerWindowsService.Controls
 
                 if (deviceOutStorageHistory == null)
                 {
-                    return CustomResult.Fail(ResultCode.OperateFail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, deviceOutStorageHistory.Count(), total, deviceOutStorageHistory);
             }
             catch (Exception ex)
             {
                 // The log includes deviceId. The caller receives only the exception message.
-                LogHelper.WriteLog(SYLERO.CarManager.ServiceHost.Common.Helpers.LogLevelEnum.Error, string.Format("Id为{0}的物料出库历史统计异常", deviceId), ex);
-                return CustomResult.Fail(ResultCode.OperateFail, ex.Message);
+                LogHelper.WriteLog(LogLevelEnum.Error, string.Format("Id为{0}的物料出库历史统计异常", deviceId), ex);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

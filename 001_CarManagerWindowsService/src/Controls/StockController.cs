@@ -39,7 +39,7 @@ namespace CarManagerWindowsService.Controls
                 InStorageInfo inStorOrder = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // CreatDate is stamped here, before InintInStorage runs, so it is never MinValue
                 // and never gets the 1900 default on insert.
@@ -51,14 +51,14 @@ namespace CarManagerWindowsService.Controls
                 // is written.
                 if (stockService.IsHaveInStorage(inStorOrder.No))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("已经存在编号为{0}的入库单了", inStorOrder.No), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的入库单了", inStorOrder.No), null);
                 }
                 var id = stockService.AddInStorageInfo(inStorOrder);
                 // The service's id of 0 is the only failure signal from the insert. Any other
                 // value is treated as the new record's id.
                 if (id == 0)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -70,7 +70,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加入库订单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -82,7 +82,7 @@ namespace CarManagerWindowsService.Controls
                 InStorageInfo inStorOrder = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // Edits get the same 1900-01-01 defaulting as inserts. CreatDate is not restamped
                 // here, so a client that omits it stores 1900-01-01.
@@ -95,12 +95,12 @@ namespace CarManagerWindowsService.Controls
                 // here.
                 if (!inStorOrder.No.Equals(oldInStoragemodel.No) && stockService.IsHaveInStorage(inStorOrder.No))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("已经存在编号为{0}的入库单了了", inStorOrder.No), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的入库单了了", inStorOrder.No), null);
                 }
                 var isSucceed = stockService.ModyfyInStorage(inStorOrder);
                 if (!isSucceed)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -111,7 +111,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改入库单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -124,7 +124,7 @@ namespace CarManagerWindowsService.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // Every id is checked before anything is deleted. The first missing id aborts the
                 // request with no delete call made. An empty list skips the loop and goes straight
@@ -133,7 +133,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (null == stockService.GetInStorageById(inStorOrder.Id))
                     {
-                        return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("没找到id为{0}的入库单", inStorOrder.Id), null);
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的入库单", inStorOrder.Id), null);
                     }
                 }
                 // The whole list goes to the service in one call, so success or failure is
@@ -141,7 +141,7 @@ namespace CarManagerWindowsService.Controls
                 var isSucceed = stockService.DeleteInStorage(inStorOrderListToDelete);
                 if (!isSucceed)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -151,7 +151,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除入库单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -166,14 +166,14 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // totalCount is filled by the service as the match count across all pages.
                 int totalCount = 0;
                 var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -186,7 +186,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -197,13 +197,13 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.ApplicationDate, applicatNo, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -213,7 +213,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -224,13 +224,13 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.OrderDate, applicatNo, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -240,7 +240,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -251,13 +251,13 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 var result = stockService.GetInStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.InOrOutDate, applicatNo, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -267,7 +267,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询入库单数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -278,7 +278,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 // Data arrives as untyped JSON. It is replaced by a typed InStorageInfo so the
@@ -287,7 +287,7 @@ namespace CarManagerWindowsService.Controls
                 var result = stockService.GetInStoragesByPage(param, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -297,7 +297,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询员工数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -308,19 +308,19 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 InStorageInfo thisInStorOrder = stockService.GetInStorageById(id);
                 if (null == thisInStorOrder)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("没有找到Id为{0}的入库单", id), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的入库单", id), null);
                 }
                 return CustomResult.Success(thisInStorOrder);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取入库单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -332,14 +332,14 @@ namespace CarManagerWindowsService.Controls
                 InStorageInfo inStorOrder = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // The posted order is saved first. The status change runs only if that save
                 // succeeds.
                 var isSucceed = stockService.ModyfyInStorage(inStorOrder);
                 if (!isSucceed)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 // ChangeInStorageStatue reports by code. 0 means the operation failed, 2 that the
                 // order was deleted, and 3 that its status had already changed.
@@ -349,9 +349,9 @@ namespace CarManagerWindowsService.Controls
                 // returns 0, 2 or 3.
                 switch (result)
                 {
-                    case 0: { return CustomResult.Fail(CustomResult.StatusCode.BadRequest, "操作失败", null); }
-                    case 2: { return CustomResult.Fail(CustomResult.StatusCode.BadRequest, "入库单已经被删除", null); }
-                    case 3: { return CustomResult.Fail(CustomResult.StatusCode.BadRequest, "入库单状态已经被修改", null); }
+                    case 0: { return CustomResult.Fail(ResultCode.Fail, "操作失败", null); }
+                    case 2: { return CustomResult.Fail(ResultCode.Fail, "入库单已经被删除", null); }
+                    case 3: { return CustomResult.Fail(ResultCode.Fail, "入库单状态已经被修改", null); }
                     // The success payload is the save result, not the status code.
                     default: return CustomResult.Success(isSucceed);
                 }
@@ -359,7 +359,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变入库单状态时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -370,7 +370,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 // As in QueryInStorageOrdersByPage, Data is rebuilt as a typed InStorageInfo. Here
@@ -379,7 +379,7 @@ namespace CarManagerWindowsService.Controls
                 var result = stockService.StorGetInStoragesByPage(param, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -389,7 +389,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询员工数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -447,14 +447,14 @@ namespace CarManagerWindowsService.Controls
                 // happens before it, so nothing is written for a rejected token.
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // There is no duplicate-number check for out orders, unlike AddInStorageOrder. An
                 // id of 0 from the service means failure.
                 var id = stockService.AddOutStorageInfo(outStorOrder);
                 if (id == 0)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -464,7 +464,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加出库订单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -476,14 +476,14 @@ namespace CarManagerWindowsService.Controls
                 OutStorageInfo outStorOrder = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // Unlike ModifyInStorageOrder, this path applies no date defaulting and no number
                 // check. Dates missing from the body reach the service as DateTime.MinValue.
                 var isSucceed = stockService.ModyfyOutStorage(outStorOrder);
                 if (!isSucceed)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -493,7 +493,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改出库单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -506,7 +506,7 @@ namespace CarManagerWindowsService.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // All ids are verified before the single batch delete. The first missing one
                 // aborts the request with nothing deleted.
@@ -514,13 +514,13 @@ namespace CarManagerWindowsService.Controls
                 {
                     if (null == stockService.GetOutStorageById(outStorOrder.Id))
                     {
-                        return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("没找到id为{0}的入库单", outStorOrder.Id), null);
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的入库单", outStorOrder.Id), null);
                     }
                 }
                 var isSucceed = stockService.DeleteOutStorage(outStorOrderListToDelete);
                 if (!isSucceed)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -530,7 +530,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除出库单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -541,14 +541,14 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 return CustomResult.Success(null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询出库单数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         [HttpGet]
@@ -558,7 +558,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 // This uses the same paging contract as the in-order date queries, filtered on the
@@ -566,7 +566,7 @@ namespace CarManagerWindowsService.Controls
                 var result = stockService.GetOutStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -576,7 +576,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询出库单数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -587,7 +587,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 // Data is rebuilt as a typed OutStorageInfo before it is handed to the service.
@@ -595,7 +595,7 @@ namespace CarManagerWindowsService.Controls
                 var result = stockService.GetOutStoragesByPage(param, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -605,7 +605,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询出库数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -616,19 +616,19 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 OutStorageInfo thisOutStor = stockService.GetOutStorageById(id);
                 if (null == thisOutStor)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("没有找到Id为{0}的出库单", id), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的出库单", id), null);
                 }
                 return CustomResult.Success(thisOutStor);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取出库单信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -640,30 +640,30 @@ namespace CarManagerWindowsService.Controls
                 OutStorageInfo outStor = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // The posted out order is saved first. The status change runs only after that save
                 // succeeds.
                 var isSucceed = stockService.ModyfyOutStorage(outStor);
                 if (!isSucceed)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 var result = stockService.ChangeOutStorageStatue(outStor);
                 // The codes match ChangeInStorageStaue. 0, 2 and 3 are failures, and any other
                 // value returns the save result as success.
                 switch (result)
                 {
-                    case 0: { return CustomResult.Fail(CustomResult.StatusCode.BadRequest, "操作失败", null); }
-                    case 2: { return CustomResult.Fail(CustomResult.StatusCode.BadRequest, "出库单已经被删除", null); }
-                    case 3: { return CustomResult.Fail(CustomResult.StatusCode.BadRequest, "出库单状态已经被修改", null); }
+                    case 0: { return CustomResult.Fail(ResultCode.Fail, "操作失败", null); }
+                    case 2: { return CustomResult.Fail(ResultCode.Fail, "出库单已经被删除", null); }
+                    case 3: { return CustomResult.Fail(ResultCode.Fail, "出库单状态已经被修改", null); }
                     default: return CustomResult.Success(isSucceed);
                 }
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变出库单状态时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -674,7 +674,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
@@ -683,7 +683,7 @@ namespace CarManagerWindowsService.Controls
                 var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Submit, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -693,7 +693,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "审核人员查询出库信息数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         [HttpPost]
@@ -703,7 +703,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 param.Data = JsonConvert.DeserializeObject<OutStorageInfo>(param.Data.ToString());
@@ -711,7 +711,7 @@ namespace CarManagerWindowsService.Controls
                 var result = stockService.QueryAllOutStarageByStatus(param, StatueType.Agree, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -721,7 +721,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "库房人员查询出库信息数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -738,14 +738,14 @@ namespace CarManagerWindowsService.Controls
                 var pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 return CustomResult.Success(null);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "精确查询库存数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         [HttpGet]
@@ -755,7 +755,7 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 int totalCount = 0;
                 // deviceTypeId and keyWord are passed to the service unchanged. Any meaning of
@@ -763,7 +763,7 @@ namespace CarManagerWindowsService.Controls
                 IEnumerable<StockInfo> result = stockService.GetStoragesByPage(pageIndex, pageSize, deviceTypeId, keyWord, out totalCount);
                 if (null == result)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, null, null);
+                    return CustomResult.Fail(ResultCode.Fail, null, null);
                 }
                 else
                 {
@@ -773,7 +773,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询库存单数据时异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
 
@@ -784,21 +784,21 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // The lookup is by the stock record's own id. A null result becomes a BadRequest
                 // naming the id.
                 StockInfo stor = stockService.GetStorageById(id);
                 if (null == stor)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("没有找到Id为{0}的库存信息", id), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的库存信息", id), null);
                 }
                 return CustomResult.Success(stor);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取库存信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         [HttpGet]
@@ -808,21 +808,21 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.LoginTimeExceed, "安全验证失败，请重新登录", null);
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // The lookup is by item id rather than stock record id. The service returns one
                 // StockInfo, and null becomes BadRequest.
                 StockInfo stor = stockService.GetStorageByDevieId(deviceId);
                 if (null == stor)
                 {
-                    return CustomResult.Fail(CustomResult.StatusCode.BadRequest, string.Format("没有找到物料Id为{0}的库存信息", deviceId), null);
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到物料Id为{0}的库存信息", deviceId), null);
                 }
                 return CustomResult.Success(stor);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据物料Id获取库存信息时发生异常", ex, null);
-                return CustomResult.Fail(CustomResult.StatusCode.BadRequest, ex.Message, null);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message, null);
             }
         }
         #endregion

@@ -47,13 +47,13 @@ namespace CarManagerWindowsService.Controls
                 string btEx = user.ExtendEx;
 
                 if (!CheckeLoginToken(param.Token))
-                    return CustomResult.Fail((int)COMMON_RESULT.TOKEN_CHECKED_FAIL, "token验证失败");
+                    return CustomResult.Fail(ResultCode.LoginTokenError, "token验证失败");
 
                 UserInfo userInfo = userInfoService.Login(user.UserName, user.PassWord);
 
                 if (userInfo == null)
                 {
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, "用户名密码错误");
+                    return CustomResult.Fail(ResultCode.Fail, "用户名密码错误");
                 }
 
                 string token = Session.Instance.CreateToken(userInfo);
@@ -64,7 +64,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "登录时发生异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -74,7 +74,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 int total = 0;
 
@@ -82,7 +82,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (lstUser == null)
                 {
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
 
                 return CustomResult.Success(pageIndex, lstUser.Count(), total, lstUser, "");
@@ -90,7 +90,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询用户数据时异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpPost]
@@ -103,7 +103,7 @@ namespace CarManagerWindowsService.Controls
                 int pageSize = param.pageSize;
 
                 if (!Session.Instance.CheckeToken(param.Token))
-                    return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 int total = 0;
 
@@ -111,7 +111,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (lstUser == null)
                 {
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
 
                 return CustomResult.Success(pageIndex, lstUser.Count(), total, lstUser, "");
@@ -119,7 +119,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询用户数据时异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -129,13 +129,13 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 UserInfo user = userInfoService.GetUserInfoById(id);
 
                 if (user == null)
                 {
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("没有找到Id为{0}的用户", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的用户", id));
                 }
 
                 return CustomResult.Success(user, "");
@@ -143,7 +143,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取用户信息时发生异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -156,26 +156,26 @@ namespace CarManagerWindowsService.Controls
                 string token = param.Token;
 
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 if (userInfoService.IsHaveUser(user) == 1)
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("已经存在用户名为{0}的用户了", user.UserName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在用户名为{0}的用户了", user.UserName));
 
                 if (userInfoService.IsHaveUser(user) == 2)
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("已经为该员工分配了账户", user.UserName));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经为该员工分配了账户", user.UserName));
 
 
                 bool bRes = userInfoService.AddUserInfo(user);
 
                 if (!bRes)
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
 
                 return CustomResult.Success(bRes, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加用户时发生异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpPost]
@@ -186,19 +186,19 @@ namespace CarManagerWindowsService.Controls
                 UserInfo user = JsonConvert.DeserializeObject<UserInfo>(param.Data.ToString());
 
                 if (!Session.Instance.CheckeToken(param.Token))
-                    return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 UserInfo oldUser = userInfoService.GetUserInfoById(user.Id);
                 if (oldUser == null)
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("没找到Id为{0}的用户", user.Id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没找到Id为{0}的用户", user.Id));
 
                 if (user.UserName != oldUser.UserName)//修改了用户名
                 {
                     if (userInfoService.IsHaveUser(user) == 1)
-                        return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("已经存在用户名为{0}的用户了", user.UserName));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在用户名为{0}的用户了", user.UserName));
                     if (userInfoService.IsHaveUser(user) == 2)
                     {
-                        return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("已经为该员工分配了账户", user.UserName));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经为该员工分配了账户", user.UserName));
                     }
                 }
 
@@ -206,14 +206,14 @@ namespace CarManagerWindowsService.Controls
                 bool bRes = userInfoService.ModyfyUserInfo(user);
 
                 if (!bRes)
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
 
                 return CustomResult.Success(bRes, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改用户时发生异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpPost]
@@ -224,25 +224,25 @@ namespace CarManagerWindowsService.Controls
                 List<UserInfo> delUsers = JsonConvert.DeserializeObject<List<UserInfo>>(param.Data.ToString());
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
-                    return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 foreach (UserInfo item in delUsers)
                 {
                     if (userInfoService.GetUserInfoById(item.Id) == null)
-                        return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, string.Format("没找到Id为{0}的用户", item.Id));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到Id为{0}的用户", item.Id));
                 }
 
                 bool bRes = userInfoService.DeleteUserInfo(delUsers);
 
                 if (!bRes)
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
 
                 return CustomResult.Success(bRes, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除用户时发生异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
@@ -254,19 +254,19 @@ namespace CarManagerWindowsService.Controls
                 UserInfo user = JsonConvert.DeserializeObject<UserInfo>(param.Data.ToString());
 
                 if (!Session.Instance.CheckeToken(param.Token))
-                    return CustomResult.Fail((int)COMMON_RESULT.CHECK_TOKEN_FAIL, "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 bool bRes = userInfoService.ChangePassword(user);
 
                 if (!bRes)
-                    return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
 
                 return CustomResult.Success(bRes, "");
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改密码时发生异常", ex);
-                return CustomResult.Fail((int)COMMON_RESULT.UNKNOW_SERVER_ERROR, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
 
         }
