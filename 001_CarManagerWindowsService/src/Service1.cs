@@ -46,7 +46,7 @@ namespace CarManagerWindowsService
             // listener is opened.
             GetAddressIP();
         }
-        private Process _curenntProcess;
+        private Process _currentProcess;
         /// <summary>
         /// Starts the host executable from the service's own directory and keeps its handle so
         /// OnStop can end it. A launch failure is only logged, so the service still reports as
@@ -62,7 +62,7 @@ namespace CarManagerWindowsService
                 // With UseShellExecute set to true, CreateNoWindow has no effect and WindowStyle
                 // controls the window.
                 psi.UseShellExecute = true;
-                _curenntProcess= Process.Start(psi);
+                _currentProcess= Process.Start(psi);
             }
             catch (Exception exception)
             {
@@ -80,7 +80,7 @@ namespace CarManagerWindowsService
         {
             try
             {
-                _curenntProcess.Kill();
+                _currentProcess.Kill();
             }
             catch (Exception exception)
             {
@@ -103,7 +103,7 @@ namespace CarManagerWindowsService
         /// The socket server listens on the configured Port plus one, so Port 8080 gives a socket
         /// on 8081. A non-numeric Port lands in the catch block.
         /// </summary>
-        private static void Inint()
+        private static void Init()
         {
 
 
@@ -174,7 +174,7 @@ namespace CarManagerWindowsService
               
                 // Fills the Session caches from the database; this needs the successful connection
                 // check above.
-                Session.Instance.AllStaffOInfos = _staffService.GetAllStaffInfos().ToList();
+                Session.Instance.AllStaffInfos = _staffService.GetAllStaffInfos().ToList();
                 Session.Instance.AllCustomerInfos=_customerService.GetAllCustomerInfos().ToList();
                 Session.Instance.AllFactoryInfos=_factoryService.GetAllFactoryInfos().ToList();
                 Session.Instance.AllDeviceTypes = _deviceService.GetAllDeviceTypes().ToList();

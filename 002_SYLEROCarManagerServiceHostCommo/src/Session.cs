@@ -28,7 +28,7 @@ namespace SYLERO.CarManager.ServiceHost.Common
             get { return true; }
         }
 
-        public List<StaffInfo> AllStaffOInfos { get; set; }
+        public List<StaffInfo> AllStaffInfos { get; set; }
         public List<CustomerInfo> AllCustomerInfos { get; set; }
         public List<FactoryInfo> AllFactoryInfos { get; set; }
         public List<DeviceType> AllDeviceTypes { get; set; }
@@ -37,7 +37,7 @@ namespace SYLERO.CarManager.ServiceHost.Common
         /// <summary>
         /// Connected notification clients by user id.
         /// </summary>
-        public ConcurrentDictionary<int, Socket> DictionaeryIps { get; } = new ConcurrentDictionary<int, Socket>();
+        public ConcurrentDictionary<int, Socket> ConnectedClients { get; } = new ConcurrentDictionary<int, Socket>();
 
         /// <summary>
         /// Makes a token for a user who has logged in.

@@ -9,7 +9,7 @@ namespace SYLERO.CarManager.ServiceHost.Common.Helpers
 {
     /// <summary>
     /// The notification socket. A client sends FF01 followed by its user id and is kept in
-    /// Session.DictionaeryIps; a second connection of the same user sends FF02 to the older one and
+    /// Session.ConnectedClients; a second connection of the same user sends FF02 to the older one and
     /// closes it. Messages are written one per line.
     /// </summary>
     public class SocketServerHelper
@@ -44,7 +44,7 @@ namespace SYLERO.CarManager.ServiceHost.Common.Helpers
         public void SendMessage(string message, int clientId)
         {
             Socket client;
-            if (!Session.Instance.DictionaeryIps.TryGetValue(clientId, out client))
+            if (!Session.Instance.ConnectedClients.TryGetValue(clientId, out client))
                 return;
             try
             {
@@ -88,7 +88,7 @@ namespace SYLERO.CarManager.ServiceHost.Common.Helpers
         private void Register(int userId, Socket client)
         {
             Socket older = null;
-            Session.Instance.DictionaeryIps.AddOrUpdate(userId, client, (id, old) => { older = old; return client; });
+            Session.Instance.ConnectedClients.AddOrUpdate(userId, client, (id, old) => { older = old; return client; });
             if (older != null && older != client)
             {
                 try
@@ -106,7 +106,7 @@ namespace SYLERO.CarManager.ServiceHost.Common.Helpers
 
         private void Drop(int userId, Socket client)
         {
-            ((ICollection<KeyValuePair<int, Socket>>)Session.Instance.DictionaeryIps).Remove(new KeyValuePair<int, Socket>(userId, client));
+            ((ICollection<KeyValuePair<int, Socket>>)Session.Instance.ConnectedClients).Remove(new KeyValuePair<int, Socket>(userId, client));
             client.Close();
         }
     }

@@ -226,7 +226,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // The keys are copied with ToList so that clients connecting or leaving during the
                 // sends do not change the collection being looped over.
-                var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
+                var clientIdList = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var clientId in clientIdList)
                 {
                     // Sends "FF0801" for added. Modify sends "FF0802" and delete "FF0803"; clients
@@ -271,7 +271,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
+                var clientIdList = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var clientId in clientIdList)
                 {
                     SocketServerHelper.Instance.SendMessage(String.Format("{0}02", "FF08"), clientId);
@@ -317,7 +317,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
+                var clientIdList = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var clientId in clientIdList)
                 {
                     SocketServerHelper.Instance.SendMessage(String.Format("{0}03", "FF08"), clientId);
@@ -354,7 +354,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
+                var clientIdList = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var clientId in clientIdList)
                 {
                     // The message carries the contract Id after the state flag, e.g. Id 42 gives
@@ -393,7 +393,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                var clientIdList = Session.Instance.DictionaeryIps.Keys.ToList();
+                var clientIdList = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var clientId in clientIdList)
                 {
                     SocketServerHelper.Instance.SendMessage(String.Format("{0}00{1}", "FF2C", contractInfo.Id), clientId);

@@ -43,7 +43,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         // The keys are copied with ToList first, so the broadcast walks a
                         // snapshot. Stations that connect or drop during the loop do not disturb
                         // the enumeration.
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             // The notice is the document flag followed by an action suffix: 01 for
@@ -81,7 +81,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     bool flag = _docmentService.ModifyDocmentInfo(info);
                     if (flag)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             // Suffix 02 marks a modification.
@@ -129,7 +129,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     bool flag = _docmentService.DeleteDocmentInfos(infos);
                     if (flag)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             // Suffix 03 marks a deletion.
@@ -266,7 +266,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     int flag = _docmentService.AddDocmentType(info);
                     if (flag != -1)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             SocketServerHelper.Instance.SendMessage(string.Format("{0}01", TcpHeader.DocmentTypeChange), key);
@@ -295,7 +295,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     bool flag = _docmentService.ModifyDocmentType(info);
                     if (flag)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             SocketServerHelper.Instance.SendMessage(string.Format("{0}02", TcpHeader.DocmentTypeChange), key);
@@ -331,7 +331,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     bool flag = _docmentService.DeleteDocmentTypes(infos);
                     if (flag)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             SocketServerHelper.Instance.SendMessage(string.Format("{0}03", TcpHeader.DocmentTypeChange), key);

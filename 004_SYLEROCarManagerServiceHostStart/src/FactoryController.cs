@@ -187,7 +187,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     // negative value returns OkDataIsEmpty.
                     if (flag > 0)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             SocketServerHelper.Instance.SendMessage(string.Format("{0}01", "FF05"), key);
@@ -232,7 +232,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     bool flag = factoryService.ModyfyFactoryInfo(factoryInfo);
                     if (flag)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF05"), key);
@@ -279,7 +279,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     bool flag = factoryService.DeleteFactoryInfo(factoryInfo);
                     if (flag)
                     {
-                        var list = Session.Instance.DictionaeryIps.Keys.ToList();
+                        var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             SocketServerHelper.Instance.SendMessage(string.Format("{0}03", "FF05"), key);

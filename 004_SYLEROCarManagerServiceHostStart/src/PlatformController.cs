@@ -135,7 +135,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 // The keys are copied into a list first, so the loop does not enumerate the live
                 // dictionary while messages are sent.
-                var allClientIpsId = Session.Instance.DictionaeryIps.Keys.ToList();
+                var allClientIpsId = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (int id in allClientIpsId )
                 {
                     // FF1701 tells clients a vehicle was added; FF1702 and FF1703 below signal
@@ -180,7 +180,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail((int)(ResultCode.Fail), null); ;
                 }
-                var allClientIpsId = Session.Instance.DictionaeryIps.Keys.ToList();
+                var allClientIpsId = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (int id in allClientIpsId)
                 {
                     SocketServerHelper.Instance.SendMessage("FF1702", id);
@@ -222,7 +222,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail((int)(ResultCode.Fail), null); ;
                 }
-                var allClientIpsId = Session.Instance.DictionaeryIps.Keys.ToList();
+                var allClientIpsId = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (int id in allClientIpsId)
                 {
                     SocketServerHelper.Instance.SendMessage("FF1703", id);

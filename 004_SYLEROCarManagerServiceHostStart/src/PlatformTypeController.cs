@@ -102,7 +102,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 // Keys.ToList() copies the keys first, so the loop walks a fixed list even if a
                 // client connects or drops while messages are sent.
-                foreach (int key in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int key in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     string command = "FF17";
                     // Every connected client gets "FF17" with suffix "01" after an add; modify
@@ -145,7 +145,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail, null);
                 }
-                foreach (int key in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int key in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     string command = "FF17";
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}02", command), key);
@@ -187,7 +187,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail, "请先删除子节点和该类型的软件信息");
                 }
-                foreach (int key in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int key in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     string command = "FF17";
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}03", command), key);

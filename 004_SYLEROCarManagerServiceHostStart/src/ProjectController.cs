@@ -259,7 +259,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 bool result = projectService.AddProjectInfo(project);
                 if (!result) return CustomResult.Fail(ResultCode.Fail);
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // "FF07" plus "01", "02" or "03" tells clients that a project was added,
                     // modified or deleted.
@@ -298,7 +298,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 bool result = projectService.ModyfyProjectInfo(project);
                 if (!result) return CustomResult.Fail(ResultCode.Fail);
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF07"), ip);
                 }
@@ -344,7 +344,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}03", "FF07"), ip);
                 }
@@ -381,7 +381,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // The message is "FF2B01" followed by the project Id with no separator. For
                     // example, Id 42 gives "FF2B0142". Clients must know how long the prefix is to
@@ -421,7 +421,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // "FF2B00" followed by the Id marks a reopened project, matching "FF2B01" for
                     // a concluded one.

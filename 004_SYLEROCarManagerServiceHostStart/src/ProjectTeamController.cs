@@ -62,7 +62,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // The keys are copied to a list before sending so the loop does not enumerate the
                 // live dictionary while clients connect or disconnect.
-                var keys = Session.Instance.DictionaeryIps.Keys.ToList();
+                var keys = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var item in keys)
                 {
                     // Each message is a fixed "FF1E" prefix, an operation code ("01" add, "02"
@@ -103,7 +103,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                var keys = Session.Instance.DictionaeryIps.Keys.ToList();
+                var keys = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var item in keys)
                 {
                     // Modify uses code "02" with the team id. Nothing checks that the team exists
@@ -155,7 +155,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                var keys = Session.Instance.DictionaeryIps.Keys.ToList();
+                var keys = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var item in keys)
                 {
                     // Delete broadcasts code "03" with no id, so clients cannot tell which teams

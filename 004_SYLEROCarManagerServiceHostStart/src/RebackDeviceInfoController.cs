@@ -42,7 +42,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 //通知修改文档信息(先只通知不另加ip判断)
-                foreach (var key in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (var key in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}01", "FF16"), key);
 
@@ -76,7 +76,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 //通知修改文档信息(先只通知不另加ip判断)
-                foreach (var key in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (var key in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}01", "FF16"), key);
 

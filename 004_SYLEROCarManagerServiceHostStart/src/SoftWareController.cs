@@ -140,7 +140,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
-                new List<int>(Session.Instance.DictionaeryIps.Keys).ForEach(it =>
+                new List<int>(Session.Instance.ConnectedClients.Keys).ForEach(it =>
                 {
                     // FF1501 is sent after an add; update sends FF1502 and delete sends FF1503.
                     // Terminals are notified only after the database call reports success.
@@ -197,7 +197,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
-                new List<int>(Session.Instance.DictionaeryIps.Keys).ForEach(it =>
+                new List<int>(Session.Instance.ConnectedClients.Keys).ForEach(it =>
                 {
                     SocketServerHelper.Instance.SendMessage("FF1502", it);
                 });
@@ -245,7 +245,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
-                new List<int>(Session.Instance.DictionaeryIps.Keys).ForEach(it =>
+                new List<int>(Session.Instance.ConnectedClients.Keys).ForEach(it =>
                 {
                     SocketServerHelper.Instance.SendMessage("FF1503", it);
                 });

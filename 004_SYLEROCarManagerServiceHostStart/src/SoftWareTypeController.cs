@@ -122,7 +122,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
-                new List<int>(Session.Instance.DictionaeryIps.Keys).ForEach(it =>
+                new List<int>(Session.Instance.ConnectedClients.Keys).ForEach(it =>
                 {
                     SocketServerHelper.Instance.SendMessage("FF1501", it);
                 });
@@ -177,7 +177,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
-                new List<int>(Session.Instance.DictionaeryIps.Keys).ForEach(it =>
+                new List<int>(Session.Instance.ConnectedClients.Keys).ForEach(it =>
                 {
                     SocketServerHelper.Instance.SendMessage("FF1502", it);
                 });
@@ -258,7 +258,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //5.向所有的终端发送信息，主要是告诉他后台的数据发生了改变，需要重新拉取
-                new List<int>(Session.Instance.DictionaeryIps.Keys).ForEach(it =>
+                new List<int>(Session.Instance.ConnectedClients.Keys).ForEach(it =>
                 {
                     SocketServerHelper.Instance.SendMessage("FF1503", it);
                 });

@@ -154,8 +154,8 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
 
                 // Keys are copied with ToList so the loop walks a snapshot; changes to
-                // DictionaeryIps while sending do not break the enumeration.
-                foreach (var id in Session.Instance.DictionaeryIps.Keys.ToList())
+                // ConnectedClients while sending do not break the enumeration.
+                foreach (var id in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // Every connected client gets "FF0301" after an add; the last two digits mark
                     // the kind of change (01 add, 02 modify, 03 delete).
@@ -199,7 +199,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 if (flag == false)
                     return CustomResult.Fail(ResultCode.Fail);
 
-                foreach (var id in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (var id in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // "FF0302" tells connected clients that a staff record was modified.
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF03"), id);
@@ -240,7 +240,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail);
 
 
-                foreach (var id in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (var id in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // "FF0303" tells connected clients that staff records were deleted; it is sent
                     // once per request, not once per deleted record.

@@ -35,7 +35,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 //处理时间
                 inStorOrder.CreatDate = DateTime.Now;
-                inStorOrder = InintInStorage(inStorOrder);
+                inStorOrder = InitInStorage(inStorOrder);
 
                 //处理入库单号
                 if (stockService.IsHaveInStorage(inStorOrder.No))
@@ -73,7 +73,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                inStorOrder = InintInStorage(inStorOrder);
+                inStorOrder = InitInStorage(inStorOrder);
 
                 //处理入库单号
                 InStorageInfo oldInStorOrder = stockService.GetInStorageById(inStorOrder.Id);
@@ -385,13 +385,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 switch (inStorage.Statue)
                 {
                     case (int)StatueType.Abandonment:
-                        StaffInfo s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == inStorage.ApplicatUserNo);
+                        StaffInfo s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == inStorage.ApplicatUserNo);
 
                         CommonHelper.Instance.WritLogs(string.Format("{0}撤回了一个入库单号为{1}的入库申请", s == null ? "" : s.Name, inStorage.No));
                         break;
                     case (int)StatueType.Submit:
 
-                        s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == inStorage.ApplicatUserNo);
+                        s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == inStorage.ApplicatUserNo);
 
                         CommonHelper.Instance.WritLogs(string.Format("{0}提交了一个入库单号为{1}的入库申请", s == null ? "" : s.Name, inStorage.No));
 
@@ -399,11 +399,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         break;
                     case (int)StatueType.Sure:
 
-                        s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == inStorage.StockPersonNo);
+                        s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == inStorage.StockPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}确认了一个入库单号为{1}的入库申请", s == null ? "" : s.Name, inStorage.No));
                         break;
                     case (int)StatueType.Rebacke:
-                        s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == inStorage.StockPersonNo);
+                        s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == inStorage.StockPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}打回了一个入库单号为{1}的入库申请", s == null ? "" : s.Name, inStorage.No));
                         break;
                 }
@@ -481,7 +481,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         /// </summary>
         /// <param name="inStorOrder"></param>
         /// <returns></returns>
-        private InStorageInfo InintInStorage(InStorageInfo inStorOrder)
+        private InStorageInfo InitInStorage(InStorageInfo inStorOrder)
         {
             if (inStorOrder.ApplicatDate == DateTime.MinValue)
             {
@@ -867,27 +867,27 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 switch (outStorage.Statue)
                 {
                     case (int)StatueType.Abandonment:
-                        StaffInfo s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApplicatUserNo);
+                        StaffInfo s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == outStorage.ApplicatUserNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}撤回了一个出库单号为{1}的出库申请", s == null ? "" : s.Name, outStorage.No));
 
                         break;
                     case (int)StatueType.Submit:
-                        s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApplicatUserNo);
+                        s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == outStorage.ApplicatUserNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}提交了一个出库单号为{1}的出库申请", s == null ? "" : s.Name, outStorage.No));
                         break;
                     case (int)StatueType.Agree:
-                        s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApprovalPersonNo);
+                        s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == outStorage.ApprovalPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}审批通过了出库单号为{1}的出库单", s == null ? "" : s.Name, outStorage.No));
                         break;
                     case (int)StatueType.Sure:
-                        s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.StockPersonNo);
+                        s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == outStorage.StockPersonNo);
                         CommonHelper.Instance.WritLogs(string.Format("{0}审核出库了一个出库单号为{1}的出库单", s == null ? "" : s.Name, outStorage.No));
                         break;
                     case (int)StatueType.Rebacke:
-                        s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.StockPersonNo);
+                        s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == outStorage.StockPersonNo);
                         if (stored.Statue == (int)StatueType.Submit)
                         {
-                            s = Session.Instance.AllStaffOInfos.FirstOrDefault(p => p.No == outStorage.ApprovalPersonNo);
+                            s = Session.Instance.AllStaffInfos.FirstOrDefault(p => p.No == outStorage.ApprovalPersonNo);
                         }
                         CommonHelper.Instance.WritLogs(string.Format("{0}打回了一个出库单号为{1}的出库单", s == null ? "" : s.Name, outStorage.No));
                         break;

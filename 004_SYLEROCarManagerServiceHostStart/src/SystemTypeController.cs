@@ -57,7 +57,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 if (pt == -1) return CustomResult.Fail(ResultCode.Fail);
                 // Keys are copied with ToList so that clients connecting or leaving during the
                 // broadcast do not invalidate the enumeration.
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // The message is "FF18" followed by an operation code; here "FF1801" means a
                     // system type was added. Modify and delete send "FF1802" and "FF1803".
@@ -104,7 +104,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF18"), ip);
                 }
@@ -153,7 +153,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                foreach (int ip in Session.Instance.DictionaeryIps.Keys.ToList())
+                foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}03", "FF18"), ip);
                 }

@@ -41,12 +41,12 @@ namespace CarManagerWindowsService.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
-                // CreatDate is stamped here, before InintInStorage runs, so it is never MinValue
+                // CreatDate is stamped here, before InitInStorage runs, so it is never MinValue
                 // and never gets the 1900 default on insert.
                 inStorOrder.CreatDate = DateTime.Now;
                 // A date missing from the JSON deserializes to DateTime.MinValue (0001-01-01).
-                // InintInStorage turns each such date into 1900-01-01 before the order is stored.
-                inStorOrder = InintInStorage(inStorOrder);
+                // InitInStorage turns each such date into 1900-01-01 before the order is stored.
+                inStorOrder = InitInStorage(inStorOrder);
                 // Order numbers must be unique. An existing No rejects the insert before anything
                 // is written.
                 if (stockService.IsHaveInStorage(inStorOrder.No))
@@ -86,7 +86,7 @@ namespace CarManagerWindowsService.Controls
                 }
                 // Edits get the same 1900-01-01 defaulting as inserts. CreatDate is not restamped
                 // here, so a client that omits it stores 1900-01-01.
-                inStorOrder = InintInStorage(inStorOrder);
+                inStorOrder = InitInStorage(inStorOrder);
                 // If the id matches no record, the dereference of No on the next line throws, and
                 // the catch turns it into BadRequest.
                 var oldInStoragemodel = stockService.GetInStorageById(inStorOrder.Id);
@@ -397,7 +397,7 @@ namespace CarManagerWindowsService.Controls
         /// Replaces each of the four order dates still at DateTime.MinValue with 1900-01-01 and
         /// leaves set dates untouched. The object is changed in place and also returned.
         /// </summary>
-        private InStorageInfo InintInStorage(InStorageInfo inStorOrder)
+        private InStorageInfo InitInStorage(InStorageInfo inStorOrder)
         {
             if (inStorOrder.ApplicatDate == DateTime.MinValue)
             {

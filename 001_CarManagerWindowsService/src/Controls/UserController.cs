@@ -44,8 +44,6 @@ namespace CarManagerWindowsService.Controls
             {
                 UserInfo user = JsonConvert.DeserializeObject<UserInfo>(param.Data.ToString());
 
-                string btEx = user.ExtendEx;
-
                 if (!CheckeLoginToken(param.Token))
                     return CustomResult.Fail(ResultCode.LoginTokenError, "token验证失败");
 

@@ -92,7 +92,7 @@ namespace SYLERO.CarManager.ServiceHost.Start
                     {
                         Task.Factory.StartNew(() =>
                         {
-                            Inint();
+                            Init();
                             stockService.CheckedStock();
                         });
                     }
@@ -148,7 +148,7 @@ namespace SYLERO.CarManager.ServiceHost.Start
             MessageBox.Show("系统出现未知异常，请重启系统！");
         }
 
-        private static void Inint()
+        private static void Init()
         {
             try
             {
@@ -208,7 +208,7 @@ namespace SYLERO.CarManager.ServiceHost.Start
                 #endregion
 
                 #region 加载站台业务信息
-                Session.Instance.AllStaffOInfos = _staffService.GetAllStaffInfos().ToList();
+                Session.Instance.AllStaffInfos = _staffService.GetAllStaffInfos().ToList();
                 Session.Instance.AllCustomerInfos = _customerService.GetAllCustomerInfos().ToList();
                 Session.Instance.AllFactoryInfos = _factoryService.GetAllFactoryInfos().ToList();
                 Session.Instance.AllDeviceTypes = _deviceService.GetAllDeviceTypes().ToList();
