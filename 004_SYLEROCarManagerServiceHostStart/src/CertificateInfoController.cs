@@ -27,12 +27,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 // The body is parsed before the token is checked, so malformed JSON or a null Data
-                // is caught below and reported as Fail, not SafeFail, even when the token is also
+                // is caught below and reported as Fail, not TokenError, even when the token is also
                 // bad.
                 CertificateInfo certificate = JsonConvert.DeserializeObject<CertificateInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    // SafeFail is the code that tells the client to log in again. It is kept apart
+                    // TokenError is the code that tells the client to log in again. It is kept apart
                     // from Fail so that an expired session is not mistaken for a data error.
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
@@ -40,7 +40,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _certificateInfoService.AddCertificateInfo(certificate);
                 if (result == false)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -50,7 +50,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加合格证信息时发生异常", ex);
                 // Exceptions are logged and their message is returned with Fail. The client always
                 // gets a CustomResult and never an unhandled HTTP error.
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -67,7 +67,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _certificateInfoService.ModifyCertificateInfo(certificate);
                 if (result == false)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -75,7 +75,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改合格证信息时发生异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpPost]
@@ -97,14 +97,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (_certificateInfoService.GetCertificateInfoById(info.Id) == null)
                     {
-                        return CustomResult.Fail((int)ResultCode.Fail, $"没找到id为{info.Id}的合格证记录");
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{info.Id}的合格证记录");
                     }
                 }
 
                 var result = _certificateInfoService.DeleteCertificateInfo(certificateInfos);
                 if (result == false)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -112,7 +112,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除合格证记录时发生异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -131,7 +131,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var certificateInfos = _certificateInfoService.GetcertificateInfosByPage(pageIndex, pageSize, systemId, out totalCount);
                 if (certificateInfos == null)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 // The page number is echoed back, with the row count of this page next to the
@@ -142,7 +142,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询合格证记录时异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 

@@ -37,7 +37,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _checkService.AddCheckInfo(check);
                 if (result == false)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -45,7 +45,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加验收信息时发生异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -62,7 +62,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _checkService.ModifyCheckInfo(check);
                 if (result == false)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -70,7 +70,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改验收信息时发生异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -94,14 +94,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (_checkService.GetCheckInfoById(info.Id) == null)
                     {
-                        return CustomResult.Fail((int)ResultCode.Fail, $"没找到id为{info.Id}的验收记录");
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{info.Id}的验收记录");
                     }
                 }
 
                 var result = _checkService.DeleteCheckInfo(checkInfos);
                 if (result == false)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -109,7 +109,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除验收记录时发生异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -131,7 +131,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var result = _checkService.SureChecked(certificateId);
                 if (result == false)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 return CustomResult.Success(result);
@@ -139,7 +139,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "确认验收时发生异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         [HttpGet]
@@ -158,7 +158,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var checkeInfos = _checkService.GetCheckeInfoByPage(pageIndex,pageSize,systemId,out totalCount);
                 if (checkeInfos == null)
                 {
-                    return CustomResult.Fail((int)ResultCode.Fail);
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
 
                 // The response carries the requested page index, the number of rows on this page,
@@ -169,7 +169,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询验收记录时异常", ex);
-                return CustomResult.Fail((int)ResultCode.Fail, ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

@@ -14,8 +14,8 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 {
     /// <summary>
     /// Web API controller for documents, document types and document history. Every action checks
-    /// the caller's token before it touches the service. On a token failure it returns OkUnkown
-    /// with a re-login message, and on any exception it logs and returns OkDataIsEmpty with the
+    /// the caller's token before it touches the service. On a token failure it returns TokenError
+    /// with a re-login message, and on any exception it logs and returns Fail with the
     /// exception message.
     /// </summary>
     public class DocmentController : ApiController
@@ -32,7 +32,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 // The payload is deserialized before the token check. A malformed or missing Data
-                // throws and is reported through the catch block as OkDataIsEmpty, not as a token
+                // throws and is reported through the catch block as Fail, not as a token
                 // failure.
                 DocmentInfo info = JsonConvert.DeserializeObject<DocmentInfo>(param.Data.ToString());
                 if (Session.Instance.CheckeToken(param.Token))
@@ -250,7 +250,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         #region 文档类型
 
         /// <summary>
-        /// Document type handlers broadcast with DocmentTypeFlage, so clients can refresh types
+        /// Document type handlers broadcast with TcpHeader.DocmentTypeChange, so clients can refresh types
         /// apart from documents.
         /// </summary>
         [HttpPost]

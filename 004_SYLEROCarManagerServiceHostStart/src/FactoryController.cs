@@ -184,7 +184,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                     int flag = factoryService.AddFactoryInfo(factoryInfo);
                     // Only a positive return from AddFactoryInfo counts as success. Zero or a
-                    // negative value returns OkDataIsEmpty.
+                    // negative value returns Fail.
                     if (flag > 0)
                     {
                         var list = Session.Instance.ConnectedClients.Keys.ToList();

@@ -37,20 +37,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalSum = 0;
                 IEnumerable<ResPlatformCarInfo> platforms = platformCarInfoService.GetPlatformCarInfosByPage(pageIndex, pageSize, keyWord, typeId, out totalSum);
                 if (platforms == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(pageIndex, platforms.Count(), totalSum, platforms);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询平台车数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -70,20 +70,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // param.
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalSum = 0;
                 IEnumerable<ResPlatformCarInfo> platforms = platformCarInfoService.GetPlatformCarInfosByPage(pageIndex, pageSize, platformSearch, out totalSum);
                 if (platforms == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(pageIndex, platforms.Count(), totalSum, platforms);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页平台车数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -94,21 +94,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 ResPlatformCarInfo platform = platformCarInfoService.GetPlatformCarInfoById(id);
                 if (platform == null)
                 {
                     // A missing vehicle gets a message naming the id, unlike the template lookups,
                     // which return no text.
-                    return CustomResult.Fail((int)(ResultCode.Fail), string.Format("没有找到Id为{0}的平台车", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到Id为{0}的平台车", id));
                 }
                 return CustomResult.Success(platform);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取平台车信息时发生异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -120,18 +120,18 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResPlatformCarInfo platformInfo = JsonConvert.DeserializeObject<ResPlatformCarInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录"); ;
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录"); ;
                 }
                 // Names must be unique: an add whose name already exists is refused before the
                 // insert.
                 if (platformCarInfoService.IsHavePlatformCarInfo(platformInfo.Name))
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), string.Format("已经存在名称为{0}的平台车", platformInfo.Name));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在名称为{0}的平台车", platformInfo.Name));
                 }
                 bool result = platformCarInfoService.AddPlatformCarInfo(platformInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null); ;
+                    return CustomResult.Fail(ResultCode.Fail, null); ;
                 }
                 // The keys are copied into a list first, so the loop does not enumerate the live
                 // dictionary while messages are sent.
@@ -147,7 +147,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加平台车信息时发生异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -159,11 +159,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 ResPlatformCarInfo platformInfo = JsonConvert.DeserializeObject<ResPlatformCarInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录"); ;
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录"); ;
                 }
 
                 // If no vehicle has this Id, orginalPlatform is null and the next line throws; the
-                // catch turns that into SearchDataError.
+                // catch turns that into Fail.
                 ResPlatformCarInfo orginalPlatform = platformCarInfoService.GetPlatformCarInfoById(platformInfo.Id);
 
                 // The uniqueness check runs only when the name changes, so saving a vehicle under
@@ -172,13 +172,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (platformCarInfoService.IsHavePlatformCarInfo(platformInfo.Name))
                     {
-                        return CustomResult.Fail((int)(ResultCode.Fail), string.Format("已经存在姓名为{0}的平台车", platformInfo.Name));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在姓名为{0}的平台车", platformInfo.Name));
                     }
                 }
                 bool result = platformCarInfoService.ModifyPlatformCarInfo(platformInfo);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null); ;
+                    return CustomResult.Fail(ResultCode.Fail, null); ;
                 }
                 var allClientIpsId = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (int id in allClientIpsId)
@@ -190,7 +190,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改平台车信息时发生异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -204,7 +204,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 string token = param.Token;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录"); ;
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录"); ;
                 }
                 // Every id is confirmed to exist before anything is deleted; the first missing id
                 // stops the whole request.
@@ -212,7 +212,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     if (platformCarInfoService.GetPlatformCarInfoById(platform.Id) == null)
                     {
-                        return CustomResult.Fail((int)(ResultCode.Fail), string.Format("没找到id为{0}的平台车", platform.Id)); ;
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的平台车", platform.Id)); ;
                     }
                 }
                 // The list is handed to the service as one call; an empty list skips the existence
@@ -220,7 +220,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 bool result = platformCarInfoService.DeletePlatformCarInfo(platformInfos);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null); ;
+                    return CustomResult.Fail(ResultCode.Fail, null); ;
                 }
                 var allClientIpsId = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (int id in allClientIpsId)
@@ -232,7 +232,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除平台车信息时发生异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion Http Action

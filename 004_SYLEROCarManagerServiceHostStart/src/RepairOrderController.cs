@@ -41,7 +41,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var entity = JsonConvert.DeserializeObject<RepairOrderInfo>(param.Data.ToString());
 
                 // Write actions report TokenError here, while the GET actions in this controller
-                // report OperationError for the same failure, so clients must handle both codes.
+                // report Fail for the same failure, so clients must handle both codes.
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
@@ -235,7 +235,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    // This GET reports a token failure as OperationError, not TokenError.
+                    // This GET reports a token failure as Fail, not TokenError.
                     return CustomResult.Fail(ResultCode.Fail, "安全验证失败，请重新登录");
                 }
 
@@ -357,7 +357,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 var entity = _repairOrderService.GetRepairOrderInfoById(id);
 
-                // A missing id and a service failure both come back as the same OperationError,
+                // A missing id and a service failure both come back as the same Fail,
                 // with no message.
                 if (entity == null)
                 {

@@ -32,7 +32,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // The body is deserialized before the token check, so bad JSON fails in the catch
                 // block whatever the token. Every token failure in this controller returns
-                // OperationError.
+                // Fail.
                 var entity = JsonConvert.DeserializeObject<RepairPlatformCarInfoConfigInfo>(param.Data.ToString());
 
                 if (!Session.Instance.CheckeToken(param.Token))

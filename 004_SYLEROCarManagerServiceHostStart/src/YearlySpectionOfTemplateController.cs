@@ -40,18 +40,18 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 // The token is checked before any data access, so an invalid caller gets
-                // TokenCheckFailed and the service is never called.
+                // TokenError and the service is never called.
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 YearlySpectionOfTemplateInfo info = _yearlySpectionOfTemplateService.GetYearlySpectionOfTemplateInfoById(id);
-                // A null result from the service is reported as SearchDataError with no message,
+                // A null result from the service is reported as Fail with no message,
                 // which the client cannot tell apart from other lookup failures except by the
                 // missing text.
                 if (info == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(info);
             }
@@ -59,8 +59,8 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取年检模板数据时异常", ex);
                 // Exceptions are logged in full but only the message text goes back to the client,
-                // under the same SearchDataError code as a normal miss.
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                // under the same Fail code as a normal miss.
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -75,20 +75,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Looks up a history record by its own id, not by the template id it belongs to.
                 YearlySpectionOfTemplateInfo info = _yearlySpectionOfTemplateService.getHistoyYearlySpectionOfTemplateInfo(id);
                 if (info == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(info);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取年检历史模板数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -104,21 +104,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // Takes the template id and returns the history record whose inspection date is
                 // closest, per the summary; null when the template has no history.
                 YearlySpectionOfTemplateInfo info = _yearlySpectionOfTemplateService.GetNearestHistoyYearlySpectionOfTemplateInfo(yearlySpectionOfTemplateId);
                 if (info == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(info);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据模板Id获取年检历史模板数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message );
+                return CustomResult.Fail(ResultCode.Fail, ex.Message );
             }
         }
 
@@ -141,7 +141,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int totalNum = 0;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 IEnumerable<YearlySpectionOfTemplateInfo> yearlySpectionOfTemplateInfos =
                     _yearlySpectionOfTemplateService.GetYearlySpectionOfTemplateInfosByPage(pageIndex, pageSize,
@@ -149,7 +149,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                                                                              key, out totalNum);
                 if (yearlySpectionOfTemplateInfos == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 // Echoes the requested pageSize, so the client sees the requested size even when
                 // the last page holds fewer rows.
@@ -158,7 +158,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页模糊查询年检模板数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -180,7 +180,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 int totalNum = 0;
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 IEnumerable<YearlySpectionOfTemplateInfo> yearlySpectionOfTemplateInfos =
                     _yearlySpectionOfTemplateService.GetHistoryYearlySpectionOfTemplateInfosByPage(pageIndex, pageSize,
@@ -188,14 +188,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                                                                              key, out totalNum);
                 if (yearlySpectionOfTemplateInfos == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(pageIndex, pageSize, totalNum, yearlySpectionOfTemplateInfos);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页模糊查询历史年检模板数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -209,7 +209,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 // Data is deserialized before the token check, so malformed JSON or a null Data
-                // raises an exception and returns SearchDataError even for callers with a bad
+                // raises an exception and returns Fail even for callers with a bad
                 // token.
                 YearlySpectionOfTemplateInfo searchYearlySpectionOfTemplateInfo = JsonConvert.DeserializeObject<YearlySpectionOfTemplateInfo>(param.Data.ToString());
                 int pageIndex = param.pageIndex;
@@ -217,7 +217,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalNum = 0;
                 IEnumerable<YearlySpectionOfTemplateInfo> yearlySpectionOfTemplateInfos =
@@ -225,7 +225,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                                                                          searchYearlySpectionOfTemplateInfo, out totalNum);
                 if (yearlySpectionOfTemplateInfos == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 // Unlike the GET overload, this reports the actual row count of the page as the
                 // page size; e.g. 7 rows on the last page of size 20 yields 7.
@@ -234,7 +234,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询年检模板数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         /// <summary>
@@ -255,7 +255,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalNum = 0;
                 IEnumerable<YearlySpectionOfTemplateInfo> yearlySpectionOfTemplateInfos =
@@ -263,7 +263,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                                                                          searchYearlySpectionOfTemplateInfo, out totalNum);
                 if (yearlySpectionOfTemplateInfos == null)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 // Page size reported here is the number of rows returned, not param.pageSize.
                 return CustomResult.Success(pageIndex, yearlySpectionOfTemplateInfos.Count(), totalNum, yearlySpectionOfTemplateInfos);
@@ -271,7 +271,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询历史年检模板数据时异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -290,7 +290,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 YearlySpectionOfTemplateInfo info = JsonConvert.DeserializeObject<YearlySpectionOfTemplateInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int result = -1;
                 // Id decides insert versus update: any positive Id is treated as an existing row,
@@ -308,14 +308,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // success and is returned to the client.
                 if (result == -1)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "保存年检模板时发生异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -332,7 +332,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 YearlySpectionOfTemplateInfo info = JsonConvert.DeserializeObject<YearlySpectionOfTemplateInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool result = false;
                 // The whole deserialized object goes to the service; which fields it uses to find
@@ -340,14 +340,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 result = _yearlySpectionOfTemplateService.DeleteYearlySpectionOfTemplateInfo(info);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除年检模板时发生异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -364,28 +364,28 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 YearlySpectionOfTemplateInfo info = JsonConvert.DeserializeObject<YearlySpectionOfTemplateInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail((int)(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool result = false;
                 // The status change is refused unless the service reports a template for the given
                 // SystemId, so a SystemId with no template gives a plain failure with no message.
                 if (!_yearlySpectionOfTemplateService.IsHaveYearlySpectionOfTemplateOfProductionSystemId(info.SystemId))
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 // Runs only after the SystemId check passed; a false return is reported with the
                 // same error code as the check.
                 result = _yearlySpectionOfTemplateService.ChangeStatues(info);
                 if (!result)
                 {
-                    return CustomResult.Fail((int)(ResultCode.Fail), null);
+                    return CustomResult.Fail(ResultCode.Fail, null);
                 }
                 return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "改变年检模板状态时发生异常", ex);
-                return CustomResult.Fail((int)(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
         #endregion Http Action

@@ -34,7 +34,7 @@ namespace SYLERO.CarManager.Tests
             public int Start()
             {
                 typeof(Service1).GetMethod("OnStart", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, new object[] { new string[0] });
-                return ((Process)typeof(Service1).GetField("_curenntProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service)).Id;
+                return ((Process)typeof(Service1).GetField("_currentProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service)).Id;
             }
 
             public void Stop()

@@ -53,7 +53,7 @@ namespace CarManagerWindowsService.Controls
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询项目数据时异常", ex);
-                // Every exception, including a malformed JSON body, comes back as OperateFail with
+                // Every exception, including a malformed JSON body, comes back as Fail with
                 // the exception message.
                 return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
@@ -65,7 +65,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 // Data is parsed before the token is checked. A null or malformed Data therefore
-                // throws and lands in the catch as OperateFail, never as TokenError.
+                // throws and lands in the catch as Fail, never as TokenError.
                 ProjectManagement projectManagement = JsonConvert.DeserializeObject<ProjectManagement>(param.Data.ToString());
                 int pageIndex = param.pageIndex;
                 int pageSize = param.pageSize;
@@ -108,7 +108,7 @@ namespace CarManagerWindowsService.Controls
 
                 if (model == null)
                 {
-                    // A missing record is reported as OperateFail, not as a distinct not-found
+                    // A missing record is reported as Fail, not as a distinct not-found
                     // code.
                     return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到编码为{0}的项目", no));
                 }

@@ -59,7 +59,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 // Deserialization happens before the token check. A bad or missing Data fails as
-                // OperateFail, not TokenError.
+                // Fail, not TokenError.
                 StaffInfo structure = JsonConvert.DeserializeObject<StaffInfo>(param.Data.ToString());
                 int pageIndex = param.pageIndex;
                 int pageSize = param.pageSize;
@@ -159,7 +159,7 @@ namespace CarManagerWindowsService.Controls
 
                 var result = staffService.AddStaffInfo(structure);
 
-                // False from the service becomes OperateFail. Only true is returned as data.
+                // False from the service becomes Fail. Only true is returned as data.
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -190,7 +190,7 @@ namespace CarManagerWindowsService.Controls
                 var model = staffService.GetStaffInfoById(structure.Id);
                 // Uniqueness is checked only when the number changes, so saving with an unchanged
                 // number passes. An unknown Id gives a null model, and a null No in the request
-                // also throws. Both end in the catch as OperateFail.
+                // also throws. Both end in the catch as Fail.
                 if (!structure.No.Equals(model.No))
                 {
                     if (staffService.IsHaveStaff(structure.No))

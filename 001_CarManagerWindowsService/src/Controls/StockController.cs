@@ -15,8 +15,8 @@ using System.Web.Http;
 namespace CarManagerWindowsService.Controls
 {
     /// <summary>
-    /// Every action checks the caller's token first and answers LoginTimeExceed when the check
-    /// fails. Any exception is logged and returned to the caller as BadRequest carrying the
+    /// Every action checks the caller's token first and answers TokenError when the check
+    /// fails. Any exception is logged and returned to the caller as Fail carrying the
     /// exception message, so no action lets an exception escape.
     /// </summary>
     public class StockController : ApiController
@@ -34,8 +34,8 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 // The body is parsed before the token is checked. A malformed or empty Data
-                // payload therefore throws and reaches the catch, returning BadRequest instead of
-                // LoginTimeExceed.
+                // payload therefore throws and reaches the catch, returning Fail instead of
+                // TokenError.
                 InStorageInfo inStorOrder = JsonConvert.DeserializeObject<InStorageInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
@@ -88,7 +88,7 @@ namespace CarManagerWindowsService.Controls
                 // here, so a client that omits it stores 1900-01-01.
                 inStorOrder = InitInStorage(inStorOrder);
                 // If the id matches no record, the dereference of No on the next line throws, and
-                // the catch turns it into BadRequest.
+                // the catch turns it into Fail.
                 var oldInStoragemodel = stockService.GetInStorageById(inStorOrder.Id);
                 // The duplicate check runs only when the number changes, so an order that keeps
                 // its own number is not rejected as a duplicate of itself. A null No also throws
@@ -786,7 +786,7 @@ namespace CarManagerWindowsService.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
-                // The lookup is by the stock record's own id. A null result becomes a BadRequest
+                // The lookup is by the stock record's own id. A null result becomes a Fail
                 // naming the id.
                 StockInfo stor = stockService.GetStorageById(id);
                 if (null == stor)
@@ -811,7 +811,7 @@ namespace CarManagerWindowsService.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
                 // The lookup is by item id rather than stock record id. The service returns one
-                // StockInfo, and null becomes BadRequest.
+                // StockInfo, and null becomes Fail.
                 StockInfo stor = stockService.GetStorageByDevieId(deviceId);
                 if (null == stor)
                 {
