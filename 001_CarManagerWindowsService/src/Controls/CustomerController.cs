@@ -44,17 +44,17 @@ namespace CarManagerWindowsService.Controls
                 }
                
 
-                // allDto receives the total number of matches across all pages, while
+                // total receives the total number of matches across all pages, while
                 // model.Count() is only this page.
-                int allDto;
-                var model = customerService.GetCustomerInfosByPage(pageIndex,pageSize,keyWord,out allDto );
+                int total;
+                var model = customerService.GetCustomerInfosByPage(pageIndex,pageSize,keyWord,out total );
                 if (model == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 // For example, 45 matches with page size 20 give a last page reporting count 5 and
                 // total 45.
-                return CustomResult.Success(pageIndex, model.Count(), allDto, model);
+                return CustomResult.Success(pageIndex, model.Count(), total, model);
             }
             catch (Exception exception)
             {
@@ -84,13 +84,13 @@ namespace CarManagerWindowsService.Controls
                 }
                
 
-                int allDto;
-                var model = customerService.QueryCustomerInfosByPage(pageIndex, pageSize, queryCustomerInfo, out allDto);
+                int total;
+                var model = customerService.QueryCustomerInfosByPage(pageIndex, pageSize, queryCustomerInfo, out total);
                 if (model == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(pageIndex, model.Count(), allDto, model);
+                return CustomResult.Success(pageIndex, model.Count(), total, model);
             }
             catch (Exception exception)
             {
@@ -212,30 +212,30 @@ namespace CarManagerWindowsService.Controls
         {
             try
             {
-                var uynCustomerInfo = JsonConvert.DeserializeObject<CustomerInfo>(param.Data.ToString());
+                var customerInfo = JsonConvert.DeserializeObject<CustomerInfo>(param.Data.ToString());
                 if (Session.Instance.CheckeToken(param.Token) == false)
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var existCustomerInfo = customerService.GetCustomerInfoById(uynCustomerInfo.Id);
+                var existCustomerInfo = customerService.GetCustomerInfoById(customerInfo.Id);
                 if (existCustomerInfo == null)
                 {
-                    return CustomResult.Fail(ResultCode.Fail, $"没找到id为{uynCustomerInfo.Id}的客户");
+                    return CustomResult.Fail(ResultCode.Fail, $"没找到id为{customerInfo.Id}的客户");
                 }
                 // The uniqueness check runs only when No changes, since the record's own number
                 // would otherwise match itself.
-                if(!uynCustomerInfo.No.Equals(existCustomerInfo.No))
+                if(!customerInfo.No.Equals(existCustomerInfo.No))
                 {
-                    if (customerService.IsHaveCustomer(uynCustomerInfo.No))
+                    if (customerService.IsHaveCustomer(customerInfo.No))
                     {
-                        return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{uynCustomerInfo.No}的客户了");
+                        return CustomResult.Fail(ResultCode.Fail, $"已经存在编号为{customerInfo.No}的客户了");
 
                     }
                 }
               
 
 
-                var status = customerService.ModyfyCustomerInfo(uynCustomerInfo);
+                var status = customerService.ModyfyCustomerInfo(customerInfo);
                 if (!status)
                 {
                     return CustomResult.Fail(ResultCode.Fail);

@@ -172,9 +172,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 List<DeviceType> deviceTypes = JsonConvert.DeserializeObject<List<DeviceType>>(param.Data.ToString());
-                string token = param.Token;
-
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }

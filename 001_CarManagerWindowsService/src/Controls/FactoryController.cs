@@ -30,20 +30,20 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int rowCount = 0;
                 IEnumerable<FactoryInfo> infos = factoryService.GetFactoryInfosByPage(pageIndex, pageSize, keyWord, out rowCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, infos.Count(), rowCount, infos); 
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询厂商数据时异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -62,20 +62,20 @@ namespace CarManagerWindowsService.Controls
                 int pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int rowCount = 0;
                 IEnumerable<FactoryInfo> infos = factoryService.QueryFactoryInfosByPage(pageIndex, pageSize, model, out rowCount);
                 if (infos == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, infos.Count(), rowCount, infos);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页精确查询厂商数据时异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -91,20 +91,20 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 FactoryInfo info = factoryService.GetFactoryInfoByNo(no);
                 if (info == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), string.Format("没有找到编码为{0}的厂商",no));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到编码为{0}的厂商",no));
                 }
                 return CustomResult.Success(info);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取厂商信息时发生异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -120,20 +120,20 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 FactoryInfo info = factoryService.GetFactoryInfoById(id);
                 if (info == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), string.Format("没有找到id为{0}的厂商", id));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到id为{0}的厂商", id));
                 }
                 return CustomResult.Success(info);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据id获取厂商信息时发生异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -144,20 +144,20 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 FactoryInfo info = factoryService.GetFactoryInfoByName(name);
                 if (info == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), string.Format("没有找到名为为{0}的设备", name));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到名为为{0}的设备", name));
                 }
                 return CustomResult.Success(info);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据编码获取设备信息时发生异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -174,23 +174,23 @@ namespace CarManagerWindowsService.Controls
                 FactoryInfo info = JsonConvert.DeserializeObject<FactoryInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 if (factoryService.IsHaveFactory(info.FactoryNo))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), "已经存在编号为" + info.FactoryNo + "的厂商了");
+                    return CustomResult.Fail(ResultCode.Fail, "已经存在编号为" + info.FactoryNo + "的厂商了");
                 }
-                int count = factoryService.AddFactoryInfo(info);
-                if (count <= 0)
+                int factoryId = factoryService.AddFactoryInfo(info);
+                if (factoryId <= 0)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(count);
+                return CustomResult.Success(factoryId);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "添加厂商信息时发生异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -207,31 +207,31 @@ namespace CarManagerWindowsService.Controls
                 FactoryInfo info = JsonConvert.DeserializeObject<FactoryInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 FactoryInfo oldInfo = factoryService.GetFactoryInfoById(info.Id);
                 if (oldInfo == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), "没找到Id为" + info.Id + "的厂商");
+                    return CustomResult.Fail(ResultCode.Fail, "没找到Id为" + info.Id + "的厂商");
                 }
                 if (!info.FactoryNo.Equals(oldInfo.FactoryNo))
                 {
                     if (factoryService.IsHaveFactory(info.FactoryNo))
                     {
-                        return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), "已经存在编号为" + info.FactoryNo + "的厂商了");
+                        return CustomResult.Fail(ResultCode.Fail, "已经存在编号为" + info.FactoryNo + "的厂商了");
                     }
                 }
                 bool flag = factoryService.ModyfyFactoryInfo(info);
                 if (!flag)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "修改厂商信息时发生异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -247,10 +247,9 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 List<FactoryInfo> infos = JsonConvert.DeserializeObject<List<FactoryInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 foreach (var i in infos)
@@ -258,21 +257,21 @@ namespace CarManagerWindowsService.Controls
                     FactoryInfo obj = factoryService.GetFactoryInfoByNo(i.FactoryNo);
                      if (obj == null)
                     {
-                        return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), "没找到Id为" + i.Id + "的厂商");
+                        return CustomResult.Fail(ResultCode.Fail, "没找到Id为" + i.Id + "的厂商");
                     }
                 }
 
                 bool flag = factoryService.DeleteFactoryInfo(infos);
                 if (!flag)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "删除厂商信息时发生异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

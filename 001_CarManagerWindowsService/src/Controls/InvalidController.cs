@@ -52,7 +52,7 @@ namespace CarManagerWindowsService.Controls
                 }
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool flag = false;
                 if (invalidService.IsHaveInvalid(model.Type, model.No))
@@ -67,14 +67,14 @@ namespace CarManagerWindowsService.Controls
                 }
                 if (!flag)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "申请作废异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -92,19 +92,19 @@ namespace CarManagerWindowsService.Controls
                 model.ApprovalDate = DateTime.Now;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 bool flag = invalidService.ChangeStaues(ConverToTovoidOrder(model));
                 if (!flag)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(flag);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "审批作废异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -120,19 +120,19 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 InvalidOperationMode model = invalidService.GetInvalidOperationMode(id);
                 if (model == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "根据Id获取作废申请信息异常" , ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -149,19 +149,19 @@ namespace CarManagerWindowsService.Controls
             {
                 if (!Session.Instance.CheckeToken(token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 InvalidOperationMode model = invalidService.GetInvalidOperationMode(type, no);
                 if (model == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(model);
             }
             catch (Exception ex)
             {
                  LogHelper.WriteLog(LogLevelEnum.Error, "根据设备类型和单号获取作废申请信息异常" , ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
 
@@ -180,20 +180,20 @@ namespace CarManagerWindowsService.Controls
                 int pageSize = param.pageSize;
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.TokenError), "安全验证失败，请重新登录");
+                    return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int rowCount = 0;
                 List<InvalidOperationMode> models = invalidService.QueryInvalids(pageIndex, pageSize, model, out rowCount);
                 if (models == null)
                 {
-                    return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail));
+                    return CustomResult.Fail(ResultCode.Fail);
                 }
                 return CustomResult.Success(pageIndex, models.Count, rowCount, models);
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog(LogLevelEnum.Error, "分页查询员工数据时异常", ex);
-                return CustomResult.Fail(Convert.ToInt32(ResultCode.Fail), ex.Message);
+                return CustomResult.Fail(ResultCode.Fail, ex.Message);
             }
         }
     }

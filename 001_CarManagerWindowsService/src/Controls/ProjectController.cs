@@ -234,9 +234,7 @@ namespace CarManagerWindowsService.Controls
             {
                 // Data must be a JSON array of projects, even for a single delete.
                 List<ProjectManagement> projectManagements = JsonConvert.DeserializeObject<List<ProjectManagement>>(param.Data.ToString());
-                string token = param.Token;
-
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }

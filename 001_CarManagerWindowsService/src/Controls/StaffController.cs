@@ -60,7 +60,7 @@ namespace CarManagerWindowsService.Controls
             {
                 // Deserialization happens before the token check. A bad or missing Data fails as
                 // Fail, not TokenError.
-                StaffInfo structure = JsonConvert.DeserializeObject<StaffInfo>(param.Data.ToString());
+                StaffInfo staffInfo = JsonConvert.DeserializeObject<StaffInfo>(param.Data.ToString());
                 int pageIndex = param.pageIndex;
                 int pageSize = param.pageSize;
 
@@ -71,7 +71,7 @@ namespace CarManagerWindowsService.Controls
 
                 int total = 0;
                 // Filters on fields of a StaffInfo sample rather than a keyword.
-                var staffInfos = staffService.GetStaffInfosByPage(pageIndex, pageSize, structure, out total);
+                var staffInfos = staffService.GetStaffInfosByPage(pageIndex, pageSize, staffInfo, out total);
 
                 if (staffInfos == null)
                 {
@@ -144,7 +144,7 @@ namespace CarManagerWindowsService.Controls
         {
             try
             {
-                StaffInfo structure = JsonConvert.DeserializeObject<StaffInfo>(param.Data.ToString());
+                StaffInfo staffInfo = JsonConvert.DeserializeObject<StaffInfo>(param.Data.ToString());
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
@@ -152,12 +152,12 @@ namespace CarManagerWindowsService.Controls
                 }
 
                 // The staff number must be unique among existing staff. A duplicate stops the add.
-                if (staffService.IsHaveStaff(structure.No))
+                if (staffService.IsHaveStaff(staffInfo.No))
                 {
-                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", structure.No));
+                    return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", staffInfo.No));
                 }
 
-                var result = staffService.AddStaffInfo(structure);
+                var result = staffService.AddStaffInfo(staffInfo);
 
                 // False from the service becomes Fail. Only true is returned as data.
                 if (!result)
@@ -179,7 +179,7 @@ namespace CarManagerWindowsService.Controls
         {
             try
             {
-                StaffInfo structure = JsonConvert.DeserializeObject<StaffInfo>(param.Data.ToString());
+                StaffInfo staffInfo = JsonConvert.DeserializeObject<StaffInfo>(param.Data.ToString());
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
@@ -187,19 +187,19 @@ namespace CarManagerWindowsService.Controls
                 }
 
                 // Reads the stored record to compare its number with the incoming one.
-                var model = staffService.GetStaffInfoById(structure.Id);
+                var model = staffService.GetStaffInfoById(staffInfo.Id);
                 // Uniqueness is checked only when the number changes, so saving with an unchanged
                 // number passes. An unknown Id gives a null model, and a null No in the request
                 // also throws. Both end in the catch as Fail.
-                if (!structure.No.Equals(model.No))
+                if (!staffInfo.No.Equals(model.No))
                 {
-                    if (staffService.IsHaveStaff(structure.No))
+                    if (staffService.IsHaveStaff(staffInfo.No))
                     {
-                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", structure.No));
+                        return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的员工了", staffInfo.No));
                     }
                 }
 
-                var result = staffService.ModyfyStaffInfo(structure);
+                var result = staffService.ModyfyStaffInfo(staffInfo);
 
                 if (!result)
                 {
@@ -222,9 +222,7 @@ namespace CarManagerWindowsService.Controls
             {
                 // Data must be a JSON array of staff records.
                 List<StaffInfo> staffInfos = JsonConvert.DeserializeObject<List<StaffInfo>>(param.Data.ToString());
-                string token = param.Token;
-
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }

@@ -121,8 +121,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 List<InStorageInfo> inStorOrderListToDelete = JsonConvert.DeserializeObject<List<InStorageInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
@@ -503,8 +502,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 List<OutStorageInfo> outStorOrderListToDelete = JsonConvert.DeserializeObject<List<OutStorageInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }

@@ -151,9 +151,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 UserInfo user = JsonConvert.DeserializeObject<UserInfo>(param.Data.ToString());
-                string token = param.Token;
-
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 if (userInfoService.IsHaveUser(user) == 1)
@@ -220,8 +218,7 @@ namespace CarManagerWindowsService.Controls
             try
             {
                 List<UserInfo> delUsers = JsonConvert.DeserializeObject<List<UserInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 foreach (UserInfo item in delUsers)
