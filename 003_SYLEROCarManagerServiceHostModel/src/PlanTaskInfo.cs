@@ -10,8 +10,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
     public class PlanTaskInfo
     {
         /// <summary>
-        /// Maintenance plan task with its attachments and equipment. HistoryId links a task to its
-        /// history copy.
+        /// Both lists start empty.
         /// </summary>
         public PlanTaskInfo()
         {

@@ -8,9 +8,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
     public class PlatformDocmentInfo : ResDocmentInfo
     {
         /// <summary>
-        /// Fields on the base class are reset to zero so new rows start with no type, staff or
-        /// size. PlatformConfigGorupId and HistoryPlatformDocmentInfoId are left at their int
-        /// default of zero.
+        /// Every value set here is already 0 (ints by default, IsDelete and Extend by ResDocmentInfo).
         /// </summary>
         public PlatformDocmentInfo()
         {

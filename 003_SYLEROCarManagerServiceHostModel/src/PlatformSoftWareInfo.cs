@@ -8,8 +8,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
     public class PlatformSoftWareInfo : ResSoftWareInfo
     {
         /// <summary>
-        /// Base fields are zeroed the same way as on PlatformDocmentInfo, except DocmentId. Here
-        /// the link is SoftWareId, which stays at its default.
+        /// Every value set here is already 0 (ints by default, IsDelete and Extend by ResSoftWareInfo).
         /// </summary>
         public PlatformSoftWareInfo()
         {

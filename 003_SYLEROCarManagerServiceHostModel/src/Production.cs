@@ -19,7 +19,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
             ProductionSystemInfos = new List<ProductionSystemInfo>();
         }
         /// <summary>
-        /// ProductionId further down is a separate field from Id.
+        /// 主键
         /// </summary>
         public int Id { get; set; }
         /// <summary>

@@ -17,8 +17,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
             ProductionTasks = new List<ProductionTask>();
         }
         /// <summary>
-        /// ProductionId and ProductionSystemId both point upward, so one group can be matched to
-        /// either parent.
+        /// 主键
         /// </summary>
         public int Id { get; set; }
         public string TypeName { get; set; }

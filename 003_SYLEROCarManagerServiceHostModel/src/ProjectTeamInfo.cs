@@ -71,7 +71,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
         /// </summary>
         public ProductStatusEnum Status { get; set; }
         /// <summary>
-        /// Has no comment of its own, unlike in the files where Extend is described.
+        /// 扩展字段
         /// </summary>
         public int Extend { get; set; }
         /// <summary>

@@ -5,7 +5,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
 {
     /// <summary>
     /// One device handled on a repair order. The Old and New fields hold the removed part and the
-    /// one put in; Operation says whether it was replaced or repaired.
+    /// one put in; Operation (OperationType) says whether the device was added, replaced, updated or removed.
     /// </summary>
     public class RepairEquipmentInfo
     {

@@ -9,7 +9,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
     public class RepairOrderDealRecodeInfo
     {
         /// <summary>
-        /// RepairOrderId links the record to its order; the class holds no reference back.
+        /// 主键
         /// </summary>
         public int Id { get; set; }
         /// <summary>

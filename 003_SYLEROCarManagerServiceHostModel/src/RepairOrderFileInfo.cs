@@ -9,7 +9,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
     public class RepairOrderFileInfo
     {
         /// <summary>
-        /// Type reuses RepairStatus, so a file is tagged with the stage it belongs to.
+        /// 主键
         /// </summary>
         public int Id { get; set; }
         /// <summary>

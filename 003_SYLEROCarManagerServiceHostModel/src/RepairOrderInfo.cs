@@ -22,7 +22,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
         }
 
         /// <summary>
-        /// DispatchInfoId links the dispatch order this repair came from.
+        /// 主键
         /// </summary>
         public int Id { get; set; }
         /// <summary>

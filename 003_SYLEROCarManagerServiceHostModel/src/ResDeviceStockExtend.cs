@@ -25,7 +25,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
         public int DeviceId { get; set; }
 
         /// <summary>
-        /// Has no field comment; it sits beside InStorageId as another id.
+        /// Id of the in-storage Material line this device came in on.
         /// </summary>
         public int InMaterialInfoId { get; set; }
 

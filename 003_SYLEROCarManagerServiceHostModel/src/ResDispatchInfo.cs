@@ -19,7 +19,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
             DispatchImageInfos = new List<DispatchImageInfo>();
         }
          /// <summary>
-         /// productionTaskId and ProductionId are separate fields, and both can be set.
+         /// 主键
          /// </summary>
          public int Id { get; set; }
         /// <summary>  

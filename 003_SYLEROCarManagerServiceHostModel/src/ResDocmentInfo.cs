@@ -9,7 +9,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
     public class ResDocmentInfo : SYLERO.CarManager.ServiceHost.Entity.DocmentInfo
     {
         /// <summary>
-        /// Fields set in the base constructor are then overwritten here.
+        /// DocmentInfo leaves IsDelete and Extend (int?) null; a new instance starts them at 0.
         /// </summary>
         public ResDocmentInfo()
         {

@@ -19,7 +19,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
             PlanGroupInfos = new List<PlanGroupInfo>();
         }
          /// <summary>
-         /// HistoryPlanId links a history copy back to its plan, together with IsHistory.
+         /// 主键
          /// </summary>
          public int Id { get; set; }
         /// <summary>  

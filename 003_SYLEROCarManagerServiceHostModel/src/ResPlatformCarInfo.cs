@@ -8,7 +8,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
   public   class ResPlatformCarInfo
     {
         /// <summary>
-        /// Model and PlatModel are two separate fields.
+        /// 主键
         /// </summary>
         public int Id { get; set; }
 

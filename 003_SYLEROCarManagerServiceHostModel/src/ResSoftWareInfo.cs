@@ -8,7 +8,7 @@ namespace SYLERO.CarManager.ServiceHost.Model
     public class ResSoftWareInfo:SoftWareInfo
     {
         /// <summary>
-        /// Values set in the base constructor are overwritten here.
+        /// SoftWareInfo leaves IsDelete and Extend (int?) null; a new instance starts them at 0.
         /// </summary>
         public ResSoftWareInfo()
         {

@@ -3,7 +3,7 @@ using System;
 namespace SYLERO.CarManager.ServiceHost.Model.Enum
 {
     /// <summary>
-    /// Holds a key name, not a secret value; the value is looked up under this name.
+    /// Key given to Md5Helper.DecryptString to decrypt the SqlPassword setting.
     /// </summary>
     public static class ConstKey
     {

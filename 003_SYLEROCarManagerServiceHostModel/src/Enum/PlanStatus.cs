@@ -3,7 +3,7 @@ using System;
 namespace SYLERO.CarManager.ServiceHost.Model.Enum
 {
     /// <summary>
-    /// The default value 0 is None, which has no doc comment. Workflow states follow from 1 (Add)
+    /// The default value 0 is None. Workflow states follow from 1 (Add)
     /// up to 11 (Knot). Order is positional, so new states belong at the end.
     /// </summary>
     public enum PlanStatus

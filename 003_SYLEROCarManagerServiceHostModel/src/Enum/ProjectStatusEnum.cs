@@ -3,8 +3,8 @@ using System;
 namespace SYLERO.CarManager.ServiceHost.Model.Enum
 {
     /// <summary>
-    /// Explicit hex codes run from 0x0 to 0xB, so reordering members is harmless, but changing a
-    /// number changes stored data. None is -1, so the default value 0 reads as Add, not None.
+    /// Explicit hex codes run from 0x0 to 0xB; 商务, 审批 and 制造 follow Knot implicitly as 12, 13, 14,
+    /// so they must stay last. None is -1, so the default value 0 reads as Add, not None.
     /// </summary>
     public enum ProjectStatusEnum
     {

@@ -8,8 +8,8 @@ namespace SYLERO.CarManager.ServiceHost.Model.Enum
     public enum StatueType
     {
         /// <summary>
-        /// Negative values mark unknown or void-related states (-1, -2, -3). The normal flow runs
-        /// from 0 to 9.
+        /// Negative values (-1, -2, -3) mark unknown or void-related states; the others run from
+        /// 0 to 10.
         /// </summary>
         None = -1, 
         Add = 0,
