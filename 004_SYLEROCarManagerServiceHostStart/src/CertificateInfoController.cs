@@ -84,8 +84,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 List<CertificateInfo> certificateInfos = JsonConvert.DeserializeObject<List<CertificateInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }

@@ -82,8 +82,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The payload is deserialized as ResCheckInfo, but the loop below reads each item
                 // as CheckInfo. The same list object is then handed to the service unchanged.
                 List<ResCheckInfo> checkInfos = JsonConvert.DeserializeObject<List<ResCheckInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
@@ -121,8 +120,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Data carries a bare certificate id, so the body must be a JSON number such as
                 // 12. An object or string fails to parse and returns Fail from the catch block.
                 int certificateId = JsonConvert.DeserializeObject<int>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
@@ -155,8 +153,8 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The service fills totalCount through the out parameter. A null list means the
                 // query failed, whereas an empty list is still returned as success with a count of
                 // zero.
-                var checkeInfos = _checkService.GetCheckeInfoByPage(pageIndex,pageSize,systemId,out totalCount);
-                if (checkeInfos == null)
+                var checkInfos = _checkService.GetCheckeInfoByPage(pageIndex,pageSize,systemId,out totalCount);
+                if (checkInfos == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
@@ -164,7 +162,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The response carries the requested page index, the number of rows on this page,
                 // and the total across all pages. For example, page 3 of size 10 with 25 records
                 // returns 5 rows and a total of 25.
-                return CustomResult.Success(pageIndex,checkeInfos.Count(), totalCount, checkeInfos);
+                return CustomResult.Success(pageIndex,checkInfos.Count(), totalCount, checkInfos);
             }
             catch (Exception ex)
             {

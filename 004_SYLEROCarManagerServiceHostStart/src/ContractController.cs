@@ -26,7 +26,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         /// One service instance per controller; Web API builds a new controller for each request,
         /// so this is never shared between requests.
         /// </summary>
-        IContractService projectService = new ContractService();
+        IContractService contractService = new ContractService();
 
         #region query
 
@@ -44,7 +44,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount;
-                var contracts = projectService.QueryContractInfosByPage (pageIndex, pageSize, keyWord, out totalCount);
+                var contracts = contractService.QueryContractInfosByPage (pageIndex, pageSize, keyWord, out totalCount);
                 if (contracts == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -84,7 +84,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var contractInfo = projectService.GetContractInfoByNo(no);
+                var contractInfo = contractService.GetContractInfoByNo(no);
                 if (contractInfo == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到编码为{0}的合同", no));
@@ -112,19 +112,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var contractInfo = projectService.GetAllContractInfos();
-                if (contractInfo == null)
+                var contractInfos = contractService.GetAllContractInfos();
+                if (contractInfos == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                foreach (var item in contractInfo)
+                foreach (var item in contractInfos)
                 {
                     if (null == item.Concludingdate || item.Concludingdate == new DateTime(1900, 1, 1))
                     {
                         item.Concludingdate = DateTime.MinValue;
                     }
                 }
-                return CustomResult.Success(contractInfo);
+                return CustomResult.Success(contractInfos);
             }
             catch (Exception ex)
             {
@@ -146,19 +146,19 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var contractInfo = projectService.GetAllContractInfosOfNoConcluded();
-                if (contractInfo == null)
+                var contractInfos = contractService.GetAllContractInfosOfNoConcluded();
+                if (contractInfos == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                foreach (var item in contractInfo)
+                foreach (var item in contractInfos)
                 {
                     if (null == item.Concludingdate || item.Concludingdate == new DateTime(1900, 1, 1))
                     {
                         item.Concludingdate = DateTime.MinValue;
                     }
                 }
-                return CustomResult.Success(contractInfo);
+                return CustomResult.Success(contractInfos);
             }
             catch (Exception ex)
             {
@@ -176,7 +176,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var contractInfo = projectService.GetContractInfoById(id);
+                var contractInfo = contractService.GetContractInfoById(id);
                 if (contractInfo == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到Id为{0}的合同", id));
@@ -214,11 +214,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // No must be unique; a duplicate is rejected before anything is written.
-                if (projectService.IsHaveContractInfo(contractInfo.No))
+                if (contractService.IsHaveContractInfo(contractInfo.No))
                 {
                     return CustomResult.Fail(ResultCode.Fail, String.Format("已经存在编号为{0}的合同了", contractInfo.No));
                 }
-                var result = projectService.AddContractInfo(contractInfo);
+                var result = contractService.AddContractInfo(contractInfo);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -231,7 +231,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // Sends "FF0801" for added. Modify sends "FF0802" and delete "FF0803"; clients
                     // tell the change apart by the last two digits.
-                    SocketServerHelper.Instance.SendMessage(String.Format("{0}01", "FF08"), clientId);
+                    SocketServerHelper.Instance.SendMessage(String.Format("{0}01", TcpHeader.ContractInfoChanged), clientId);
                 }
                 return CustomResult.Success(result);
             }
@@ -257,16 +257,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var old = projectService.GetContractInfoById(contractInfo.Id);
+                var old = contractService.GetContractInfoById(contractInfo.Id);
                 if (old == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, String.Format("没找到id为{0}的合同", contractInfo.Id));
                 }
-                if (!contractInfo.No.Equals(old.No) && projectService.IsHaveContractInfo(contractInfo.No))
+                if (!contractInfo.No.Equals(old.No) && contractService.IsHaveContractInfo(contractInfo.No))
                 {
                     return CustomResult.Fail(ResultCode.Fail, String.Format("已经存在编号为{0}的合同了", contractInfo.No));
                 }
-                var result = projectService.ModifyContractInfo(contractInfo);
+                var result = contractService.ModifyContractInfo(contractInfo);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -274,7 +274,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var clientIdList = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var clientId in clientIdList)
                 {
-                    SocketServerHelper.Instance.SendMessage(String.Format("{0}02", "FF08"), clientId);
+                    SocketServerHelper.Instance.SendMessage(String.Format("{0}02", TcpHeader.ContractInfoChanged), clientId);
                 }
                 return CustomResult.Success(result);
             }
@@ -294,24 +294,22 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                var idList = JsonConvert.DeserializeObject<List<ContractInfo>>(param.Data.ToString());
-                var token = param.Token;
+                var contracts = JsonConvert.DeserializeObject<List<ContractInfo>>(param.Data.ToString());
 
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                foreach (var item in idList)
+                foreach (var item in contracts)
                 {
-                    var tmp = projectService.GetContractInfoById(item.Id);
-                    if (tmp == null)
+                    if (contractService.GetContractInfoById(item.Id) == null)
                     {
                         return CustomResult.Fail(ResultCode.Fail, String.Format("没找到id为{0}的合同", item.Id));
                     }
                 }
                 // All listed contracts go to the service in one call, and a single notification
                 // follows.
-                var contractResult = projectService.DeleteContractInfo(idList);
+                var contractResult = contractService.DeleteContractInfo(contracts);
                 if (!contractResult)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -320,7 +318,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var clientIdList = Session.Instance.ConnectedClients.Keys.ToList();
                 foreach (var clientId in clientIdList)
                 {
-                    SocketServerHelper.Instance.SendMessage(String.Format("{0}03", "FF08"), clientId);
+                    SocketServerHelper.Instance.SendMessage(String.Format("{0}03", TcpHeader.ContractInfoChanged), clientId);
                 }
                 return CustomResult.Success(contractResult);
             }
@@ -348,7 +346,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 contractInfo.Concludingdate = DateTime.Now;
-                var result = projectService.Concluding(contractInfo);
+                var result = contractService.Concluding(contractInfo);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -387,7 +385,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 contractInfo.Concludingdate = new DateTime(1900, 1, 1);
-                var result = projectService.Concluding(contractInfo);
+                var result = contractService.Concluding(contractInfo);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);

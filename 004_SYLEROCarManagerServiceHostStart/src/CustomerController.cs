@@ -39,13 +39,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount;
-                var factorys = customerService.GetCustomerInfosByPage(pageIndex, pageSize, keyWord, out totalCount);
-                if (factorys == null)
+                var customers = customerService.GetCustomerInfosByPage(pageIndex, pageSize, keyWord, out totalCount);
+                if (customers == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(pageIndex, factorys.Count(), totalCount, factorys);
+                return CustomResult.Success(pageIndex, customers.Count(), totalCount, customers);
             }
             catch (Exception ex)
             {
@@ -73,13 +73,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 int totalCount;
-                var factorys = customerService.QueryCustomerInfosByPage(index, size, customer, out totalCount);
-                if (factorys == null)
+                var customers = customerService.QueryCustomerInfosByPage(index, size, customer, out totalCount);
+                if (customers == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(index, factorys.Count(), totalCount, factorys);
+                return CustomResult.Success(index, customers.Count(), totalCount, customers);
             }
             catch (Exception ex)
             {
@@ -98,12 +98,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var factory = customerService.GetCustomerInfoByNo(no);
-                if (factory == null)
+                var customer = customerService.GetCustomerInfoByNo(no);
+                if (customer == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到编码为{0}的客户", no));
                 }
-                return CustomResult.Success(factory);
+                return CustomResult.Success(customer);
             }
             catch (Exception ex)
             {
@@ -122,12 +122,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var factory = customerService.GetCustomerInfoById(id);
-                if (factory == null)
+                var customer = customerService.GetCustomerInfoById(id);
+                if (customer == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, String.Format("没有找到Id为{0}的客户", id));
                 }
-                return CustomResult.Success(factory);
+                return CustomResult.Success(customer);
             }
             catch (Exception ex)
             {
@@ -223,23 +223,21 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                var idList = JsonConvert.DeserializeObject<List<CustomerInfo>>(param.Data.ToString());
-                var token = param.Token;
+                var customers = JsonConvert.DeserializeObject<List<CustomerInfo>>(param.Data.ToString());
 
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                foreach (var item in idList)
+                foreach (var item in customers)
                 {
-                    var temp = customerService.GetCustomerInfoByNo(item.No);
-                    if (temp == null)
+                    if (customerService.GetCustomerInfoByNo(item.No) == null)
                     {
                         return CustomResult.Fail(ResultCode.Fail, String.Format("没找到id为{0}的客户", item.Id));
                     }
                 }
                 // The whole list goes to the service in one call.
-                var result = customerService.DeleteCustomerInfo(idList);
+                var result = customerService.DeleteCustomerInfo(customers);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);

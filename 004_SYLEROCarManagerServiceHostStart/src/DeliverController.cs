@@ -103,8 +103,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 List<ResDeliverInfo> infos = JsonConvert.DeserializeObject<List<ResDeliverInfo>>(param.Data.ToString());
 
-                string token = param.Token;
-                if (Session.Instance.CheckeToken(token) == false)
+                if (Session.Instance.CheckeToken(param.Token) == false)
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
@@ -146,15 +145,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // Data must be a bare JSON integer; a quoted number or object throws and lands in
                 // the catch.
-                int Id = JsonConvert.DeserializeObject<int>(param.Data.ToString());
+                int deliverId = JsonConvert.DeserializeObject<int>(param.Data.ToString());
 
-                string token = param.Token;
-                if (Session.Instance.CheckeToken(token) == false)
+                if (Session.Instance.CheckeToken(param.Token) == false)
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
 
-                bool result = _deliverService.SureDeliverInfo(Id);
+                bool result = _deliverService.SureDeliverInfo(deliverId);
 
                 if (result == false)
                     return CustomResult.Fail(ResultCode.Fail, null, null);
@@ -182,8 +180,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // succeeds depends only on what the service returns.
                 List<DeliverFileInfo> infos = JsonConvert.DeserializeObject<List<DeliverFileInfo>>(param.Data.ToString());
 
-                string token = param.Token;
-                if (Session.Instance.CheckeToken(token) == false)
+                if (Session.Instance.CheckeToken(param.Token) == false)
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }

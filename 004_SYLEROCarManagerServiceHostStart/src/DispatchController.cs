@@ -61,13 +61,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                int flag = _disPatchService.AddDispatchOpinionInfo(info);
-                if (flag <= 0)
+                int opinionId = _disPatchService.AddDispatchOpinionInfo(info);
+                if (opinionId <= 0)
                 {
                     //查询数据不存在
                     return CustomResult.Fail(ResultCode.Fail, null);
                 }
-                return CustomResult.Success(flag);
+                return CustomResult.Success(opinionId);
             }
             catch (Exception ex)
             {
@@ -153,13 +153,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                int flag = _disPatchService.AddDispatchOfRepair(info);
-                if (flag <= 0)
+                int dispatchId = _disPatchService.AddDispatchOfRepair(info);
+                if (dispatchId <= 0)
                 {
                     //查询数据不存在
                     return CustomResult.Fail(ResultCode.Fail, null);
                 }
-                return CustomResult.Success(flag);
+                return CustomResult.Success(dispatchId);
             }
             catch (Exception ex)
             {

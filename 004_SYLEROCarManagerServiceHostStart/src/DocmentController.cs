@@ -111,8 +111,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Takes a list of documents. Only each item's Id is used for the existence check
                 // below.
                 List<DocmentInfo> infos = JsonConvert.DeserializeObject<List<DocmentInfo>>(param.Data.ToString());
-                var token = param.Token;
-                if (Session.Instance.CheckeToken(token))
+                if (Session.Instance.CheckeToken(param.Token))
                 {
                     // Every Id must exist before anything is deleted. The first missing Id aborts
                     // the whole request, and the error names that Id. An empty list passes this
@@ -263,15 +262,15 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // The service returns an int here, and -1 marks failure. Any other value, zero
                     // included, is treated as success and returned to the caller.
-                    int flag = _docmentService.AddDocmentType(info);
-                    if (flag != -1)
+                    int typeId = _docmentService.AddDocmentType(info);
+                    if (typeId != -1)
                     {
                         var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
                             SocketServerHelper.Instance.SendMessage(string.Format("{0}01", TcpHeader.DocmentTypeChange), key);
                         }
-                        return CustomResult.Success(flag);
+                        return CustomResult.Success(typeId);
                     }
                     return CustomResult.Fail(ResultCode.Fail, null);
                 }
@@ -325,8 +324,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // Unlike document deletion, there is no per-item existence check. The whole list
                 // goes straight to the service.
                 List<DocmentType> infos = JsonConvert.DeserializeObject<List<DocmentType>>(param.Data.ToString());
-                var token = param.Token;
-                if (Session.Instance.CheckeToken(token))
+                if (Session.Instance.CheckeToken(param.Token))
                 {
                     bool flag = _docmentService.DeleteDocmentTypes(infos);
                     if (flag)

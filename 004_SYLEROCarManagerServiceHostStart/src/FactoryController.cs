@@ -13,7 +13,7 @@ using System.Linq;
 namespace SYLERO.CarManager.ServiceHost.Start.Controls
 {
     /// <summary>
-    /// Web API controller for manufacturers. Its change notices use the literal prefix "FF05" with
+    /// Web API controller for manufacturers. Its change notices use TcpHeader.FactoryInfoChanged ("FF05") with
     /// the suffixes 01 (add), 02 (modify) and 03 (delete).
     /// </summary>
     public class FactoryController : ApiController
@@ -148,10 +148,10 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 if (Session.Instance.CheckeToken(token))
                 {
-                    var deviceInfo = factoryService.GetFactoryInfoByName(name);
-                    if (deviceInfo != null)
+                    var factoryInfo = factoryService.GetFactoryInfoByName(name);
+                    if (factoryInfo != null)
                     {
-                        return CustomResult.Success(deviceInfo);
+                        return CustomResult.Success(factoryInfo);
                     }
                     else
                     {
@@ -182,17 +182,17 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     {
                         return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的厂商了", factoryInfo.FactoryNo));
                     }
-                    int flag = factoryService.AddFactoryInfo(factoryInfo);
+                    int factoryId = factoryService.AddFactoryInfo(factoryInfo);
                     // Only a positive return from AddFactoryInfo counts as success. Zero or a
                     // negative value returns Fail.
-                    if (flag > 0)
+                    if (factoryId > 0)
                     {
                         var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}01", "FF05"), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}01", TcpHeader.FactoryInfoChanged), key);
                         }
-                        return CustomResult.Success(flag);
+                        return CustomResult.Success(factoryId);
                     }
                     else
                     {
@@ -220,12 +220,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     // The stored record is loaded by Id so its current number can be compared. The
                     // uniqueness check then runs only when the number actually changes, which lets
                     // a record keep its own number.
-                    var m = factoryService.GetFactoryInfoById(factoryInfo.Id);
-                    if (m == null)
+                    var old = factoryService.GetFactoryInfoById(factoryInfo.Id);
+                    if (old == null)
                     {
                         return CustomResult.Fail(ResultCode.Fail, string.Format("没找到Id为{0}的厂商", factoryInfo.Id));
                     }
-                    if (!factoryInfo.FactoryNo.Equals(m.FactoryNo) && factoryService.IsHaveFactory(factoryInfo.FactoryNo))
+                    if (!factoryInfo.FactoryNo.Equals(old.FactoryNo) && factoryService.IsHaveFactory(factoryInfo.FactoryNo))
                     {
                         return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的厂商了", factoryInfo.FactoryNo));
                     }
@@ -235,7 +235,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF05"), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}02", TcpHeader.FactoryInfoChanged), key);
                         }
                         return CustomResult.Success(flag);
                     }
@@ -262,13 +262,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // The list is validated item by item below. Existence is looked up by FactoryNo,
                 // but the error message shows the item's Id.
-                List<FactoryInfo> factoryInfo = JsonConvert.DeserializeObject<List<FactoryInfo>>(param.Data.ToString());
-                var token = param.Token;
-                if (Session.Instance.CheckeToken(token))
+                List<FactoryInfo> factoryInfos = JsonConvert.DeserializeObject<List<FactoryInfo>>(param.Data.ToString());
+                if (Session.Instance.CheckeToken(param.Token))
                 {
                     // Any missing number aborts the batch before anything is deleted. An empty
                     // list skips this loop.
-                    foreach (var info in factoryInfo)
+                    foreach (var info in factoryInfos)
                     {
                         if (factoryService.GetFactoryInfoByNo(info.FactoryNo) == null)
                         {
@@ -276,13 +275,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         }
                     }
                     // The whole validated list is passed to the service in one call.
-                    bool flag = factoryService.DeleteFactoryInfo(factoryInfo);
+                    bool flag = factoryService.DeleteFactoryInfo(factoryInfos);
                     if (flag)
                     {
                         var list = Session.Instance.ConnectedClients.Keys.ToList();
                         foreach (var key in list)
                         {
-                            SocketServerHelper.Instance.SendMessage(string.Format("{0}03", "FF05"), key);
+                            SocketServerHelper.Instance.SendMessage(string.Format("{0}03", TcpHeader.FactoryInfoChanged), key);
                         }
                         return CustomResult.Success(flag);
                     }

@@ -52,7 +52,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     DirectoryInfo di = new DirectoryInfo(root);
                     foreach (var fi in di.GetFiles())
                     {
-                        if (item.Value.Replace(root + Path.DirectorySeparatorChar, "").ToString() == fi.Name)
+                        if (item.Value.Replace(root + Path.DirectorySeparatorChar, "") == fi.Name)
                         {
                             string target = root + "\\" + fileName;
                             if (File.Exists(target))

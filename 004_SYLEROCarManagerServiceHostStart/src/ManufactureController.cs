@@ -148,12 +148,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                var problemFiles = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
+                var problem = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
-                var result = _manufactureService.ReportedProblem(problemFiles);
+                var result = _manufactureService.ReportedProblem(problem);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail, null);
@@ -209,12 +209,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                var problemFiles = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
+                var problem = JsonConvert.DeserializeObject<ResDispatchInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录", null);
                 }
-                var result = _manufactureService.SolveProblem(problemFiles);
+                var result = _manufactureService.SolveProblem(problem);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail, null);

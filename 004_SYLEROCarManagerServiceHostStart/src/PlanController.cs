@@ -578,11 +578,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //2.获取总数
-                int toltalCount = 0;
+                int totalCount = 0;
 
 
                 //3.查询历史任务书
-                IEnumerable<ResPlanInfo> plans = _planService.GetHistoryPlanInfosByPage(pageIndex, pageSize, keyWord, out toltalCount);
+                IEnumerable<ResPlanInfo> plans = _planService.GetHistoryPlanInfosByPage(pageIndex, pageSize, keyWord, out totalCount);
 
                 //4.返回自定义结果类
                 if (plans == null)
@@ -591,7 +591,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 else
                 {
-                    return CustomResult.Success(pageIndex, plans.Count(), toltalCount, plans);
+                    return CustomResult.Success(pageIndex, plans.Count(), totalCount, plans);
                 }
             }
             catch (Exception ex)

@@ -37,14 +37,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         return CustomResult.Fail(ResultCode.Fail, "该任务已经被删除");
                     }
 
-                    bool blean = _planTaskService.AssginTaskPerson(dto);
+                    bool result = _planTaskService.AssginTaskPerson(dto);
 
-                    if (!blean)
+                    if (!result)
                     {
                         return CustomResult.Fail(ResultCode.Fail);
                     }
 
-                    return CustomResult.Success(blean);
+                    return CustomResult.Success(result);
                 }
             }
             catch (Exception exc)
@@ -71,14 +71,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         return CustomResult.Fail(ResultCode.Fail, "该任务已经被删除");
                     }
 
-                    bool blean = _planTaskService.ChangeTaskStatus(dto);
+                    bool result = _planTaskService.ChangeTaskStatus(dto);
 
-                    if (!blean)
+                    if (!result)
                     {
                         return CustomResult.Fail(ResultCode.Fail);
                     }
 
-                    return CustomResult.Success(blean);
+                    return CustomResult.Success(result);
                 }
             }
             catch (Exception exc)
@@ -313,14 +313,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool blean = _planTaskService.AddTaskFiles(list);
+                bool result = _planTaskService.AddTaskFiles(list);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {
@@ -346,14 +346,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool blean = _planTaskService.DeleteTaskFiles(list);
+                bool result = _planTaskService.DeleteTaskFiles(list);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {
@@ -374,14 +374,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool blean = _planTaskService.SavePlanChangeEquipMent(dto);
+                bool result = _planTaskService.SavePlanChangeEquipMent(dto);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {
@@ -402,14 +402,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool blean = _planTaskService.DeletePlanChangeEquipMent(dto.Id);
+                bool result = _planTaskService.DeletePlanChangeEquipMent(dto.Id);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {
@@ -430,14 +430,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool blean = _planTaskService.AddPlanTask(dto);
+                bool result = _planTaskService.AddPlanTask(dto);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {
@@ -458,14 +458,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool blean = _planTaskService.DeletePlanTasks(dtos);
+                bool result = _planTaskService.DeletePlanTasks(dtos);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {

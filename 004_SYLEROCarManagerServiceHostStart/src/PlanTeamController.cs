@@ -41,14 +41,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail, string.Format("已经为该任务计划书创建了生产小组"));
                 }
 
-                bool blean = _planTeamService.AddPlanTeamInfo(planTeam);
+                bool result = _planTeamService.AddPlanTeamInfo(planTeam);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
 
             }
             catch (Exception exc)
@@ -77,14 +77,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                var tmpBlean = _planTeamService.ModifyPlanTeamInfo(planTeam);
+                var result = _planTeamService.ModifyPlanTeamInfo(planTeam);
 
-                if (!tmpBlean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(tmpBlean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {
@@ -122,14 +122,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的生产小组", item.Id));
                     }
                 }
-                bool blean = _planTeamService.DeletePlanTeamInfo(planTeamInfos);
+                bool result = _planTeamService.DeletePlanTeamInfo(planTeamInfos);
 
-                if (!blean)
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(blean);
+                return CustomResult.Success(result);
             }
             catch (Exception exc)
             {

@@ -157,8 +157,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // Data must be a JSON array, even when a single configuration is deleted.
                 List<PlatformCarConfigInfo> infos = JsonConvert.DeserializeObject<List<PlatformCarConfigInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
@@ -629,12 +628,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // Data is a single PlatformSystemInfo object. Its Extend property is also passed
                 // to the service as a separate argument.
-                PlatformSystemInfo infos = JsonConvert.DeserializeObject<PlatformSystemInfo>(param.Data.ToString());
+                PlatformSystemInfo systemInfo = JsonConvert.DeserializeObject<PlatformSystemInfo>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                bool result = _platformConfigService.AddProductionSystem(infos,infos.Extend);
+                bool result = _platformConfigService.AddProductionSystem(systemInfo,systemInfo.Extend);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -663,8 +662,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     case PlatGroupType.Device:
                         // Device and parameter groups are taken as returned, with no extra lookup.
-                        var equipments = _platformConfigService.GetPlatformEquipmentInfos(group.Id);
-                        group.PlatformEquipmentInfos = equipments.ToList();
+                        group.PlatformEquipmentInfos = _platformConfigService.GetPlatformEquipmentInfos(group.Id).ToList();
                         break;
                     case PlatGroupType.Docment:
                         var docments = _platformConfigService.GetPlatformDocmentInfos(group.Id);
@@ -687,8 +685,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         group.DocmentInfos = docments.ToList();
                         break;
                     case PlatGroupType.Parameter:
-                        var parameters = _platformConfigService.GetPlatformParameterInfos(group.Id);
-                        group.PlatformParameterInfos = parameters.ToList();
+                        group.PlatformParameterInfos = _platformConfigService.GetPlatformParameterInfos(group.Id).ToList();
                         break;
                     case PlatGroupType.SoftWare:
                         var softwares = _platformConfigService.GetPlatformSoftWareInfos(group.Id);

@@ -162,13 +162,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录"); ;
                 }
 
-                // If no vehicle has this Id, orginalPlatform is null and the next line throws; the
+                // If no vehicle has this Id, originalPlatform is null and the name comparison below throws; the
                 // catch turns that into Fail.
-                ResPlatformCarInfo orginalPlatform = platformCarInfoService.GetPlatformCarInfoById(platformInfo.Id);
+                ResPlatformCarInfo originalPlatform = platformCarInfoService.GetPlatformCarInfoById(platformInfo.Id);
 
                 // The uniqueness check runs only when the name changes, so saving a vehicle under
                 // its own name is not rejected as a duplicate.
-                if (!string.Equals(platformInfo.Name, orginalPlatform.Name))
+                if (!string.Equals(platformInfo.Name, originalPlatform.Name))
                 {
                     if (platformCarInfoService.IsHavePlatformCarInfo(platformInfo.Name))
                     {
@@ -201,8 +201,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // Data is a JSON array, so several vehicles can be deleted in one call.
                 List<ResPlatformCarInfo> platformInfos = JsonConvert.DeserializeObject<List<ResPlatformCarInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录"); ;
                 }

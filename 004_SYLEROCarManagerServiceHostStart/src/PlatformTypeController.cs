@@ -92,11 +92,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的平台车类型", platformType.TypeName));
                 }
-                int iScalar = _platformTypeService.AddPlatformCarType(platformType);
+                int newId = _platformTypeService.AddPlatformCarType(platformType);
 
                 // -1 from AddPlatformCarType means the insert failed; any other value is returned
                 // to the client as the result.
-                if(iScalar==-1)
+                if(newId==-1)
                 {
                     return CustomResult.Fail(ResultCode.Fail, null);
                 }
@@ -110,7 +110,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     // apart.
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}01", command), key);
                 }
-                return CustomResult.Success(iScalar);
+                return CustomResult.Success(newId);
             }
             catch(Exception ex)
             {
@@ -164,10 +164,8 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                var dataJson = param.Data.ToString();
-                var list = JsonConvert.DeserializeObject<List<PlatformCarType>>(dataJson);
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                var list = JsonConvert.DeserializeObject<List<PlatformCarType>>(param.Data.ToString());
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
@@ -214,12 +212,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                var platValue = _platformTypeService.GetPlatformCarInfoByTypeId(typeId);
-                if(platValue==null)
+                var platforms = _platformTypeService.GetPlatformCarInfoByTypeId(typeId);
+                if(platforms==null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, string.Format("没有找到TypeId为{0}的平台车",typeId));
                 }
-                return CustomResult.Success(platValue);
+                return CustomResult.Success(platforms);
             }
             catch(Exception ex)
             {

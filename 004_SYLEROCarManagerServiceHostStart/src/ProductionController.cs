@@ -45,13 +45,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //添加
-                var count = _productionService.AddProduction(production);
-                if (count == 0)
+                var newId = _productionService.AddProduction(production);
+                if (newId == 0)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
-                return CustomResult.Success(_productionService.GetProductionById(count));
+                return CustomResult.Success(_productionService.GetProductionById(newId));
 
             }
             catch (Exception ex)
@@ -131,13 +131,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //修改
-                var count = _productionService.ModifyProduction(production);
-                if (!count)
+                var result = _productionService.ModifyProduction(production);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
-                return CustomResult.Success(count);
+                return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
@@ -171,13 +171,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 //改变状态
-                var count = _productionService.ChangeStatus(production);
-                if (!count)
+                var result = _productionService.ChangeStatus(production);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
-                return CustomResult.Success(count);
+                return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
@@ -215,13 +215,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                 }
                 //删除产品
-                var count = _productionService.DeleteProduction(lstProduction);
-                if (!count)
+                var result = _productionService.DeleteProduction(lstProduction);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
-                return CustomResult.Success(count);
+                return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
@@ -816,13 +816,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     }
                 }
                 //删除产品
-                var count = _productionService.DeleteHistoryProduction(lstProduction);
-                if (!count)
+                var result = _productionService.DeleteHistoryProduction(lstProduction);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
                 //返回结果
-                return CustomResult.Success(count);
+                return CustomResult.Success(result);
             }
             catch (Exception ex)
             {

@@ -68,10 +68,9 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     // Each message is a fixed "FF1E" prefix, an operation code ("01" add, "02"
                     // modify, "03" delete) and, where given, the team id. For example, adding team
                     // 42 sends "FF1E0142".
-                    string sendMessaage = string.Format("{0}{1}{2}", "FF1E", "01", projectTeam.Id);
                     // A send that throws ends the loop and lands in the catch block. The team is
                     // already saved at that point, yet the caller receives Fail.
-                    SocketServerHelper.Instance.SendMessage(sendMessaage, item);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}{1}{2}", "FF1E", "01", projectTeam.Id), item);
                 }
                 return CustomResult.Success(result);
             }
@@ -108,8 +107,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // Modify uses code "02" with the team id. Nothing checks that the team exists
                     // before ModifyProjectTeam runs.
-                    string sendMessaage = string.Format("{0}{1}{2}", "FF1E", "02", projectTeam.Id);
-                    SocketServerHelper.Instance.SendMessage(sendMessaage, item);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}{1}{2}", "FF1E", "02", projectTeam.Id), item);
                 }
 
                 return CustomResult.Success(result);
@@ -130,8 +128,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 var projectTeams = JsonConvert.DeserializeObject<List<ProjectTeamInfo>>(param.Data.ToString());
-                var token = param.Token;
-                var flag = Session.Instance.CheckeToken(token);
+                var flag = Session.Instance.CheckeToken(param.Token);
                 if (!flag)
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
@@ -160,8 +157,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // Delete broadcasts code "03" with no id, so clients cannot tell which teams
                     // went and must reload.
-                    string sendMessaage = string.Format("{0}{1}", "FF1E", "03");
-                    SocketServerHelper.Instance.SendMessage(sendMessaage, item);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}{1}", "FF1E", "03"), item);
                 }
 
                 return CustomResult.Success(result);

@@ -194,13 +194,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
-                int totalConunt = 0;
-                var lst = _purchasePlanService.GetPurchasePlanInfosByPage(param.pageIndex, param.pageSize, info, param.UserId, out totalConunt);
+                int totalCount = 0;
+                var lst = _purchasePlanService.GetPurchasePlanInfosByPage(param.pageIndex, param.pageSize, info, param.UserId, out totalCount);
                 if (lst == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(param.pageIndex, lst.Count(), totalConunt, lst);
+                return CustomResult.Success(param.pageIndex, lst.Count(), totalCount, lst);
             }
             catch (Exception ex)
             {
@@ -278,13 +278,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
 
                 }
-                int totalConunt = 0;
-                var lst = _purchasePlanService.GetPurchasePlanDeviceInfos(param.pageIndex, param.pageSize, info, param.UserId, out totalConunt);
+                int totalCount = 0;
+                var lst = _purchasePlanService.GetPurchasePlanDeviceInfos(param.pageIndex, param.pageSize, info, param.UserId, out totalCount);
                 if (lst == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(param.pageIndex, lst.Count(), totalConunt, lst);
+                return CustomResult.Success(param.pageIndex, lst.Count(), totalCount, lst);
             }
             catch (Exception ex)
             {

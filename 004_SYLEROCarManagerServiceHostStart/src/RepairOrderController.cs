@@ -121,7 +121,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 // Data must be a JSON array of orders, even when only one order is deleted.
-                var entity = JsonConvert.DeserializeObject<List<RepairOrderInfo>>(param.Data.ToString());
+                var orders = JsonConvert.DeserializeObject<List<RepairOrderInfo>>(param.Data.ToString());
 
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
@@ -130,7 +130,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // The whole list goes to the service in one call, and a single false fails the
                 // request with no per-item detail.
-                var result = _repairOrderService.DeleteRepairOrder(entity);
+                var result = _repairOrderService.DeleteRepairOrder(orders);
 
                 if (!result)
                 {
@@ -240,11 +240,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 int total = 0;
-                var entity = _repairOrderService.GetRepairOrderInfoByPage(pageIndex, pageSize, staffId, keyWord, out total);
+                var orders = _repairOrderService.GetRepairOrderInfoByPage(pageIndex, pageSize, staffId, keyWord, out total);
 
                 // A null result from the service is treated as a failure. An empty list is still
                 // returned as success with a count of 0.
-                if (entity == null)
+                if (orders == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
@@ -252,7 +252,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 // The second argument is the number of rows on this page, and total is the full
                 // match count. For example, with pageSize 10 and 23 matches, page 3 returns 3 rows
                 // and a total of 23.
-                return CustomResult.Success(pageIndex, entity.Count(), total, entity);
+                return CustomResult.Success(pageIndex, orders.Count(), total, orders);
 
             }
             catch (Exception ex)
@@ -282,14 +282,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 int total = 0;
                 // Same paging contract as GetRepairOrderInfoByPage, with dispatchId as the filter.
-                var entity = _repairOrderService.GetRepairOrderInfoByDispatchId(pageIndex, pageSize, dispatchId, out total);
+                var orders = _repairOrderService.GetRepairOrderInfoByDispatchId(pageIndex, pageSize, dispatchId, out total);
 
-                if (entity == null)
+                if (orders == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(pageIndex, entity.Count(), total, entity);
+                return CustomResult.Success(pageIndex, orders.Count(), total, orders);
 
             }
             catch (Exception ex)
@@ -322,14 +322,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 int total = 0;
                 // This overload takes a filter entity rather than staffId and keyWord.
-                var vEntity = _repairOrderService.GetRepairOrderInfoByPage(pageIndex, pageSize, entity, out total);
+                var orders = _repairOrderService.GetRepairOrderInfoByPage(pageIndex, pageSize, entity, out total);
 
-                if (vEntity == null)
+                if (orders == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(pageIndex, vEntity.Count(), total, vEntity);
+                return CustomResult.Success(pageIndex, orders.Count(), total, orders);
 
             }
             catch (Exception ex)
@@ -425,9 +425,9 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // The result is returned as it is, with no null or range check, so the caller sees
                 // whatever the service returns when no orders exist.
-                var entity = _repairOrderService.OrderMaxId();
+                var maxId = _repairOrderService.OrderMaxId();
 
-                return CustomResult.Success(entity);
+                return CustomResult.Success(maxId);
 
             }
             catch (Exception ex)

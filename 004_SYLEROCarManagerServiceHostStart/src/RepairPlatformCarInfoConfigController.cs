@@ -171,14 +171,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // The lookup is paged by platformConfigId. The response count is the number of
                 // rows on this page, and total is the full match count.
-                var entity = repairPlatformCarInfoConfigService.GetRepairPlatformCarInfoConfigInfosOfRepairBypage(pageIndex, pageSize, platformConfigId, out total);
+                var configs = repairPlatformCarInfoConfigService.GetRepairPlatformCarInfoConfigInfosOfRepairBypage(pageIndex, pageSize, platformConfigId, out total);
 
-                if (entity == null)
+                if (configs == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(pageIndex, entity.Count(), total, entity);
+                return CustomResult.Success(pageIndex, configs.Count(), total, configs);
 
             }
             catch (Exception ex)

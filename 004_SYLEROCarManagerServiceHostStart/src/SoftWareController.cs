@@ -91,7 +91,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
-                // A missing id produces a failure result with NotFindSoftWareById rather than an
+                // A missing id produces ResultCode.Fail with a message naming the id rather than an
                 // empty success.
                 var model = softWareService.GetSoftWareInfoById(id);
                 if (model == null)
@@ -119,8 +119,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 #region
                 // The body is deserialized before the token check, so malformed Data throws and is
                 // reported through the catch block as an exception, not as an auth failure.
-                string jsonInfo = param.Data.ToString();
-                ResSoftWareInfo entity = JsonConvert.DeserializeObject<ResSoftWareInfo>(jsonInfo);
+                ResSoftWareInfo entity = JsonConvert.DeserializeObject<ResSoftWareInfo>(param.Data.ToString());
                 //安全性验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
@@ -166,23 +165,20 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 #region
-                string jsonInfo = param.Data.ToString();
-                ResSoftWareInfo entity = JsonConvert.DeserializeObject<ResSoftWareInfo>(jsonInfo);
+                ResSoftWareInfo entity = JsonConvert.DeserializeObject<ResSoftWareInfo>(param.Data.ToString());
                 //安全性验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
-                    // This endpoint reports a failed token check with TokenExpire, whereas the add
-                    // and read endpoints in this class use AuthFailed.
                     return CustomResult.Fail(ResultCode.TokenError, ErrorMessage.AuthFailed);
                 }
                 #endregion
-                var IdEntity = softWareService.GetSoftWareInfoById(entity.Id);
-                if (IdEntity == null)
+                var oldEntity = softWareService.GetSoftWareInfoById(entity.Id);
+                if (oldEntity == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的软件", entity.Id));
                 }
                 //上面根据Id能查到说明存在，那么下面如果name变了存不存在名字相同版本相同的软件了
-                if (!object.Equals(entity.Name, IdEntity.Name) || !object.Equals(entity.Version, IdEntity.Version))
+                if (!object.Equals(entity.Name, oldEntity.Name) || !object.Equals(entity.Version, oldEntity.Version))
                 {
                     if (softWareService.IsHaveSoftWareInfo(entity.Name, entity.Version))
                     {
@@ -220,8 +216,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 #region
-                string jsonIds = param.Data.ToString();
-                List<ResSoftWareInfo> entitys = JsonConvert.DeserializeObject<List<ResSoftWareInfo>>(jsonIds);
+                List<ResSoftWareInfo> entitys = JsonConvert.DeserializeObject<List<ResSoftWareInfo>>(param.Data.ToString());
                 string token = param.Token;
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))

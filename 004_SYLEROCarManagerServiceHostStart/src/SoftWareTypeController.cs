@@ -115,8 +115,8 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail, string.Format("已将存在名为{0}的软件类型",entity.TypeName));
                 }
                 //否则新增一个软件类型
-                int flag = softWareTypeService.AddSofrtWareType(entity);
-                if (flag==-1)
+                int newId = softWareTypeService.AddSofrtWareType(entity);
+                if (newId==-1)
                 {
                     return CustomResult.Fail(ResultCode.Fail, ErrorMessage.SqlFailed);
                 }
@@ -126,7 +126,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     SocketServerHelper.Instance.SendMessage("FF1501", it);
                 });
-                return CustomResult.Success(flag);
+                return CustomResult.Success(newId);
 
             }
             catch (Exception ex)
@@ -146,8 +146,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 #region
-                string jsonInfo = param.Data.ToString();
-                SoftWareType entity = JsonConvert.DeserializeObject<SoftWareType>(jsonInfo);
+                SoftWareType entity = JsonConvert.DeserializeObject<SoftWareType>(param.Data.ToString());
                 //安全性验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
@@ -233,8 +232,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 #region
-                string jsonIds = param.Data.ToString();
-                List<SoftWareType> entitys = JsonConvert.DeserializeObject<List<SoftWareType>>(jsonIds);
+                List<SoftWareType> entitys = JsonConvert.DeserializeObject<List<SoftWareType>>(param.Data.ToString());
                 string token = param.Token;
                 //安全性验证
                 if (!Session.Instance.CheckeToken(token))

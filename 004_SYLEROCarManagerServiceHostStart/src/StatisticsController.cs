@@ -145,8 +145,6 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 var orders = _statisticsService.GetAllOrders();
                 if (orders == null)
                     return CustomResult.Fail(ResultCode.Fail);
-                // The cast in foreach assumes each element is a ContractInfo; any other element
-                // type throws, and the catch returns a system error.
                 foreach (ContractInfo order in orders)
                 {
                     // A null contract date or the value 1900-01-01 is replaced with

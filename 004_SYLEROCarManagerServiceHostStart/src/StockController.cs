@@ -44,12 +44,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 }
 
-                int iid = stockService.AddInStorageInfo(inStorOrder);
-                if (iid == 0)
+                int newId = stockService.AddInStorageInfo(inStorOrder);
+                if (newId == 0)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(stockService.GetInStorageById(iid));
+                return CustomResult.Success(stockService.GetInStorageById(newId));
             }
             catch (Exception ex)
             {
@@ -86,12 +86,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.Fail, string.Format("已经存在编号为{0}的入库单了了", inStorOrder.No));
                 }
 
-                bool blag = stockService.ModyfyInStorage(inStorOrder);
-                if (!blag)
+                bool result = stockService.ModyfyInStorage(inStorOrder);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(blag);
+                return CustomResult.Success(result);
 
 
             }
@@ -113,8 +113,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 List<InStorageInfo> inStorOrders = JsonConvert.DeserializeObject<List<InStorageInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
@@ -122,18 +121,18 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 //判断入库单是否存在
                 foreach (InStorageInfo item in inStorOrders)
                 {
-                    var dd = stockService.GetInStorageById(item.Id);
-                    if (dd == null)
+                    var inStorage = stockService.GetInStorageById(item.Id);
+                    if (inStorage == null)
                     {
                         return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的入库单", item.Id));
                     }
                 }
-                bool blag = stockService.DeleteInStorage(inStorOrders);
-                if (!blag)
+                bool result = stockService.DeleteInStorage(inStorOrders);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(blag);
+                return CustomResult.Success(result);
 
 
             }
@@ -367,13 +366,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                bool blag = stockService.ModyfyInStorage(inStorage);
-                if (!blag)
+                bool result = stockService.ModyfyInStorage(inStorage);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                int cout = stockService.ChangeInStorageStatue(inStorage);
-                switch (cout)
+                int outcome = stockService.ChangeInStorageStatue(inStorage);
+                switch (outcome)
                 {
                     case 0:
                         return CustomResult.Fail(ResultCode.Fail, "操作失败");
@@ -408,7 +407,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         break;
                 }
 
-                return CustomResult.Success(blag);
+                return CustomResult.Success(result);
             }
             catch (Exception ex)
             {
@@ -524,12 +523,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                int iid = stockService.AddOutStorageInfo(outStorOrder);
-                if (iid == 0)
+                int newId = stockService.AddOutStorageInfo(outStorOrder);
+                if (newId == 0)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(stockService.GetOutStorageById(iid));
+                return CustomResult.Success(stockService.GetOutStorageById(newId));
 
 
             }
@@ -555,12 +554,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                bool blag = stockService.ModyfyOutStorage(outStorageInfo);
-                if (!blag)
+                bool result = stockService.ModyfyOutStorage(outStorageInfo);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(blag);
+                return CustomResult.Success(result);
 
 
             }
@@ -581,26 +580,25 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                List<OutStorageInfo> inStorOrder = JsonConvert.DeserializeObject<List<OutStorageInfo>>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                List<OutStorageInfo> outStorOrders = JsonConvert.DeserializeObject<List<OutStorageInfo>>(param.Data.ToString());
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 //判断出库单是否存在
-                foreach (OutStorageInfo item in inStorOrder)
+                foreach (OutStorageInfo item in outStorOrders)
                 {
-                    var dd = stockService.GetOutStorageById(item.Id);
-                    if (dd == null)
+                    var outStorage = stockService.GetOutStorageById(item.Id);
+                    if (outStorage == null)
                     {
                         return CustomResult.Fail(ResultCode.Fail, string.Format("没找到id为{0}的入库单", item.Id));
                     }
                 }
 
-                bool blag = stockService.DeleteOutStorage(inStorOrder);
-                if (!blag) { return CustomResult.Fail(ResultCode.Fail); }
-                return CustomResult.Success(blag);
+                bool result = stockService.DeleteOutStorage(outStorOrders);
+                if (!result) { return CustomResult.Fail(ResultCode.Fail); }
+                return CustomResult.Success(result);
 
 
             }
@@ -622,17 +620,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 var item = JsonConvert.DeserializeObject<ResDeviceStockExtend>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                int cout = stockService.AddDeviceStockExtend(item);
-                if (cout <= 0)
+                int newId = stockService.AddDeviceStockExtend(item);
+                if (newId <= 0)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(cout);
+                return CustomResult.Success(newId);
             }
             catch (Exception ex)
             {
@@ -652,17 +649,16 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             try
             {
                 var item = JsonConvert.DeserializeObject<ResDeviceStockExtend>(param.Data.ToString());
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                int cout = stockService.ModifyDeviceStockExtend(item);
-                if (cout <= 0)
+                int count = stockService.ModifyDeviceStockExtend(item);
+                if (count <= 0)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(cout);
+                return CustomResult.Success(count);
             }
             catch (Exception ex)
             {
@@ -725,13 +721,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
                 int totalCount = 0;
-                IEnumerable<OutStorageInfo> inStorageInfos = this.stockService.GetOutStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
-                if (inStorageInfos == null)
+                IEnumerable<OutStorageInfo> outStorageInfos = this.stockService.GetOutStoragesByPage(pageIndex, pageSize, startTime, endTime, StorDateQuerType.CreatDate, applicatNo, out totalCount);
+                if (outStorageInfos == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(pageIndex, inStorageInfos.Count(), totalCount, inStorageInfos);
+                return CustomResult.Success(pageIndex, outStorageInfos.Count(), totalCount, outStorageInfos);
             }
             catch (Exception ex)
             {
@@ -849,13 +845,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 OutStorageInfo stored = stockService.GetOutStorageById(outStorage.Id);
-                bool blag = stockService.ModyfyOutStorage(outStorage);
-                if (!blag)
+                bool result = stockService.ModyfyOutStorage(outStorage);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                int cout = stockService.ChangeOutStorageStatue(outStorage);
-                switch (cout)
+                int outcome = stockService.ChangeOutStorageStatue(outStorage);
+                switch (outcome)
                 {
                     case 0:
                         return CustomResult.Fail(ResultCode.Fail, "操作失败");
@@ -892,7 +888,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                         CommonHelper.Instance.WritLogs(string.Format("{0}打回了一个出库单号为{1}的出库单", s == null ? "" : s.Name, outStorage.No));
                         break;
                 }
-                return CustomResult.Success(blag);
+                return CustomResult.Success(result);
 
             }
             catch (Exception ex)
@@ -1170,12 +1166,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
 
-                int i = stockService.AddPostionOfStockInfo(stock);
-                if (i <= 0)
+                int newId = stockService.AddPostionOfStockInfo(stock);
+                if (newId <= 0)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(stockService.GetPositionOfDeviceStoreInfo(i));
+                return CustomResult.Success(stockService.GetPositionOfDeviceStoreInfo(newId));
 
             }
             catch (Exception ex)
@@ -1201,12 +1197,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool i = stockService.ModifyPostionOfStockInfo(stock);
-                if (!i)
+                bool result = stockService.ModifyPostionOfStockInfo(stock);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(i);
+                return CustomResult.Success(result);
 
             }
             catch (Exception ex)
@@ -1231,12 +1227,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool i = stockService.DeletePostionOfStockInfo(stock);
-                if (!i)
+                bool result = stockService.DeletePostionOfStockInfo(stock);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(i);
+                return CustomResult.Success(result);
 
             }
             catch (Exception ex)
@@ -1261,13 +1257,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
-                IEnumerable<PositionOfDeviceStoreInfo> poss = stockService.GetPositionOfDeviceStoreInfosByDeviceId(deviceId);
-                if (poss == null)
+                IEnumerable<PositionOfDeviceStoreInfo> positions = stockService.GetPositionOfDeviceStoreInfosByDeviceId(deviceId);
+                if (positions == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, "没有库位");
                 }
 
-                return CustomResult.Success(poss);
+                return CustomResult.Success(positions);
 
 
             }
@@ -1323,12 +1319,12 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
 
 
-                int i = stockService.AddInStorageFile(file);
-                if (i <= 0)
+                int newId = stockService.AddInStorageFile(file);
+                if (newId <= 0)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
-                return CustomResult.Success(i);
+                return CustomResult.Success(newId);
 
             }
             catch (Exception ex)
@@ -1353,13 +1349,13 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
-                bool i = stockService.DeleteInStorageFile(file);
-                if (!i)
+                bool result = stockService.DeleteInStorageFile(file);
+                if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
                 }
 
-                return CustomResult.Success(i);
+                return CustomResult.Success(result);
 
             }
             catch (Exception ex)

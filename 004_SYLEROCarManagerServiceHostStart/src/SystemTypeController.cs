@@ -36,7 +36,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
             {
                 // Deserialization runs before the token check, so malformed Data fails in the
                 // catch block with code 100000003 even when the token is also invalid.
-                SystemType projectType = JsonConvert.DeserializeObject<SystemType>(param.Data.ToString());
+                SystemType systemType = JsonConvert.DeserializeObject<SystemType>(param.Data.ToString());
                 //安全验证
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
@@ -47,14 +47,14 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 // Names must be unique across system types. The check and the insert below are
                 // separate calls, so two concurrent adds of the same name can both pass here.
-                if (_productTypeService.IsHaveProductTypeName(projectType.TypeName))
+                if (_productTypeService.IsHaveProductTypeName(systemType.TypeName))
                 {
-                    return CustomResult.Fail(ResultCode.Fail, $"已经存在名称为{projectType.TypeName}的系统类型了");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在名称为{systemType.TypeName}的系统类型了");
                 }
-                int pt = _productTypeService.AddProductType(projectType);
+                int newId = _productTypeService.AddProductType(systemType);
                 // A return of -1 from the service marks a failed insert; any other value is passed
                 // back to the client as the result.
-                if (pt == -1) return CustomResult.Fail(ResultCode.Fail);
+                if (newId == -1) return CustomResult.Fail(ResultCode.Fail);
                 // Keys are copied with ToList so that clients connecting or leaving during the
                 // broadcast do not invalidate the enumeration.
                 foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
@@ -63,7 +63,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                     // system type was added. Modify and delete send "FF1802" and "FF1803".
                     SocketServerHelper.Instance.SendMessage(string.Format("{0}01", "FF18"), ip);
                 }
-                return CustomResult.Success(pt);
+                return CustomResult.Success(newId);
             }
             catch (Exception ex)
             {
@@ -81,25 +81,25 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                SystemType projectType = JsonConvert.DeserializeObject<SystemType>(param.Data.ToString());
+                SystemType systemType = JsonConvert.DeserializeObject<SystemType>(param.Data.ToString());
                 if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
                 // The stored record is loaded first so that its name can be compared with the
                 // incoming one.
-                SystemType oldPT = _productTypeService.GetProductTypeById(projectType.Id);
-                if (oldPT == null)
+                SystemType oldType = _productTypeService.GetProductTypeById(systemType.Id);
+                if (oldType == null)
                 {
                     return CustomResult.Fail(ResultCode.Fail, "修改的系统类型已经不存在");
                 }
                 // The uniqueness check runs only when the name actually changes; otherwise the
                 // record would collide with itself and the rename check would always fail.
-                if (oldPT.TypeName != projectType.TypeName && _productTypeService.IsHaveProductTypeName(projectType.TypeName))
+                if (oldType.TypeName != systemType.TypeName && _productTypeService.IsHaveProductTypeName(systemType.TypeName))
                 {
-                    return CustomResult.Fail(ResultCode.Fail, $"已经存在名称为{projectType.TypeName}的系统类型了");
+                    return CustomResult.Fail(ResultCode.Fail, $"已经存在名称为{systemType.TypeName}的系统类型了");
                 }
-                bool result = _productTypeService.ModifyProductType(projectType);
+                bool result = _productTypeService.ModifyProductType(systemType);
                 if (!result)
                 {
                     return CustomResult.Fail(ResultCode.Fail);
@@ -127,27 +127,26 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             try
             {
-                List<SystemType> projectTypelist = JsonConvert.DeserializeObject<List<SystemType>>(param.Data.ToString());
+                List<SystemType> systemTypes = JsonConvert.DeserializeObject<List<SystemType>>(param.Data.ToString());
 
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }
 
                 // Every id is checked before any delete. A single missing id rejects the whole
                 // batch, and nothing is deleted.
-                foreach (var projectType in projectTypelist)
+                foreach (var systemType in systemTypes)
                 {
-                    if (_productTypeService.GetProductTypeById(projectType.Id)== null)
+                    if (_productTypeService.GetProductTypeById(systemType.Id)== null)
                     {
-                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{projectType.Id}的系统类型");
+                        return CustomResult.Fail(ResultCode.Fail, $"没找到id为{systemType.Id}的系统类型");
                     }
 
                 }
                 // Whether the batch is deleted all-or-nothing depends on DeleteProductType; this
                 // method only reports its single boolean result.
-                bool result = _productTypeService.DeleteProductType(projectTypelist);
+                bool result = _productTypeService.DeleteProductType(systemTypes);
 
                 if (!result)
                 {

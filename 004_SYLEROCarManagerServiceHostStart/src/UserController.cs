@@ -22,11 +22,11 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
         {
             //解密登录Token
             var arr = Md5Helper.Instance.DecryptString(token, "CHANGEME").Split('.');
-            TimeSpan dSpan = new TimeSpan(long.Parse(arr[1]));
+            TimeSpan tokenTime = new TimeSpan(long.Parse(arr[1]));
            
-            TimeSpan curr = new TimeSpan(System.DateTime.Now.Ticks);
+            TimeSpan now = new TimeSpan(System.DateTime.Now.Ticks);
 
-            if ((arr[0] == "SYLERO") && (curr.TotalSeconds - dSpan.TotalSeconds) < 5)
+            if ((arr[0] == "SYLERO") && (now.TotalSeconds - tokenTime.TotalSeconds) < 5)
             {
                 return true;
             }
@@ -322,8 +322,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
 
                 var userInfos = JsonConvert.DeserializeObject<List<UserInfo>>(param.Data.ToString());
 
-                string token = param.Token;
-                if (!Session.Instance.CheckeToken(token))
+                if (!Session.Instance.CheckeToken(param.Token))
                 {
                     return CustomResult.Fail(ResultCode.TokenError, "安全验证失败，请重新登录");
                 }

@@ -176,7 +176,7 @@ namespace SYLERO.CarManager.ServiceHost.Start
                     password = Md5Helper.Instance.DecryptString(CommonHelper.Instance.GetServiceConfig("SqlPassword"), "<sql-password-key>");
                 }
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, string.Format("Data Source={0};Initial Catalog=SYLEROCarManager;User ID={1}", CommonHelper.Instance.GetServiceConfig("SqlSource"), CommonHelper.Instance.GetServiceConfig("SqlUser")));
-                bool ele = false;
+                bool connected = false;
                 do
                 {
                     System.Data.SqlClient.SqlConnection sqlCon = new System.Data.SqlClient.SqlConnection();
@@ -192,18 +192,18 @@ namespace SYLERO.CarManager.ServiceHost.Start
                     {
                         sqlCon.Open();
                         sqlCon.Close();
-                        ele = true;
+                        connected = true;
                     }
                     catch (Exception)
                     {
-                        ele = false;
+                        connected = false;
                     }
                     finally
                     {
                         sqlCon.Dispose();
                     }
                 }
-                while (!ele);
+                while (!connected);
                 LogHelper.WriteLog(Common.Helpers.LogLevelEnum.Error, "连接数据库成功");
                 #endregion
 
@@ -256,11 +256,11 @@ namespace SYLERO.CarManager.ServiceHost.Start
         private static void GetAddressIP()
         {
             string AddressIP = string.Empty;
-            foreach (IPAddress _IPAddress in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
+            foreach (IPAddress address in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
             {
-                if (_IPAddress.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily.ToString() == "InterNetwork")
                 {
-                    AddressIP = _IPAddress.ToString();
+                    AddressIP = address.ToString();
                 }
             }
             Ip = AddressIP;
