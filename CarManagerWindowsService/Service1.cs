@@ -208,11 +208,11 @@ namespace CarManagerWindowsService
         private static void GetAddressIP()
         {
             string AddressIP = string.Empty;
-            foreach (IPAddress _IPAddress in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
+            foreach (IPAddress address in Dns.GetHostEntry(Dns.GetHostName()).AddressList)
             {
-                if (_IPAddress.AddressFamily.ToString() == "InterNetwork")
+                if (address.AddressFamily.ToString() == "InterNetwork")
                 {
-                    AddressIP = _IPAddress.ToString();
+                    AddressIP = address.ToString();
                 }
             }
             Ip = AddressIP;
