@@ -106,7 +106,7 @@ namespace SYLERO.CarManager.ServiceHost.Common.Helpers
       public const string DeviceTypeChange = "FF2A"; //设备类型变化通知
 
       /// <summary>
-      /// This is the last code in the sequence, so a new message would take "FF2C".
+      /// The last named code. "FF2C", the next one, is sent by ContractController for a concluded contract.
       /// </summary>
       public const string RepairPlatCarconfig = "FF2B";
     }

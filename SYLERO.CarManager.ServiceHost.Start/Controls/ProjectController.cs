@@ -263,7 +263,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // "FF07" plus "01", "02" or "03" tells clients that a project was added,
                     // modified or deleted.
-                    SocketServerHelper.Instance.SendMessage(string.Format("{0}01", "FF07"), ip);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}01", TcpHeader.ProjectInfoChanged), ip);
                 }
                 return CustomResult.Success(result);
             }
@@ -300,7 +300,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 if (!result) return CustomResult.Fail(ResultCode.Fail);
                 foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
-                    SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF07"), ip);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}02", TcpHeader.ProjectInfoChanged), ip);
                 }
                 return CustomResult.Success(result);
             }
@@ -345,7 +345,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 }
                 foreach (int ip in Session.Instance.ConnectedClients.Keys.ToList())
                 {
-                    SocketServerHelper.Instance.SendMessage(string.Format("{0}03", "FF07"), ip);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}03", TcpHeader.ProjectInfoChanged), ip);
                 }
                 return CustomResult.Success(result);
             }

@@ -159,7 +159,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // Every connected client gets "FF0301" after an add; the last two digits mark
                     // the kind of change (01 add, 02 modify, 03 delete).
-                    SocketServerHelper.Instance.SendMessage(string.Format("{0}01", "FF03"), id);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}01", TcpHeader.StaffInfoChanged), id);
                 }
 
 
@@ -202,7 +202,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 foreach (var id in Session.Instance.ConnectedClients.Keys.ToList())
                 {
                     // "FF0302" tells connected clients that a staff record was modified.
-                    SocketServerHelper.Instance.SendMessage(string.Format("{0}02", "FF03"), id);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}02", TcpHeader.StaffInfoChanged), id);
                 }
 
 
@@ -244,7 +244,7 @@ namespace SYLERO.CarManager.ServiceHost.Start.Controls
                 {
                     // "FF0303" tells connected clients that staff records were deleted; it is sent
                     // once per request, not once per deleted record.
-                    SocketServerHelper.Instance.SendMessage(string.Format("{0}03", "FF03"), id);
+                    SocketServerHelper.Instance.SendMessage(string.Format("{0}03", TcpHeader.StaffInfoChanged), id);
                 }
 
 
